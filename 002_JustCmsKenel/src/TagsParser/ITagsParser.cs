@@ -1,0 +1,10 @@
+namespace Just.CmsKenel.TagsParser
+{
+	/// <summary>
+	/// ITagsParser 的摘要说明
+	/// </summary>
+	public interface ITagsParser
+	{
+        string ParseTag(string sOldHtml);
+	}
+}

@@ -1,0 +1,7 @@
+namespace RalviRio.IxdeLor
+{
+    public partial class VoteResult
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
