@@ -121,7 +121,12 @@ namespace Just.CmsKenel
             /// <summary>
             /// SN无效
             /// </summary>
-            Invalid = -4
+            Invalid = -4,
+            /// <summary>
+            /// 正式授权: only the licence server's "vip" answer. Neither Common (the value until
+            /// the check ends) nor Timeout (a network error) passes.
+            /// </summary>
+            Legal = Vip
         }
 
 

@@ -21,7 +21,7 @@ public partial class Admin_Admin_Job : JcPage
             if (!IsPostBack)
             {
                 JcClassRSet objRSet = new JcClassRSet();
-                objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
+                objRSet.LoadByChannelID(ChannelID, ChannelClassAdminPower.AdminClassAdd);
 
                 switch (Request.QueryString["type"])
                 {
@@ -166,7 +166,7 @@ public partial class Admin_Admin_Job : JcPage
                     jdsBeginTime.Value = objRecord["BeginTime"].ToString();
                     jdsEndTime.Value = objRecord["EndTime"].ToString();
                     JcClassRSet objRSet = new JcClassRSet();
-                    objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
+                    objRSet.LoadByChannelID(ChannelID, ChannelClassAdminPower.AdminClassAdd);
                     treeJobClass.Expanded = true;
                     treeJobClass.TreeMode = Just.WebControls.Tree.JcTree.emTreeMode.Select;
                     treeJobClass.DataSource = objRSet.DataTable.DataSet;
@@ -219,7 +219,7 @@ public partial class Admin_Admin_Job : JcPage
                 LoadJobList("", "");
 
                 JcClassRSet objRSet = new JcClassRSet();
-                objRSet.LoadByChannelID(emChannelID.emJob);
+                objRSet.LoadByChannelID(ChannelID);
                 treeSearchClass.DataSource = objRSet.DataTable.DataSet;
                 spnCurrMenu.Text = "管理招聘职位";
                 pnlManage.Visible = true;
@@ -268,7 +268,7 @@ public partial class Admin_Admin_Job : JcPage
                     break;
             }
             JcClassRSet objRSet = new JcClassRSet();
-            objRSet.LoadByChannelID(emChannelID.emJob);
+            objRSet.LoadByChannelID(ChannelID);
             LoadJobList("", "");
             treeSearchClass.DataSource = objRSet.DataTable.DataSet;
             spnCurrMenu.Text = "管理招聘职位";

@@ -201,7 +201,8 @@ namespace Just.IO
         public enum NamedType
         {
             NoChange = 0,
-            DateTime = 1
+            DateTime = 1,
+            GUID = DateTime
 
         }
         #endregion

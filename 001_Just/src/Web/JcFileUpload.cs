@@ -15,7 +15,7 @@ namespace Just.Web
         private int _iMaxFileSize = 1024;
         private FileNamingOption _NamingType = FileNamingOption.DateTime;
         
-        public enum FileNamingOption { DateTime, Original, Designate };
+        public enum FileNamingOption { DateTime, Original, Designate, AutoGuid = DateTime };
 
         public JcFileUpload(HttpPostedFile postedFile)
         {

@@ -30,7 +30,12 @@ namespace Just.CmsKenel.Model
 			/// <summary>
 			/// 系统总管
 			/// </summary>
-			Administrator
+			Administrator,
+			// The pages' names for the same powers (see the radio buttons of MemberGroup).
+			SuperPower = Administrator, FullAdmin = Administrator, Super = Administrator, AuditManage = Administrator,
+			AddAndDelete = Administrator, 能对频道下的所有栏目管理 = Administrator,
+			ManagePower = ClassMaster, Manager = ClassMaster, ChannelManager = ClassMaster,
+			AuditPower = ClassManager, SingleAdmin = ClassManager, Administer = ClassManager
 		};
 
 		/// <summary>
@@ -53,7 +58,8 @@ namespace Just.CmsKenel.Model
 			/// <summary>
 			/// 全栏目编辑
 			/// </summary>
-			AllWritter
+			AllWritter,
+			AddAndDelete = AllWritter
 		}
 
 		#region 私有变量

@@ -29,7 +29,8 @@ namespace Just.CmsKenel.DAL.Article
 
         public enum OrderOptions
         {
-                AddTimeDesc,AddTimeAsc,HitsDesc,HitsAsc
+                AddTimeDesc,AddTimeAsc,HitsDesc,HitsAsc,
+                Desc = AddTimeDesc
         }
 
         /// <summary>

@@ -36,7 +36,10 @@ namespace Just.CmsKenel.DAL.Member
             Timeout,
             NoPower,
             NoAdminStatus,
-            Error
+            Error,
+            Succeed = Success,
+            Administrator = Success,
+            Member = NoPower
         }
 
 

@@ -36,7 +36,9 @@ namespace Just.CmsKenel.DAL.Pay
             /// <summary>
             /// 加入成功
             /// </summary>
-            Success
+            Success,
+            FullCart = Full,
+            HasSame = Already
         }
 
         ///<summary>
@@ -55,7 +57,8 @@ namespace Just.CmsKenel.DAL.Pay
             /// <summary>
             /// 出现错误
             /// </summary>
-            Error
+            Error,
+            ScoreNotEnough = NotEnouchMoney
         }
 
         #endregion

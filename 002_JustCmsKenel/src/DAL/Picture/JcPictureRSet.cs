@@ -168,6 +168,7 @@ namespace Just.CmsKenel.DAL.Picture
 			AddTimeAsc,
 			HitsDesc,
 			HitsAsc,
+			AddTime = AddTimeDesc,
 		}
 		#endregion
 
@@ -266,6 +267,7 @@ namespace Just.CmsKenel.DAL.Picture
 			isHot,
 			isCommend,
 			isChecked,
+			IsTop = isTop, IsHot = isHot, IsCommend = isCommend, IsChecked = isChecked,
 		}
 
 		/// <summary>

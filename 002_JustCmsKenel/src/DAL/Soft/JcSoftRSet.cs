@@ -251,7 +251,8 @@ namespace Just.CmsKenel.DAL.Soft
             AddTimeDesc,
             AddTimeAsc,
             HitsDesc,
-            HitsAsc
+            HitsAsc,
+            Default = AddTimeDesc
         }
         //--状态--
         public enum SoftStatus

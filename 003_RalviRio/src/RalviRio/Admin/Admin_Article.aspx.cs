@@ -9,10 +9,8 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using Just.CmsKenel;
-using Just.CmsKenel.TemplateEngine;
 using Just.CmsKenel.DAL.Member;
 using Just.CmsKenel.Html;
-using Just.CmsKenel.Html.Channel;
 using Just.CmsKenel.Model;
 
 using Just.DataBase;
@@ -204,7 +202,7 @@ namespace RalviRio.Admin
                 int iCommend = -1;
                 int iHot = -1;
                 string sKeyword = "";
-                JcArticleRSet.SearchOptions Stype = JcArticleRSet.SearchOptions.All;
+                JcArticleRSet.SearchOptions Stype = JcArticleRSet.SearchOptions.Title;
                 int iClassID = -1;
                 
                 //初始化搜索参数
@@ -505,7 +503,7 @@ namespace RalviRio.Admin
 				{
 					iStatus = 0;
 				}
-                JcArticleRSet.SetArticleStatus(iID.ToString(), JcArticleRSet.ArticleStatus.Checked, iStatus, sClassID, sAdminClassManage);
+                JcArticleRSet.SetArticleStatus(iID.ToString(), JcArticleRSet.ArticleStatus.isChecked, iStatus, sClassID, sAdminClassManage);
 			}
 			catch(Exception errMsg)
 			{
@@ -560,7 +558,7 @@ namespace RalviRio.Admin
                         {
                             sQAdminClass = ChannelClassAdminPower.AdminClassAudit;
                         }
-						iRe =JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Checked, 1, sQClassID, sQAdminClass);
+						iRe =JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isChecked, 1, sQClassID, sQAdminClass);
 						break;
 					case "取消审核":
                         if (ChannelClassAdminPower.ChannelAdminPower == JcChannelPowerInfo.ChannelAdminPowerOption.AuditPower)
@@ -568,27 +566,27 @@ namespace RalviRio.Admin
                             sQAdminClass = ChannelClassAdminPower.AdminClassAudit;
                         }
 
-                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Checked, 0, sQClassID, sQAdminClass);
+                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isChecked, 0, sQClassID, sQAdminClass);
 						break;
 
 					//为了方便，在加上置顶和热门的批量处理吧！
                     case "置顶所选": 
-                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Top, 1, sQClassID, sQAdminClass);
+                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isTop, 1, sQClassID, sQAdminClass);
 						break;
                     case "取消置顶": 
-                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Top, 0, sQClassID, sQAdminClass);
+                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isTop, 0, sQClassID, sQAdminClass);
 						break;
                     case "设为热门": 
-                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Hot, 1, sQClassID, sQAdminClass);
+                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isHot, 1, sQClassID, sQAdminClass);
 						break;
                     case "取消热门": 
-                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Hot, 0, sQClassID, sQAdminClass);
+                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isHot, 0, sQClassID, sQAdminClass);
 						break;
                     case "推荐所选": 
-                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Commend, 1, sQClassID, sQAdminClass);
+                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isCommend, 1, sQClassID, sQAdminClass);
 						break;
                     case "取消推荐": 
-                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.Commend, 0, sQClassID, sQAdminClass);
+                        iRe = JcArticleRSet.SetArticleStatus(sIDList, JcArticleRSet.ArticleStatus.isCommend, 0, sQClassID, sQAdminClass);
 						break;
                     case "批量删除":
                         iRe = JcArticleRSet.DeleteArtilce(sIDList, sQClassID, sQAdminClass);

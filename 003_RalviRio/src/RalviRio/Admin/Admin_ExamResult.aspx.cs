@@ -257,7 +257,7 @@ namespace RalviRio.Admin
             try
             {
                 JcExamResultRSet results = new JcExamResultRSet();
-                if (JcMemberRecord.CheckAdminPower("所有试卷管理") == JcMemberLoginInfo.LoginStatus.AdminSuccess)
+                if (JcMemberRecord.CheckAdminPower("所有试卷管理") == JcMemberLoginInfo.LoginStatus.NoPower)
                 {
                     results.SqlWhere = " MemberGroup=" + JcMemberRecord.GetLoginInfo().MemberGroup.ToString();
                 }

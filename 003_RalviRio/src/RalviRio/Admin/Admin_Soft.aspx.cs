@@ -13,6 +13,7 @@ using Just.CmsKenel.DAL.Utility;
 using Just.CmsKenel.DAL.Member;
 using Just.CmsKenel.Model;
 using Just.CmsKenel.Html;
+using Just.DataBase;
 
 
 
@@ -574,7 +575,7 @@ namespace RalviRio.Admin
                 }
 
                 // 执行软件审核
-                JcSoftRSet.SetSoftStatus(iID.ToString(), JcSoftRSet.SoftStatus.Checked, iStatus, sUserName, sClass);
+                JcSoftRSet.SetSoftStatus(iID.ToString(), JcSoftRSet.SoftStatus.isChecked, iStatus, sUserName, sClass);
             }
             catch (Exception ext)
             {
@@ -632,7 +633,7 @@ namespace RalviRio.Admin
                         {
                             sClass = ChannelClassAdminPower.AdminClassAudit;
                         }
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Checked, 1, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isChecked, 1, sUserName, sClass);
                         break;
 
                     case "取消审核":    // 取消审核
@@ -641,31 +642,31 @@ namespace RalviRio.Admin
                         {
                             sClass = ChannelClassAdminPower.AdminClassAudit;
                         }
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Checked, 0, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isChecked, 0, sUserName, sClass);
                         break;
 
                     case "置顶所选":    // 置顶
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Top, 1, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isTop, 1, sUserName, sClass);
                         break;
 
                     case "取消置顶":    // 取消置顶
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Top, 0, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isTop, 0, sUserName, sClass);
                         break;
 
                     case "设为热门":    // 设为热门
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Hot, 1, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isHot, 1, sUserName, sClass);
                         break;
 
                     case "取消热门":    // 取消热门
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Hot, 0, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isHot, 0, sUserName, sClass);
                         break;
 
                     case "推荐所选":    // 推荐所选
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Commend, 1, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isCommend, 1, sUserName, sClass);
                         break;
 
                     case "取消推荐":    // 取消推荐
-                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.Commend, 0, sUserName, sClass);
+                        intResult = JcSoftRSet.SetSoftStatus(sIDList, JcSoftRSet.SoftStatus.isCommend, 0, sUserName, sClass);
                         break;
 
                     case "批量删除":
