@@ -1,0 +1,4 @@
+public partial class Admin_Admin_Login
+{
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl div_result;
+}
