@@ -3,17 +3,14 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Just.CmsKenel.Cache;
-using Just.CmsKenel.Member;
 using Just.DataBase;
 using Just.CmsKenel;
-using Just.CmsKenel.DAL.Admin;
 using System.Data.OleDb;
 using Just.CmsKenel.DAL.Member;
 using Just.Security;
 using Just.Web;
 using Just.WebControls;
 using System.IO;
-using Just.CmsKenel.DAL.Company;
 using Just.CmsKenel.Update;
 
 

@@ -9,16 +9,12 @@ using Just.CmsKenel;
 using System.Text.RegularExpressions;
 using System.Text;
 using System.Collections.Generic;
-using Just.CmsKenel.MetaData;
-using Just.CmsKenel.DAL.News;
 using Just.Utility;
 using Just.IO;
 using Just.CmsKenel.Model;
-using Just.CmsKenel.DAL.DownLoad;
 using Just.CmsKenel.DAL.Member;
 using System.Web.UI.WebControls;
 using Just.DataBase;
-using Just.CmsKenel.DAL.PitrueAlbum;
 using Just.CmsKenel.DAL.Utility;
 using System.Xml;
 
@@ -30,7 +26,7 @@ namespace RalviRio.Admin
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            CheckAdminPage();
+            CheckAdminPage("");
             // When no ChannelID is given this becomes "0", which the save button treats as adding
             // a new channel.
             sChannelID = GetRequestString("ChannelID", "0");

@@ -13,7 +13,6 @@ using Just.DataBase ;
 using Just.WebControls ;
 using Just.WebControls.Tree ;
 using Just.CmsKenel ;
-using Just.CmsKenel.BLL ;
 using Just.CmsKenel.Html;
 using Just.CmsKenel.DAL ;
 using Just.CmsKenel.DAL.Member ;

@@ -10,7 +10,6 @@ using Just.Web;
 using Just.DataBase;
 using Just.CmsKenel;
 using Just.CmsKenel.DAL.Member;
-using Just.CmsKenel.DAL.Content;
 using Just.WebControls;
 
 namespace RalviRio.IxdeLor

@@ -7,7 +7,6 @@ using Just.CmsKenel.DAL.Member;
 using Just.CmsKenel.DAL.Soft;
 using Just.CmsKenel.DAL.Utility;
 using Just.CmsKenel.Model;
-using Just.CmsKenel.Model.Member;
 using Just.CmsKenel.DAL.Pay;
 
 namespace RalviRio.IxdeLor

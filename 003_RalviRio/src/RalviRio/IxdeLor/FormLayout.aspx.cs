@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web.UI;
 
-using Just.Collection;
 using Just.CmsKenel;
 using Just.CmsKenel.Model;
 
