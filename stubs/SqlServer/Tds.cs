@@ -12,7 +12,7 @@ class Session
     int packetSize = 4096;
     bool fmtOnly;
     byte packetId;
-    static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 }; // Latin1_General_CI_AS
+    public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 }; // Latin1_General_CI_AS
 
     public Session(TcpClient c) { client = c; net = c.GetStream(); }
 
@@ -174,7 +174,7 @@ class Session
             {
                 Exec(TSql.Rewrite(stmts[s]), first, pars, w, more, doneTok);
             }
-            catch (Exception e) when (e is SqliteException || e is InvalidOperationException || e is FormatException || e is OverflowException || e is ArgumentException)
+            catch (Exception e)
             {
                 string msg = e is SqliteException se ? se.Message.Replace("SQLite Error " + se.SqliteErrorCode + ": ", "") : e.Message;
                 w.Error(msg.Trim('\'', ' ', '.') + ".");

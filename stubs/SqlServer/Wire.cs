@@ -48,7 +48,7 @@ class Tok
                 case 'F': B(0x6D); B(8); break;
                 case 'D': B(0x6F); B(8); break;
                 case 'B': B(0xA5); US(0xFFFF); break;
-                default: B(0xE7); US(0xFFFF); Bytes(0x09, 0x04, 0xD0, 0x00, 0x34); break;
+                default: B(0xE7); US(0xFFFF); Bytes(Session.Collation); break;
             }
             Bytes(BVarchar(c.Name));
         }
