@@ -201,7 +201,7 @@ namespace Just.CmsKenel
 			_DefaultEncoding = JcWeb.GetAppSetting("DefaultEncoding");
 
             //从程序集获取CMS内核版本号
-            Assembly ass = Assembly.Load(new AssemblyName("FenmeRia"));
+            Assembly ass = Assembly.Load(new AssemblyName("JalbeDexKenel"));
             string[] strBase = ass.FullName.Split(',');
             string temp = strBase[1].Trim();
             temp = temp.Substring(0, temp.LastIndexOf('.'));//去掉内部自动增长的版本号

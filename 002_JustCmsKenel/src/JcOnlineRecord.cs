@@ -6,7 +6,6 @@ using Just.Utility;
 using Just.Web;
 using System.Data;
 using System.Xml;
-using Just.CmsKenel.DAL.Other;
 using System.Web;
 
 namespace Just.CmsKenel

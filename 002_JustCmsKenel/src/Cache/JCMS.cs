@@ -16,7 +16,6 @@ using Just.CmsKenel;
 using Just.CmsKenel.Model;
 using Just.CmsKenel.DAL.Picture;
 using Just.CmsKenel.DAL.Comment;
-using Just.CmsKenel.DAL.Product;
 using Just.CmsKenel.DAL.CustomOrder;
 using Just.CmsKenel.Cache;
 using Just.Web;

@@ -1,5 +1,4 @@
 using Just.Utility;
-using Just.Common;
 using Just.DataBase;
 using Just.CmsKenel.DAL;
 using Just.CmsKenel.DAL.Channel;

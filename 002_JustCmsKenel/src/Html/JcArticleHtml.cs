@@ -6,8 +6,6 @@ using Just.Web;
 using Just.DataBase;
 
 using Just.CmsKenel.DAL.Article;
-using Just.CmsKenel.Controls;
-using Just.CmsKenel.Extend;
 
 namespace Just.CmsKenel.Html
 {

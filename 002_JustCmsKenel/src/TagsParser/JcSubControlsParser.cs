@@ -27,7 +27,7 @@ namespace Just.CmsKenel.TagsParser
                 {
                     ///读取类名并反射类
                     string sClassName = match.Groups["ControlName"].Value;
-                    Assembly asm = Assembly.Load(new AssemblyName("FenmeRia"));
+                    Assembly asm = Assembly.Load(new AssemblyName("JalbeDexKenel"));
                     object newClass = Activator.CreateInstance(asm.GetType("Just.CmsKenel.WebControls." + sClassName));
                     ///Dictionary 属性、值对
                     Dictionary<string, string> propertyDic = new Dictionary<string, string>();

@@ -13,7 +13,6 @@ using Just.Utility;
 using Just.DataBase;
 using Just.Web;
 using Just.CmsKenel.Cache;
-using Just.CmsKenel.DAL.Content;
 
 namespace Just.CmsKenel.Update
 {

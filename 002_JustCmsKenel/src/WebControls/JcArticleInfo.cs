@@ -10,8 +10,6 @@ using System.Data;
 using Just.DataBase;
 using Just.Web;
 
-using Just.CmsKenel.Server;
-using Just.CmsKenel.Helper;
 using Just.CmsKenel.DAL.Member;
 using Just.CmsKenel.DAL.Article;
 using Just.CmsKenel.DAL.Comment;

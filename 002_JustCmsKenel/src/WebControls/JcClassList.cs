@@ -62,7 +62,7 @@ namespace Just.CmsKenel.WebControls
 		protected override void InitRecordSet()
 		{
 			sTemplate = GetSubTemplate(TemplateHtml,"ClassList");
-			DAL.Channel.JcClassRSet classSet = new DAL.Channel.JcClassRSet();
+			JcClassRSet classSet = new JcClassRSet();
 			classSet.Page		= CurrPage;
 			classSet.PageSize	= Rows * Cols;
 			classSet.TopSum		= classSet.PageSize;

@@ -6,10 +6,8 @@ using System.Drawing.Design;
 using System.Data;
 
 using Just.DataBase;
-using Just.CmsKenel.Server;
 using Just.CmsKenel.DAL.Member;
 using Just.CmsKenel.DAL.Comment;
-using Just.CmsKenel.Helper;
 using Just.CmsKenel.TagsParser;
 
 namespace Just.CmsKenel.WebControls

@@ -9,14 +9,11 @@ using System.Web.UI.HtmlControls;
 using System.Xml;
 using System.Collections.Generic;
 using Just;
-using Just.CmsKenel.DAL.Webservice;
 using Just.CmsKenel.DAL.Member;
 using Just.CmsKenel.DAL.CustomOrder;
-using Just.CmsKenel.DAL.Info;
 using Just.Utility;
 using Just.Web;
 using Just.CmsKenel.Model;
-using Just.CmsKenel.IDAL;
 
 namespace Just.CmsKenel.WebControls
 {

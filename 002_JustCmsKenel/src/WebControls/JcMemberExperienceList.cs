@@ -1,4 +1,5 @@
 using System.Data;
+using System.Web.UI;
 using System.Web;
 using System.ComponentModel;
 using Just.Web;

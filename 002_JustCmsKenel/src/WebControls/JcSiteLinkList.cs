@@ -8,8 +8,6 @@ namespace Just.CmsKenel.WebControls
     using Just.DataBase;
     using Just.Utility;
     using Just.CmsKenel.Html;
-    using Just.CmsKenel.Manage;
-    using Just.CmsKenel.DAL.Permissions;
     using Just.CmsKenel.DAL.SiteLink;
     using Just.CmsKenel.DAL.Member;
     using Just.CmsKenel;

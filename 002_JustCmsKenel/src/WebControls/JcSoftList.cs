@@ -12,7 +12,7 @@ namespace Just.CmsKenel.WebControls
 	/// 软件模块列表控件
 	/// </summary>
 	[System.Web.UI.ToolboxData("<{0}:JcSoftList runat=server></{0}:JcSoftList>")]
-	public class JcSoftList : Just.CmsKenel.JcCmsListBase
+	public class JcSoftList : JcCmsListBase
 	{
 		JcSoftRSet.OrderOptions _orderOption = JcSoftRSet.OrderOptions.AddTimeDesc;
 		int _iChannelID = -1;

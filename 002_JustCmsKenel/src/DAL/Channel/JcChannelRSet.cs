@@ -1,8 +1,6 @@
 using Just.Web;
 using Just.DataBase;
-using Just.DataBase.Provider;
 
-using Just.CmsKenel.IDAL;
 
 namespace Just.CmsKenel.DAL.Channel
 {

@@ -5,7 +5,6 @@ using Just;
 using Just.Web;
 using Just.DataBase;
 
-using Just.CmsKenel.DAL.Product;
 
 namespace Just.CmsKenel.DAL.CustomOrder
 {

@@ -3,7 +3,6 @@ using System.Data.OleDb;
 using Just;
 using Just.Web;
 using Just.DataBase;
-using Just.DataBase.Provider;
 
 using Just.CmsKenel.DAL.Member;
 

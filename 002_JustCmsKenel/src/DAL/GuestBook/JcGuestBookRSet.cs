@@ -1,4 +1,3 @@
-using Just.CmsKenel.Helper;
 using Just.CmsKenel.DAL.Member;
 using Just.DataBase;
 

@@ -1,4 +1,3 @@
-using Just.CmsKenel.Helper;
 using Just.DataBase;
 
 namespace Just.CmsKenel.DAL.Job

@@ -3,7 +3,6 @@ namespace Just.CmsKenel.DAL.Pay
     #region 命名空间引用
 
     using Just.CmsKenel.DAL.Member;
-    using Just.CmsKenel.Manage;
     using Just.DataBase;
     using Just.Security;
     using Just.Utility;

@@ -5,8 +5,6 @@ using Just;
 using Just.Web;
 using Just.DataBase;
 using Just.CmsKenel;
-using Just.CmsKenel.Controls;
-using Just.CmsKenel.Controls.Template;
 using Just.CmsKenel.DAL.Member;
 
 namespace Just.CmsKenel.DAL.SiteLink

@@ -7,9 +7,6 @@ using Just.Web;
 using Just.DataBase;
 
 using Just.CmsKenel;
-using Just.CmsKenel.Extend;
-using Just.CmsKenel.Controls;
-using Just.CmsKenel.IDAL;
 using Just.CmsKenel.DAL.Member;
 
 namespace Just.CmsKenel.DAL.Soft
