@@ -40,7 +40,16 @@ namespace Just.CmsKenel.WebControls
             /// <summary>
             /// 根据缓存刷新时间刷新缓存
             /// </summary>
-			TimeSpan
+			TimeSpan,
+			Off = NoCache
+		}
+
+		/// <summary>
+		/// WriteLog的日志类型(JT_AdminLog.Status:3为异常)
+		/// </summary>
+		protected static class WarnLevel
+		{
+			public const int Exception = 3;
 		}
 
 		protected string sTemplateName = "";

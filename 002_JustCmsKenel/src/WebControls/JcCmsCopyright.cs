@@ -5,6 +5,8 @@ using Just.CmsKenel.DAL.Member;
 using Just.DataBase;
 using Just.CmsKenel.Task;
 
+[assembly: WebResource("Just.CmsKenel.Resources.Powered.gif", "image/gif")]
+
 namespace Just.CmsKenel.WebControls
 {
 	/// <summary>
