@@ -4,6 +4,7 @@ using System.IO;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Just.CmsKenel.WebControls;
 using Just.WebControls;
 using Just.WebControls.Tree;
 using Xunit;
@@ -115,37 +116,17 @@ namespace Tests
             Assert.Contains("formnovalidate", form.Html);
         }
 
-        class ConcretePageButton : JcPageButton
+        // Renders a control; given a query, under a request for /Admin/List.aspx, which the kernel's
+        // controls read through HttpContext.Current.
+        static string Render(Control control, string sQuery = null)
         {
-        }
-
-        static string Render(Control control)
-        {
-            StringWriter sw = new StringWriter();
-            control.RenderControl(new HtmlTextWriter(sw));
-            return sw.ToString();
-        }
-
-        [Fact]
-        public void PageButtonLinksLeadToTheNeighbouringFirstAndLastPages()
-        {
-            ConcretePageButton pb = new ConcretePageButton { Page = 3, PageCount = 10, LinkPath = "Admin_Article.aspx?type=manage&ChannelID=1" };
-            string html = Render(pb);
-            Assert.Contains("<a href=\"Admin_Article.aspx?type=manage&ChannelID=1&page=2\" title=\"上一页\">", html);
-            Assert.Contains("<a href=\"Admin_Article.aspx?type=manage&ChannelID=1&page=4\" title=\"下一页\">", html);
-            Assert.Contains("<a href=\"Admin_Article.aspx?type=manage&ChannelID=1&page=10\" title=\"末页\">", html);
-            Assert.Contains("<b>3</b>", html);
-            Assert.Contains("页次：3/10页", html);
-        }
-
-        [Fact]
-        public void PageButtonWithoutLinkPathKeepsTheQueryButReplacesThePage()
-        {
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Admin/Admin_Vote.aspx", "type=manage&Page=3"), new HttpResponse(new StringWriter()));
+            if (sQuery != null)
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/Admin/List.aspx", sQuery), new HttpResponse(new StringWriter()));
             try
             {
-                string html = Render(new ConcretePageButton { Page = 3, PageCount = 4 });
-                Assert.Contains("href=\"/Admin/Admin_Vote.aspx?type=manage&page=4\"", html);
+                StringWriter sw = new StringWriter();
+                control.RenderControl(new HtmlTextWriter(sw));
+                return sw.ToString();
             }
             finally
             {
@@ -153,18 +134,41 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void PageButtonLinksLeadToTheNeighbouringFirstAndLastPages()
+        {
+            JcCmsPageButton pb = new JcCmsPageButton { Page = 3, PageCount = 10, LinkPath = "Admin_Article.aspx?type=manage&ChannelID=1" };
+            string html = Render(pb, "");
+            Assert.Contains("<a href=\"Admin_Article.aspx?type=manage&ChannelID=1&page=1\" title=\"首页\">首页</a>", html);
+            Assert.Contains("<a href=\"Admin_Article.aspx?type=manage&ChannelID=1&page=2\" title=\"上一页\">", html);
+            Assert.Contains("<a href=\"Admin_Article.aspx?type=manage&ChannelID=1&page=4\" title=\"下一页\">", html);
+            Assert.Contains("<a href=\"Admin_Article.aspx?type=manage&ChannelID=1&page=10\" title=\"末页\">", html);
+            Assert.Contains("<span style=\"color:red;\">3</span>", html);
+            Assert.Contains("页次：3/10页", html);
+        }
+
+        [Fact]
+        public void PageButtonWithoutLinkPathKeepsTheQueryButReplacesThePage()
+        {
+            string html = Render(new JcCmsPageButton { Page = 3, PageCount = 4 }, "type=manage&Page=3");
+            Assert.Contains("href=\"/Admin/List.aspx?type=manage&page=4\"", html);
+        }
+
         class PagedList : WebControl, IPageButton
         {
             public int GetCurrPage() { return 2; }
             public int GetPageCount() { return 5; }
             public string GetLinkPath() { return "?ClassID=7"; }
+            protected override void Render(HtmlTextWriter writer) { }
         }
 
         [Fact]
         public void PageButtonTakesItsPagesFromTheListItNames()
         {
-            ConcretePageButton pb = new ConcretePageButton { ListControlID = "list" };
-            string html = new TestPage(null, new object[1], new PagedList { ID = "list" }, pb).Run();
+            RepeaterItem item = new RepeaterItem(0, ListItemType.Item);
+            item.Controls.Add(new PagedList { ID = "list" });
+            item.Controls.Add(new JcCmsPageButton { ListControlID = "list" });
+            string html = Render(item, "");
             Assert.Contains("href=\"?ClassID=7&page=3\"", html);
             Assert.Contains("页次：2/5页", html);
         }
