@@ -70,7 +70,8 @@ namespace Ajax
 	if (cb != null) x.onreadystatechange = function () { if (x.readyState == 4) done(); };
 	x.send(body.join('&'));
 	return cb != null ? null : done();
-}";
+}
+";
 
 		/// <summary>
 		/// 把类型中带[AjaxMethod]的方法的客户端代理写入当前页面
