@@ -8,6 +8,7 @@ using System.Web.SessionState;
 using Just.CmsKenel;
 using Just.CmsKenel.Cache;
 using Just.CmsKenel.DAL.Announce;
+using Just.CmsKenel.DAL.Vote;
 using Just.CmsKenel.Model;
 using Just.CmsKenel.WebControls;
 using Just.DataBase;
@@ -158,6 +159,30 @@ namespace Tests
             Assert.Equal("<ul><li>1:" + ids[0] + "</li></ul>", list.GetRenderHtml());
             list.Title = "没有这样的公告";
             Assert.Contains("找不到列表记录", list.GetRenderHtml());
+        }
+
+        [Fact]
+        public void VoteCountsTheChosenOptionOfTheCurrentTheme()
+        {
+            JcVoteThemeRecord theme = new JcVoteThemeRecord(0);
+            theme.FillTable();
+            theme["Title"] = "喜欢哪个";
+            theme["VoteType"] = 0;
+            theme["LimitType"] = 0;
+            theme["EndTime"] = DateTime.Now.AddDays(1);
+            theme.Insert();
+            int id = JcRecord.GetLastRecordID("JT_VoteTheme");
+            theme.ChangeID(id);
+            theme.AddNewOption("甲");
+            theme.AddNewOption("乙");
+            int[] options = theme.GetOptions().Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r["ID"])).ToArray();
+            JcVoteThemeRecord.SetCurrentVote(id);
+
+            Assert.Equal(id, JcVoteThemeRecord.GetCurrentThemeID());
+            Assert.Equal("该投票只能选择一项", JcVoteThemeRecord.Vote(options[0] + "," + options[1], id));
+            Assert.Equal("投票成功,谢谢您的参与", JcVoteThemeRecord.Vote(options[1].ToString(), id));
+            Assert.Contains("\r\n喜欢哪个:1\r\n", new JcVoteInfo { TemplateHtml = "{JustTag:投票标题}:{JustTag:总票数}" }.GetRenderHtml());
+            Assert.Equal("请选择投票选项", JcVoteThemeRecord.Vote("1 or 1=1", id));
         }
 
         [Fact]
