@@ -145,8 +145,7 @@ namespace Just.CmsKenel
                     }
                     if (strUrl.Equals(sAppPath + "verifyimage.aspx"))//验证码
                     {
-                        context.RewritePath(sAppPath + "IxdeLor/CommonPage.aspx", string.Empty,
-                            "type=verifyimage");
+                        context.RewritePath(sAppPath + "IxdeLor/VerifyImage.aspx");
                     }
                     if (strUrl.Equals(sAppPath + "loginout.aspx"))
                     {
