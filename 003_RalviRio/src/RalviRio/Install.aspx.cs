@@ -30,7 +30,6 @@ namespace RalviRio
             {
                 //根据访问路径设置系统应用程序路径
                 sRootPath = Request.Path.Substring(0, Request.Path.Length - 12);
-                JcWeb.SetAppSetting("ConnStr", sRootPath + "App_Data/data.mdb", sRootPath);
                 JcWeb.SetAppSetting("WebControlPath", sRootPath + "WebControls", sRootPath);
                 JcWeb.SetAppSetting("AdminPath", sRootPath + "admin/", sRootPath);
                 JcWeb.SetAppSetting("RootPath", sRootPath, sRootPath);
@@ -40,7 +39,7 @@ namespace RalviRio
                 JcWeb.SetAppSetting("CacheName", GetRequestFormStr("appprefix", "Just"), sRootPath);
                 Response.Write("设置网站缓存前缀成功。<br /><br />");
 
-                sDBConn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + HttpContext.Current.Server.MapPath(sRootPath + "App_Data/Data.mdb");
+                sDBConn = JcWeb.GetAppSetting("ConnStr");
                 //修改管理员密码
                 JcDbOperator.ExecuteNonQuery(sDBConn, "Update JT_Member set AdminPass='" + JcStringEncode.MD5(GetRequestFormStr("adminpass", "admin888")) + "' Where MemberID='admin' ");
                 Response.Write("重置网站管理员密码成功。<br /><br />");
@@ -71,7 +70,7 @@ namespace RalviRio
                 foreach (DataRow dr in dtPageSetting.Rows)
                 {
                     //将页面模板生成静态文件
-                    InstallPage(dr["TemplatePath"].ToString(), sRootPath + dr["FileName"].ToString(), Convert.ToInt32(dr["CacheTimeSpan"]));
+                    InstallPage(dr["TemplatePath"].ToString(), sRootPath + (dr["FileName"].ToString().Contains("/") ? "" : "www/" + JcGlobalMessage.GetMessage().SkinName + "/aspx/") + dr["FileName"].ToString(), Convert.ToInt32(dr["CacheTimeSpan"]));
                 }
 
                 DataTable dtChannel = JcDbOperator.GetDataSet(sDBConn, "select IndexTemplate,ListTemplate,ViewTemplate,BuildCatalog From JT_Channel", CommandType.Text, null).Tables[0];

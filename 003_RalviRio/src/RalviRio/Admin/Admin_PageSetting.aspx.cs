@@ -57,7 +57,7 @@ namespace RalviRio.Admin
 		private static string GetPageFilePath(string fileName)
 		{
 			string rootPath = JcGlobalMessage.GetMessage().RootPath;
-			string filePath = rootPath + fileName;
+			string filePath = rootPath + (fileName.Contains("/") ? "" : "www/" + JcGlobalMessage.GetMessage().SkinName + "/aspx/") + fileName;
 			// An empty root resolves against the process working directory ("."), so the
 			// containment check still has a concrete base.
 			string fullRoot = Path.GetFullPath(string.IsNullOrEmpty(rootPath) ? "." : rootPath);
