@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The site as ./site.sh starts it (SQL Server stand-in, fastcgi-mono-server4, nginx, the install on
+    /// the first start), from a copy of the built site folder in a temp folder, on free ports; stopped
+    /// and deleted after the tests. Test classes of the site's jobs join [Collection("site")] and take
+    /// the fixture in their constructor.
+    /// </summary>
+    public sealed class SiteFixture : IDisposable
+    {
+        /// <summary>The site's request and response encoding (web.config globalization).</summary>
+        public static readonly Encoding Encoding = Encoding.GetEncoding("gb2312");
+
+        /// <summary>What a running site writes; not copied, so each run starts from the seed.</summary>
+        static readonly string[] Generated = { "App_Data/run", "www", "Article", "Soft", "Picture", "Upfile", "IxdeLor/~JustHtmlCache" };
+
+        public readonly string RepoDir;
+        /// <summary>The copy of the site folder that is served.</summary>
+        public readonly string SiteDir = Path.Combine(Path.GetTempPath(), "justcms-site-" + Guid.NewGuid().ToString("N"));
+        /// <summary>The site's address, ending in "/".</summary>
+        public readonly string BaseUrl;
+        readonly Dictionary<string, string> env = new Dictionary<string, string>();
+
+        public SiteFixture()
+        {
+            RepoDir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(RepoDir, "JustCms.slnx"))) RepoDir = Path.GetDirectoryName(RepoDir);
+            string source = Path.Combine(RepoDir, "003_RalviRio/src/RalviRio");
+            Copy(source, SiteDir, source);
+            // the installer removes itself from a site it has installed
+            foreach (string name in new[] { "Install.aspx", "Install.html" })
+                if (!File.Exists(Path.Combine(SiteDir, name)))
+                    GitShow("003_RalviRio/src/RalviRio/" + name, Path.Combine(SiteDir, name));
+            env["SITE_PORT"] = FreePort().ToString();
+            env["FCGI_PORT"] = FreePort().ToString();
+            env["SQL_PORT"] = FreePort().ToString();
+            env["NO_BUILD"] = "1";
+            BaseUrl = "http://127.0.0.1:" + env["SITE_PORT"] + "/";
+            Run("start");
+        }
+
+        /// <summary>A new visitor: its own cookies and session.</summary>
+        public SiteClient NewClient()
+        {
+            return new SiteClient(BaseUrl);
+        }
+
+        static void Copy(string from, string to, string top)
+        {
+            string rel = from.Substring(top.Length).TrimStart('/');
+            if (Generated.Contains(rel) || rel.StartsWith("App_Data/JustCms.db")) return;
+            if (Directory.Exists(from))
+            {
+                Directory.CreateDirectory(to);
+                foreach (string entry in Directory.GetFileSystemEntries(from))
+                    Copy(entry, Path.Combine(to, Path.GetFileName(entry)), top);
+            }
+            else
+                File.Copy(from, to);
+        }
+
+        static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Runs ./site.sh start|stop on the copy with the fixture's ports.</summary>
+        void Run(string command)
+        {
+            ProcessStartInfo info = new ProcessStartInfo(Path.Combine(RepoDir, "site.sh"), command + " \"" + SiteDir + "\"")
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            foreach (KeyValuePair<string, string> pair in env) info.EnvironmentVariables[pair.Key] = pair.Value;
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0) throw new InvalidOperationException("site.sh " + command + ":\n" + output);
+            }
+        }
+
+        /// <summary>Writes the committed file to dest, when git has it.</summary>
+        void GitShow(string path, string dest)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("git", "show HEAD:" + path)
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = RepoDir
+            };
+            using (Process process = Process.Start(info))
+            using (MemoryStream bytes = new MemoryStream())
+            {
+                process.StandardOutput.BaseStream.CopyTo(bytes);
+                process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode == 0) File.WriteAllBytes(dest, bytes.ToArray());
+            }
+        }
+
+        public void Dispose()
+        {
+            Run("stop");
+            Directory.Delete(SiteDir, true);
+        }
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<SiteFixture> { }
+
+    /// <summary>
+    /// A visitor's browser: keeps cookies, follows redirects, and remembers the last page (Html, Url,
+    /// Status) so that its form can be posted back with its view state.
+    /// </summary>
+    public sealed class SiteClient
+    {
+        readonly HttpClient http;
+        public readonly CookieContainer Cookies = new CookieContainer();
+        public string Html;
+        public Uri Url;
+        public HttpStatusCode Status;
+
+        public SiteClient(string baseUrl)
+        {
+            http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies }) { BaseAddress = new Uri(baseUrl) };
+        }
+
+        /// <summary>GETs a page; path is relative to the site's address or to the last page ("?a=1").</summary>
+        public string Get(string path)
+        {
+            return Send(new HttpRequestMessage(HttpMethod.Get, Resolve(path)));
+        }
+
+        /// <summary>POSTs the fields, URL-encoded in the site's encoding.</summary>
+        public string Post(string path, IDictionary<string, string> fields)
+        {
+            string body = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key, SiteFixture.Encoding) + "="
+                + HttpUtility.UrlEncode(f.Value ?? "", SiteFixture.Encoding)));
+            return Send(new HttpRequestMessage(HttpMethod.Post, Resolve(path))
+            {
+                Content = new StringContent(body, Encoding.ASCII, "application/x-www-form-urlencoded")
+            });
+        }
+
+        /// <summary>
+        /// Posts the last page's first form back to its action, as a browser does: its hidden fields
+        /// (__VIEWSTATE, __EVENTVALIDATION, ...) and the given fields, e.g. a text box's name and the
+        /// clicked button's name and value.
+        /// </summary>
+        public string PostBack(IDictionary<string, string> fields)
+        {
+            Match form = Regex.Match(Html, @"<form\b[^>]*>", RegexOptions.IgnoreCase);
+            Assert.True(form.Success, "no form on " + Url);
+            Match action = Regex.Match(form.Value, @"action=""([^""]*)""", RegexOptions.IgnoreCase);
+            Dictionary<string, string> all = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(Html, @"<input\b[^>]*type=""hidden""[^>]*>", RegexOptions.IgnoreCase))
+            {
+                Match name = Regex.Match(input.Value, @"name=""([^""]*)""");
+                Match value = Regex.Match(input.Value, @"value=""([^""]*)""");
+                if (name.Success) all[name.Groups[1].Value] = HttpUtility.HtmlDecode(value.Groups[1].Value);
+            }
+            foreach (KeyValuePair<string, string> pair in fields) all[pair.Key] = pair.Value;
+            string target = action.Success ? HttpUtility.HtmlDecode(action.Groups[1].Value) : "";
+            return Post(new Uri(Url, target).ToString(), all);
+        }
+
+        Uri Resolve(string path)
+        {
+            return Url != null && path.StartsWith("?") ? new Uri(Url, path) : new Uri(http.BaseAddress, path);
+        }
+
+        string Send(HttpRequestMessage request)
+        {
+            using (HttpResponseMessage response = http.SendAsync(request).Result)
+            {
+                Status = response.StatusCode;
+                Url = response.RequestMessage.RequestUri;
+                string charset = response.Content.Headers.ContentType?.CharSet;
+                Html = (charset != null ? Encoding.GetEncoding(charset) : SiteFixture.Encoding)
+                    .GetString(response.Content.ReadAsByteArrayAsync().Result);
+                return Html;
+            }
+        }
+    }
+}
