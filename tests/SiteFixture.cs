@@ -49,7 +49,15 @@ namespace Tests
             env["SQL_PORT"] = FreePort().ToString();
             env["NO_BUILD"] = "1";
             BaseUrl = "http://127.0.0.1:" + env["SITE_PORT"] + "/";
-            Run("start");
+            try
+            {
+                Run("start");
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         /// <summary>A new visitor: its own cookies and session.</summary>
