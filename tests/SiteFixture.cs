@@ -149,6 +149,17 @@ namespace Tests
             http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies }) { BaseAddress = new Uri(baseUrl) };
         }
 
+        /// <summary>
+        /// The cookie a browser keeps after a login (JcWeb.SetCookies under CacheName "Just"), which
+        /// JcMemberRecord.AdminLoginByCookies / MemberLoginByCookies log in with: the verification
+        /// image's text cannot be read by a test.
+        /// </summary>
+        public void RememberLogin(string memberId, string password, bool asAdmin)
+        {
+            Cookies.Add(http.BaseAddress, new Cookie("Just", "MemberID=" + memberId + "&" + (asAdmin ? "AdminPass=" : "MemberPass=")
+                + Just.Security.JcStringEncode.MD5(password)));
+        }
+
         /// <summary>GETs a page; path is relative to the site's address or to the last page ("?a=1").</summary>
         public string Get(string path)
         {
