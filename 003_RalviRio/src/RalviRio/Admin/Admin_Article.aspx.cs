@@ -420,6 +420,9 @@ namespace RalviRio.Admin
 				//判断iID，如果iID>0，表示是修改记录，否则表示新增一条记录
 				if (iID != 0)
 				{
+					//保存记录,再按保存后的内容生成HTML
+					rdSave.Update();
+
                     if (ckbIsMakeHtml.Checked)
                     {
                         ch.MakeView(iID);
@@ -434,8 +437,6 @@ namespace RalviRio.Admin
                         ch.MakeChannelIndex(ChannelID);
                     }
 
-					//保存记录
-					rdSave.Update();
 					
 					ShowResult("修改" + ChannelName + "<span>[" + txtShortTitle.Text + "]</span>成功",EnumResult.iconSucceed);
 

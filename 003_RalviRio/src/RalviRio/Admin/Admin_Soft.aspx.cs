@@ -442,6 +442,9 @@ namespace RalviRio.Admin
                 // 修改实例
                 if (iSoftID != 0)
                 {
+                    // 先提交修改数据和下载路径,再按保存后的内容生成HTML
+                    rs.Update();
+                    AddDownUrl(iSoftID);
                     // 生成软件信息HTML静态文件
                     if (ckbIsMakeHtml.Checked) { hSoft.MakeView(iSoftID); }
 
@@ -451,11 +454,6 @@ namespace RalviRio.Admin
                     // 生成频道首页HTML静态文件
                     if (ckbIsMakeChannelIndex.Checked) { hSoft.MakeChannelIndex(ChannelID); }
 
-                    // 提交修改数据
-                    rs.Update();
-
-                    // 添加下载路径
-                    AddDownUrl(iSoftID);
 
                     // 发送更新成功提示
                     ShowResult("修改" + ChannelName + "<span>[" + txtTitle.Text + "]</span>成功", JalbeDex.Base.JMessageBoardType.Hit);
