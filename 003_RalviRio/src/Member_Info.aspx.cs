@@ -104,7 +104,7 @@ public class Member_Member_Info : JcPage
             {
                 this.txtMail.Text = record["Mail"].ToString();
                 this.txtRealName.Text = Convert.ToString(record["RealName"]);
-                if (Convert.ToString(record["Sex"]).Equals("男"))
+                if (Convert.ToString(record["Sex"]).Equals("0"))
                 {
                     this.rdbBoy.Checked = true;
                 }

@@ -78,6 +78,8 @@ public class member_Member_Resume : JcPage
     protected JcTextBox txtTelphone;
     protected JcButton btnSaveFamily;
     protected DataList dlFamily;
+    /// <summary>网站根路径:页面引用 cms/css、cms/js 的前缀</summary>
+    protected string JalbeDexPath { get { return JcGlobalMessage.GetMessage().RootPath; } }
 
     protected void Page_Load(object sender, EventArgs e)
     {

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="member_Member_Resume" Codebehind="member_Resume.aspx.cs" %>
+﻿<%@ Page Language="C#" AutoEventWireup="true" Inherits="member_Member_Resume" Codebehind="member_Resume.aspx.cs" %>
 <%@ Register assembly="JcWebControl" namespace="Just.WebControls" tagprefix="jus" %>
 <%@ Register assembly="JcWebControl" namespace="Just.WebControls" tagprefix="cc1" %>
 
@@ -358,11 +358,11 @@
                                 <td class="tdname"><%#Eval("BeginTime", "{0:D}")%>-<%#Eval("EndTime", "{0:D}")%></td>
                                 <td class="tdname"><%#Eval("Speciality")%></td>
                                 <td class="tdname"><%#Eval("Attestor")%></td>
-                                <td class="tdname"><asp:LinkButton Text="修改" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=education&editid=" + Eval("ID")%>' 
+                                <td class="tdname"><asp:HyperLink Text="修改" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=education&editid=" + Eval("ID")%>' 
                                         runat="server" />&nbsp;
-                                <asp:LinkButton Text="删除" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=education&delid=" + Eval("ID")%>' 
+                                <asp:HyperLink Text="删除" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=education&delid=" + Eval("ID")%>' 
                                         Visible='<%#Convert.ToInt32(Eval("ID"))!=Convert.ToInt32(Request.QueryString["editid"])%>' 
                                         runat="server" /></td>
                                 
@@ -424,11 +424,11 @@
                                 <tr>
                                 <td class="tdname"><%#Eval("LanguageName")%></td>
                                 <td class="tdname"><%#Eval("LanguageLevel")%></td>
-                                <td class="tdname"><asp:LinkButton Text="修改" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=language&editid=" + Eval("ID")%>' 
+                                <td class="tdname"><asp:HyperLink Text="修改" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=language&editid=" + Eval("ID")%>' 
                                         runat="server" />&nbsp;
-                                <asp:LinkButton Text="删除" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=language&delid=" + Eval("ID")%>' 
+                                <asp:HyperLink Text="删除" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=language&delid=" + Eval("ID")%>' 
                                         Visible='<%#Convert.ToInt32(Eval("ID"))!=Convert.ToInt32(Request.QueryString["editid"])%>' 
                                         runat="server" /></td>
                                 
@@ -530,11 +530,11 @@
                                 <td class="tdname"><%#Eval("PositionName")%></td>
                                 <td class="tdname"><%#Eval("BeginTime","{0:D}")%>&nbsp;-&nbsp;<%#Eval("EndTime","{0:D}")%></td>
                                 <td class="tdname"><%#Eval("Attestor")%></td>
-                                <td class="tdname"><asp:LinkButton Text="修改" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=experience&editid=" + Eval("ID")%>' 
+                                <td class="tdname"><asp:HyperLink Text="修改" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=experience&editid=" + Eval("ID")%>' 
                                         runat="server" />&nbsp;
-                                <asp:LinkButton Text="删除" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=experience&delid=" + Eval("ID")%>' 
+                                <asp:HyperLink Text="删除" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=experience&delid=" + Eval("ID")%>' 
                                         Visible='<%#Convert.ToInt32(Eval("ID"))!=Convert.ToInt32(Request.QueryString["editid"])%>' 
                                         runat="server" /></td>
                                 
@@ -628,11 +628,11 @@
                                 <td class="tdname"><%#Eval("MemberName")%></td>
                                 <td class="tdname"><%#Eval("WorkPlace")%></td>
                                 <td class="tdname"><%#Eval("Telphone")%></td>
-                                <td class="tdname"><asp:LinkButton Text="修改" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=family&editid=" + Eval("ID")%>' 
+                                <td class="tdname"><asp:HyperLink Text="修改" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=family&editid=" + Eval("ID")%>' 
                                         runat="server" />&nbsp;
-                                <asp:LinkButton Text="删除" 
-                                        PostBackUrl='<%#"Member_Resume.aspx?type=family&delid=" + Eval("ID")%>' 
+                                <asp:HyperLink Text="删除" 
+                                        NavigateUrl='<%#"Member_Resume.aspx?type=family&delid=" + Eval("ID")%>' 
                                         Visible='<%#Convert.ToInt32(Eval("ID"))!=Convert.ToInt32(Request.QueryString["editid"])%>' 
                                         runat="server" /></td>
                                 
