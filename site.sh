@@ -36,7 +36,7 @@ wait_port() {
 start() {
     [ -n "$NO_BUILD" ] || dotnet build "$ROOT/JustCms.slnx" -v q -nologo
     stop
-    mkdir -p "$RUN/tmp"
+    mkdir -p "$RUN/tmp" "$SITE"/Upfile/{image,file,flash,media,Img}
     sed -i "s/Data Source=127\.0\.0\.1,[0-9]*;/Data Source=127.0.0.1,$SQL_PORT;/" "$SITE/web.config"
 
     setsid dotnet "$ROOT/stubs/SqlServer/bin/SqlServer.dll" --port "$SQL_PORT" --db "$SITE/App_Data/JustCms.db" \

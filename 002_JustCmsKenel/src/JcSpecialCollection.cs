@@ -13,7 +13,7 @@ namespace Just.CmsKenel
         {
             // The "table" is a subquery over the module's own table, limited to the IDs listed in
             // JT_Special for this module.
-            JTableName = "(select * from JT_" + JcModuleHelper.GetModuleName(iModuleID) + " where id in (select CollectionList from JT_Special Where ModuleID="+iModuleID.ToString()+"))";
+            JTableName = "(select * from JT_" + JcModuleHelper.GetModuleSpaceName(iModuleID) + " where id in (select CollectionList from JT_Special Where ModuleID="+iModuleID.ToString()+"))";
         }
     }
 }

@@ -165,6 +165,7 @@ namespace RalviRio.Admin
                         this.ShowResult("成功删除ID为<span>[" + sIDList + "]</span>的订单", JcResultButtonType.Back);
                         break;
                 }
+                this.sOrderType = this.Request.QueryString["type"].ToLower();    //回传时订单类型不在视图状态中,重新取得
                 this.LoadCustomOrderList(this.sOrderType);
                 this.divList.Visible = true;
             }
