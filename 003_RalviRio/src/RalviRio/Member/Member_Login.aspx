@@ -13,7 +13,7 @@
 <p>用户名：<input type="text" name="userid" /></p>
 <p>密　码：<input type="password" name="userpass" /></p>
 <p>验证码：<input type="text" name="verifycode" size="6" /> <img src="../VerifyImage.aspx" alt="验证码" /></p>
-<p><input type="submit" value="登录" /> <a href="Member_Reg.aspx">注册</a></p>
+<p><input type="submit" value="登录" /> <a href="Member_Reg.aspx">注册</a> <a href="member_FindPassword.aspx">忘记密码</a></p>
 </form>
 </body>
 </html>
