@@ -171,10 +171,10 @@ namespace Tests
         {
             string body = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key, SiteFixture.Encoding) + "="
                 + HttpUtility.UrlEncode(f.Value ?? "", SiteFixture.Encoding)));
-            return Send(new HttpRequestMessage(HttpMethod.Post, Resolve(path))
-            {
-                Content = new StringContent(body, Encoding.ASCII, "application/x-www-form-urlencoded")
-            });
+            StringContent content = new StringContent(body, Encoding.ASCII, "application/x-www-form-urlencoded");
+            // no charset, as a browser posts a form: a "us-ascii" one makes the site read every byte above 127 as "?"
+            content.Headers.ContentType.CharSet = null;
+            return Send(new HttpRequestMessage(HttpMethod.Post, Resolve(path)) { Content = content });
         }
 
         /// <summary>
