@@ -66,48 +66,48 @@
         <tr id="DTag_Title" runat="server"><td>标题</td><td>
             <span id="DTag_ShortType" runat="server"><asp:DropDownList ID="ddlShortType" runat="server">
                 <asp:ListItem Value=""></asp:ListItem><asp:ListItem>[图文]</asp:ListItem><asp:ListItem>[组图]</asp:ListItem><asp:ListItem>[推荐]</asp:ListItem>
-            </asp:DropDownList><button type="button" id="btn_DTag_ShortType" runat="server">隐藏</button></span>
+            </asp:DropDownList><button type="button" id="btn_DTag_ShortType" runat="server" onclick="HideLayout(this, 100)">隐藏</button></span>
             简短标题 <jus:JcTextBox ID="txtShortTitle" runat="server" Must="true" ErrMsg="请输入简短标题" />
             <span id="DTag_TitleColor" runat="server"><select id="ddlTitleColor" runat="server">
                 <option value="">颜色</option><option value="red">红</option><option value="blue">蓝</option><option value="green">绿</option><option value="#ff6600">橙</option>
-            </select><button type="button" id="btn_DTag_TitleColor" runat="server">隐藏</button></span>
+            </select><button type="button" id="btn_DTag_TitleColor" runat="server" onclick="HideLayout(this, 100)">隐藏</button></span>
             <span id="DTag_TitleFontFace" runat="server"><select id="ddlTitleFontFace" runat="server">
                 <option value="">字体</option><option value="宋体">宋体</option><option value="黑体">黑体</option><option value="楷体_GB2312">楷体</option>
-            </select><button type="button" id="btn_DTag_TitleFontFace" runat="server">隐藏</button></span>
+            </select><button type="button" id="btn_DTag_TitleFontFace" runat="server" onclick="HideLayout(this, 100)">隐藏</button></span>
             <br />完整标题 <jus:JcTextBox ID="txtTitle" runat="server" Must="true" ErrMsg="请输入完整标题" Width="400" />
         </td></tr>
-        <tr id="DTag_SecondTitle" runat="server"><td>副标题</td><td><jus:JcTextBox ID="txtSecondTitle" runat="server" Width="400" /><button type="button" id="btn_DTag_SecondTitle" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Author" runat="server"><td>作者</td><td><jus:JcTextBox ID="txtAuthor" runat="server" /><button type="button" id="btn_DTag_Author" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Comefrom" runat="server"><td>来源</td><td><jus:JcTextBox ID="txtComefrom" runat="server" /><button type="button" id="btn_DTag_Comefrom" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Keyword" runat="server"><td>关键字</td><td><jus:JcTextBox ID="txtKeyword" runat="server" /><button type="button" id="btn_DTag_Keyword" runat="server">隐藏</button></td></tr>
+        <tr id="DTag_SecondTitle" runat="server"><td>副标题</td><td><jus:JcTextBox ID="txtSecondTitle" runat="server" Width="400" /><button type="button" id="btn_DTag_SecondTitle" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_Author" runat="server"><td>作者</td><td><jus:JcTextBox ID="txtAuthor" runat="server" /><button type="button" id="btn_DTag_Author" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_Comefrom" runat="server"><td>来源</td><td><jus:JcTextBox ID="txtComefrom" runat="server" /><button type="button" id="btn_DTag_Comefrom" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_Keyword" runat="server"><td>关键字</td><td><jus:JcTextBox ID="txtKeyword" runat="server" /><button type="button" id="btn_DTag_Keyword" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
         <tr id="DTag_Status" runat="server"><td>状态</td><td>
             <asp:CheckBox ID="ckbIsChecked" runat="server" Text="已审核" />
             <asp:CheckBox ID="ckbIsTop" runat="server" Text="置顶" />
             <asp:CheckBox ID="ckbIsCommend" runat="server" Text="推荐" />
-            <asp:CheckBox ID="ckbIsHot" runat="server" Text="热门" /><button type="button" id="btn_DTag_Status" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_MiniPicture" runat="server"><td>缩略图</td><td><jus:JcTextBox ID="txtMiniPicture" runat="server" Width="300" /><button type="button" id="btn_DTag_MiniPicture" runat="server">隐藏</button></td></tr>
+            <asp:CheckBox ID="ckbIsHot" runat="server" Text="热门" /><button type="button" id="btn_DTag_Status" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_MiniPicture" runat="server"><td>缩略图</td><td><jus:JcTextBox ID="txtMiniPicture" runat="server" Width="300" /><button type="button" id="btn_DTag_MiniPicture" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
         <tr id="DTag_External" runat="server"><td>转向链接</td><td><asp:CheckBox ID="ckbIsExternal" runat="server" Text="使用转向链接" />
-            <jus:JcTextBox ID="txtHtmlPath" runat="server" Enabled="false" Width="300" /><button type="button" id="btn_DTag_External" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Description" runat="server"><td>简介</td><td><jus:JcTextBox ID="txtDescription" runat="server" TextMode="MultiLine" Rows="3" Width="400" /><button type="button" id="btn_DTag_Description" runat="server">隐藏</button></td></tr>
+            <jus:JcTextBox ID="txtHtmlPath" runat="server" Enabled="false" Width="300" /><button type="button" id="btn_DTag_External" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_Description" runat="server"><td>简介</td><td><jus:JcTextBox ID="txtDescription" runat="server" TextMode="MultiLine" Rows="3" Width="400" /><button type="button" id="btn_DTag_Description" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
         <tr id="trContent" runat="server"><td>内容</td><td><fck:FCKeditor ID="txtContent" runat="server" /></td></tr>
         <tr id="DTag_PageSplitType" runat="server"><td>分页方式</td><td><asp:DropDownList ID="ddlPageSplitType" runat="server">
                 <asp:ListItem Value="">不分页</asp:ListItem><asp:ListItem>自动分页</asp:ListItem><asp:ListItem>手动分页</asp:ListItem>
             </asp:DropDownList>
-            每页字数 <jus:JcTextBox ID="txtPageSize" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_PageSplitType" runat="server">隐藏</button></td></tr>
+            每页字数 <jus:JcTextBox ID="txtPageSize" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_PageSplitType" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
         <tr id="divHtmlBuild" runat="server"><td>生成HTML</td><td>
             <asp:CheckBox ID="ckbIsMakeHtml" runat="server" Text="生成内容页" />
             <asp:CheckBox ID="ckbIsMakeListHtml" runat="server" Text="生成列表页" />
             <asp:CheckBox ID="ckbIsMakeChannelIndex" runat="server" Text="生成频道首页" /></td></tr>
-        <tr id="DTag_Adder" runat="server"><td>添加人</td><td><jus:JcSpan ID="spnAdder" runat="server" /><button type="button" id="btn_DTag_Adder" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_AddTime" runat="server"><td>添加时间</td><td><jus:JcDateSelector ID="jdsAddTime" runat="server" DateStyle="yyyy-MM-dd HH:mm:ss" /><button type="button" id="btn_DTag_AddTime" runat="server">隐藏</button></td></tr>
+        <tr id="DTag_Adder" runat="server"><td>添加人</td><td><jus:JcSpan ID="spnAdder" runat="server" /><button type="button" id="btn_DTag_Adder" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_AddTime" runat="server"><td>添加时间</td><td><jus:JcDateSelector ID="jdsAddTime" runat="server" DateStyle="yyyy-MM-dd HH:mm:ss" /><button type="button" id="btn_DTag_AddTime" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
         <tr id="DTag_NeedPower" runat="server"><td>浏览权限</td><td><asp:DropDownList ID="ddlNeedPower" runat="server" AppendDataBoundItems="true">
                 <asp:ListItem Value="0">所有人</asp:ListItem>
-            </asp:DropDownList><button type="button" id="btn_DTag_NeedPower" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_NeedMoney" runat="server"><td>需要金钱</td><td><jus:JcTextBox ID="txtNeedMoney" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_NeedMoney" runat="server">隐藏</button></td></tr>
+            </asp:DropDownList><button type="button" id="btn_DTag_NeedPower" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_NeedMoney" runat="server"><td>需要金钱</td><td><jus:JcTextBox ID="txtNeedMoney" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_NeedMoney" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
         <tr id="DTag_Rank" runat="server"><td>星级</td><td><asp:DropDownList ID="ddlRank" runat="server">
                 <asp:ListItem>0</asp:ListItem><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem Selected="True">3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem>
-            </asp:DropDownList><button type="button" id="btn_DTag_Rank" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Number" runat="server"><td>点击数</td><td><jus:JcTextBox ID="txtHits" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_Number" runat="server">隐藏</button></td></tr>
+            </asp:DropDownList><button type="button" id="btn_DTag_Rank" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
+        <tr id="DTag_Number" runat="server"><td>点击数</td><td><jus:JcTextBox ID="txtHits" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_Number" runat="server" onclick="HideLayout(this, 100)">隐藏</button></td></tr>
     </table>
     <p><jus:JcButton ID="btnSaveArticle" runat="server" Text="保存" OnClick="btnSaveArticle_Click" /></p>
 </asp:Panel>

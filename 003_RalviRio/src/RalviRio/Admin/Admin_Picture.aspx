@@ -66,32 +66,32 @@
         <tr><td>图片标题</td><td><jus:JcTextBox ID="txtTitle" runat="server" Must="true" ErrMsg="请输入图片标题" Width="300" />
             <span id="DTag_TitleColor" runat="server"><select id="ddlTitleColor" runat="server">
                 <option value="">颜色</option><option value="red">红</option><option value="blue">蓝</option><option value="green">绿</option><option value="#ff6600">橙</option>
-            </select><button type="button" id="btn_DTag_TitleColor" runat="server">隐藏</button></span>
+            </select><button type="button" id="btn_DTag_TitleColor" runat="server" onclick="HideLayout(this, 300)">隐藏</button></span>
             <span id="DTag_TitleFontFace" runat="server"><select id="ddlTitleFontFace" runat="server">
                 <option value="">字体</option><option value="宋体">宋体</option><option value="黑体">黑体</option><option value="楷体_GB2312">楷体</option>
-            </select><button type="button" id="btn_DTag_TitleFontFace" runat="server">隐藏</button></span></td></tr>
+            </select><button type="button" id="btn_DTag_TitleFontFace" runat="server" onclick="HideLayout(this, 300)">隐藏</button></span></td></tr>
         <tr><td>作者</td><td><jus:JcTextBox ID="txtAuthor" runat="server" /> 来源 <jus:JcTextBox ID="txtComefrom" runat="server" /></td></tr>
         <tr id="Tag_Keyword" runat="server"><td>关键字</td><td><jus:JcTextBox ID="txtKeyword" runat="server" /></td></tr>
         <tr id="DTag_Status" runat="server"><td>状态</td><td>
             <asp:CheckBox ID="ckbIsChecked" runat="server" Text="已审核" />
             <asp:CheckBox ID="ckbIsTop" runat="server" Text="置顶" />
             <asp:CheckBox ID="ckbIsCommend" runat="server" Text="推荐" />
-            <asp:CheckBox ID="ckbIsHot" runat="server" Text="热门" /><button type="button" id="btn_DTag_Status" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_MiniPicture" runat="server"><td>缩略图</td><td><jus:JcTextBox ID="txtMiniPicture" runat="server" Width="300" /> <input type="button" value="选择图片" onclick="SelectPicture(this.previousSibling.previousSibling)" /><button type="button" id="btn_DTag_MiniPicture" runat="server">隐藏</button></td></tr>
+            <asp:CheckBox ID="ckbIsHot" runat="server" Text="热门" /><button type="button" id="btn_DTag_Status" runat="server" onclick="HideLayout(this, 300)">隐藏</button></td></tr>
+        <tr id="DTag_MiniPicture" runat="server"><td>缩略图</td><td><jus:JcTextBox ID="txtMiniPicture" runat="server" Width="300" /> <input type="button" value="选择图片" onclick="SelectPicture(this.previousSibling.previousSibling)" /><button type="button" id="btn_DTag_MiniPicture" runat="server" onclick="HideLayout(this, 300)">隐藏</button></td></tr>
         <tr id="DTag_HtmlPath" runat="server"><td>转向链接</td><td><asp:CheckBox ID="ckbIsExternal" runat="server" Text="使用转向链接" />
-            <jus:JcTextBox ID="txtHtmlPath" runat="server" Enabled="false" Width="300" /><button type="button" id="btn_DTag_HtmlPath" runat="server">隐藏</button></td></tr>
+            <jus:JcTextBox ID="txtHtmlPath" runat="server" Enabled="false" Width="300" /><button type="button" id="btn_DTag_HtmlPath" runat="server" onclick="HideLayout(this, 300)">隐藏</button></td></tr>
         <tr id="trContent" runat="server"><td>图片说明</td><td><fck:FCKeditor ID="txtPicContent" runat="server" /></td></tr>
-        <tr id="DTag_NewPicUrl" runat="server"><td>图片地址</td><td><div id="divUrls" runat="server"><div class="SingleModule"><input type="text" name="txtNewPicUrl" /> <input type="button" value="选择图片" onclick="SelectPicture(this.parentNode.getElementsByTagName('INPUT')[0])" /> <input type="button" value="增加图片地址" onclick="AddNewPicUrl(this.parentNode.parentNode)" /></div></div><button type="button" id="btn_DTag_NewPicUrl" runat="server">隐藏</button></td></tr>
+        <tr id="DTag_NewPicUrl" runat="server"><td>图片地址</td><td><div id="divUrls" runat="server"><div class="SingleModule"><input type="text" name="txtNewPicUrl" /> <input type="button" value="选择图片" onclick="SelectPicture(this.parentNode.getElementsByTagName('INPUT')[0])" /> <input type="button" value="增加图片地址" onclick="AddNewPicUrl(this.parentNode.parentNode)" /></div></div><button type="button" id="btn_DTag_NewPicUrl" runat="server" onclick="HideLayout(this, 300)">隐藏</button></td></tr>
         <tr id="divHtmlBuild" runat="server"><td>生成HTML</td><td>
             <asp:CheckBox ID="ckbIsMakeHtml" runat="server" Text="生成内容页" />
             <asp:CheckBox ID="ckbIsMakeListHtml" runat="server" Text="生成列表页" />
             <asp:CheckBox ID="ckbIsMakeChannelIndex" runat="server" Text="生成频道首页" /></td></tr>
-        <tr id="DTag_spnAdder" runat="server"><td>添加人</td><td><jus:JcSpan ID="spnAdder" runat="server" /><button type="button" id="btn_DTag_spnAdder" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_AddTime" runat="server"><td>添加时间</td><td><jus:JcDateSelector ID="jdsAddTime" runat="server" DateStyle="yyyy-MM-dd HH:mm:ss" /><button type="button" id="btn_DTag_AddTime" runat="server">隐藏</button></td></tr>
+        <tr id="DTag_spnAdder" runat="server"><td>添加人</td><td><jus:JcSpan ID="spnAdder" runat="server" /><button type="button" id="btn_DTag_spnAdder" runat="server" onclick="HideLayout(this, 300)">隐藏</button></td></tr>
+        <tr id="DTag_AddTime" runat="server"><td>添加时间</td><td><jus:JcDateSelector ID="jdsAddTime" runat="server" DateStyle="yyyy-MM-dd HH:mm:ss" /><button type="button" id="btn_DTag_AddTime" runat="server" onclick="HideLayout(this, 300)">隐藏</button></td></tr>
         <tr><td>浏览权限</td><td><asp:DropDownList ID="ddlNeedPower" runat="server" AppendDataBoundItems="true">
                 <asp:ListItem Value="0">所有人</asp:ListItem>
             </asp:DropDownList> 需要金钱 <jus:JcTextBox ID="txtNeedMoney" runat="server" Text="0" Type="Numeric" /></td></tr>
-        <tr id="DTag_Hits" runat="server"><td>点击数</td><td><jus:JcTextBox ID="txtHits" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_Hits" runat="server">隐藏</button></td></tr>
+        <tr id="DTag_Hits" runat="server"><td>点击数</td><td><jus:JcTextBox ID="txtHits" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_Hits" runat="server" onclick="HideLayout(this, 300)">隐藏</button></td></tr>
     </table>
     <p><jus:JcButton ID="btnSavePicture" runat="server" Text="保存" OnClick="btnSavePicture_Click" /></p>
 </asp:Panel>

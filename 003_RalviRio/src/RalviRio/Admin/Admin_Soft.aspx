@@ -66,49 +66,49 @@
         <tr><td>软件名称</td><td><jus:JcTextBox ID="txtTitle" runat="server" Must="true" ErrMsg="请输入软件名称" Width="300" />
             <span id="DTag_TitleColor" runat="server"><select id="ddlTitleColor" runat="server">
                 <option value="">颜色</option><option value="red">红</option><option value="blue">蓝</option><option value="green">绿</option><option value="#ff6600">橙</option>
-            </select><button type="button" id="btn_DTag_TitleColor" runat="server">隐藏</button></span>
+            </select><button type="button" id="btn_DTag_TitleColor" runat="server" onclick="HideLayout(this, 400)">隐藏</button></span>
             <span id="DTag_TitleFontFace" runat="server"><select id="ddlTitleFontFace" runat="server">
                 <option value="">字体</option><option value="宋体">宋体</option><option value="黑体">黑体</option><option value="楷体_GB2312">楷体</option>
-            </select><button type="button" id="btn_DTag_TitleFontFace" runat="server">隐藏</button></span></td></tr>
-        <tr id="DTag_Author" runat="server"><td>作者</td><td><jus:JcTextBox ID="txtAuthor" runat="server" /><button type="button" id="btn_DTag_Author" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Comefrom" runat="server"><td>来源</td><td><jus:JcTextBox ID="txtComefrom" runat="server" /><button type="button" id="btn_DTag_Comefrom" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Keyword" runat="server"><td>关键字</td><td><jus:JcTextBox ID="txtKeyword" runat="server" /><button type="button" id="btn_DTag_Keyword" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_OperatingSystem" runat="server"><td>运行平台</td><td><jus:JcTextBox ID="txtOperatingSystem" runat="server" Text="Windows" /><button type="button" id="btn_DTag_OperatingSystem" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_SoftSize" runat="server"><td>软件大小</td><td><jus:JcTextBox ID="txtSoftSize" runat="server" /><button type="button" id="btn_DTag_SoftSize" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_DemoUrl" runat="server"><td>演示地址</td><td><jus:JcTextBox ID="txtDemoUrl" runat="server" Width="300" /><button type="button" id="btn_DTag_DemoUrl" runat="server">隐藏</button></td></tr>
+            </select><button type="button" id="btn_DTag_TitleFontFace" runat="server" onclick="HideLayout(this, 400)">隐藏</button></span></td></tr>
+        <tr id="DTag_Author" runat="server"><td>作者</td><td><jus:JcTextBox ID="txtAuthor" runat="server" /><button type="button" id="btn_DTag_Author" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_Comefrom" runat="server"><td>来源</td><td><jus:JcTextBox ID="txtComefrom" runat="server" /><button type="button" id="btn_DTag_Comefrom" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_Keyword" runat="server"><td>关键字</td><td><jus:JcTextBox ID="txtKeyword" runat="server" /><button type="button" id="btn_DTag_Keyword" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_OperatingSystem" runat="server"><td>运行平台</td><td><jus:JcTextBox ID="txtOperatingSystem" runat="server" Text="Windows" /><button type="button" id="btn_DTag_OperatingSystem" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_SoftSize" runat="server"><td>软件大小</td><td><jus:JcTextBox ID="txtSoftSize" runat="server" /><button type="button" id="btn_DTag_SoftSize" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_DemoUrl" runat="server"><td>演示地址</td><td><jus:JcTextBox ID="txtDemoUrl" runat="server" Width="300" /><button type="button" id="btn_DTag_DemoUrl" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="DTag_Status" runat="server"><td>状态</td><td>
             <asp:CheckBox ID="ckbIsChecked" runat="server" Text="已审核" />
             <asp:CheckBox ID="ckbIsTop" runat="server" Text="置顶" />
             <asp:CheckBox ID="ckbIsCommend" runat="server" Text="推荐" />
-            <asp:CheckBox ID="ckbIsHot" runat="server" Text="热门" /><button type="button" id="btn_DTag_Status" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_MiniPicture" runat="server"><td>缩略图</td><td><jus:JcTextBox ID="txtMiniPicture" runat="server" Width="300" /><button type="button" id="btn_DTag_MiniPicture" runat="server">隐藏</button></td></tr>
+            <asp:CheckBox ID="ckbIsHot" runat="server" Text="热门" /><button type="button" id="btn_DTag_Status" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_MiniPicture" runat="server"><td>缩略图</td><td><jus:JcTextBox ID="txtMiniPicture" runat="server" Width="300" /><button type="button" id="btn_DTag_MiniPicture" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="DTag_External" runat="server"><td>转向链接</td><td><asp:CheckBox ID="ckbIsExternal" runat="server" Text="使用转向链接" />
-            <jus:JcTextBox ID="txtHtmlPath" runat="server" Enabled="false" Width="300" /><button type="button" id="btn_DTag_External" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Description" runat="server"><td>简介</td><td><jus:JcTextBox ID="txtDescription" runat="server" TextMode="MultiLine" Rows="3" Width="400" /><button type="button" id="btn_DTag_Description" runat="server">隐藏</button></td></tr>
+            <jus:JcTextBox ID="txtHtmlPath" runat="server" Enabled="false" Width="300" /><button type="button" id="btn_DTag_External" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_Description" runat="server"><td>简介</td><td><jus:JcTextBox ID="txtDescription" runat="server" TextMode="MultiLine" Rows="3" Width="400" /><button type="button" id="btn_DTag_Description" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="trContent" runat="server"><td>软件介绍</td><td><fck:FCKeditor ID="txtSoftContent" runat="server" /></td></tr>
-        <tr id="DTag_NewDown" runat="server"><td>下载地址</td><td><div id="divUrls" runat="server"><div class="SingleModule"><input type="text" name="txtNewDownTitle" value="本地下载" style="width:80px;" /> <input type="text" name="txtNewDownUrl" /> <input type="button" value="选择文件" onclick="SelectFile(this.parentNode.getElementsByTagName('INPUT')[1])" /> <input type="button" value="增加选项框" onclick="AddNewDownUrl(this.parentNode.parentNode)" /></div></div><button type="button" id="btn_DTag_NewDown" runat="server">隐藏</button></td></tr>
+        <tr id="DTag_NewDown" runat="server"><td>下载地址</td><td><div id="divUrls" runat="server"><div class="SingleModule"><input type="text" name="txtNewDownTitle" value="本地下载" style="width:80px;" /> <input type="text" name="txtNewDownUrl" /> <input type="button" value="选择文件" onclick="SelectFile(this.parentNode.getElementsByTagName('INPUT')[1])" /> <input type="button" value="增加选项框" onclick="AddNewDownUrl(this.parentNode.parentNode)" /></div></div><button type="button" id="btn_DTag_NewDown" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="divHtmlBuild" runat="server"><td>生成HTML</td><td>
             <asp:CheckBox ID="ckbIsMakeHtml" runat="server" Text="生成内容页" />
             <asp:CheckBox ID="ckbIsMakeListHtml" runat="server" Text="生成列表页" />
             <asp:CheckBox ID="ckbIsMakeChannelIndex" runat="server" Text="生成频道首页" /></td></tr>
-        <tr id="DTag_DAdder" runat="server"><td>添加人</td><td><jus:JcSpan ID="spnAdder" runat="server" /><button type="button" id="btn_DTag_DAdder" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_AddTime" runat="server"><td>添加时间</td><td><jus:JcDateSelector ID="jdsAddTime" runat="server" DateStyle="yyyy-MM-dd HH:mm:ss" /><button type="button" id="btn_DTag_AddTime" runat="server">隐藏</button></td></tr>
+        <tr id="DTag_DAdder" runat="server"><td>添加人</td><td><jus:JcSpan ID="spnAdder" runat="server" /><button type="button" id="btn_DTag_DAdder" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_AddTime" runat="server"><td>添加时间</td><td><jus:JcDateSelector ID="jdsAddTime" runat="server" DateStyle="yyyy-MM-dd HH:mm:ss" /><button type="button" id="btn_DTag_AddTime" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="DTag_SoftType" runat="server"><td>软件类型</td><td><asp:DropDownList ID="ddlSoftType" runat="server">
-                <asp:ListItem>国产软件</asp:ListItem><asp:ListItem>国外软件</asp:ListItem><asp:ListItem>汉化补丁</asp:ListItem></asp:DropDownList><button type="button" id="btn_DTag_SoftType" runat="server">隐藏</button></td></tr>
+                <asp:ListItem>国产软件</asp:ListItem><asp:ListItem>国外软件</asp:ListItem><asp:ListItem>汉化补丁</asp:ListItem></asp:DropDownList><button type="button" id="btn_DTag_SoftType" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="DTag_SoftLanguage" runat="server"><td>软件语言</td><td><asp:DropDownList ID="ddlSoftLanguage" runat="server">
-                <asp:ListItem>简体中文</asp:ListItem><asp:ListItem>繁体中文</asp:ListItem><asp:ListItem>英文</asp:ListItem><asp:ListItem>多国语言</asp:ListItem></asp:DropDownList><button type="button" id="btn_DTag_SoftLanguage" runat="server">隐藏</button></td></tr>
+                <asp:ListItem>简体中文</asp:ListItem><asp:ListItem>繁体中文</asp:ListItem><asp:ListItem>英文</asp:ListItem><asp:ListItem>多国语言</asp:ListItem></asp:DropDownList><button type="button" id="btn_DTag_SoftLanguage" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="DTag_CopyrightType" runat="server"><td>授权方式</td><td><asp:DropDownList ID="ddlCopyrightType" runat="server">
-                <asp:ListItem>免费版</asp:ListItem><asp:ListItem>共享版</asp:ListItem><asp:ListItem>试用版</asp:ListItem><asp:ListItem>商业版</asp:ListItem></asp:DropDownList><button type="button" id="btn_DTag_CopyrightType" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_DecompressPassword" runat="server"><td>解压密码</td><td><jus:JcTextBox ID="txtDecompressPassword" runat="server" /><button type="button" id="btn_DTag_DecompressPassword" runat="server">隐藏</button></td></tr>
+                <asp:ListItem>免费版</asp:ListItem><asp:ListItem>共享版</asp:ListItem><asp:ListItem>试用版</asp:ListItem><asp:ListItem>商业版</asp:ListItem></asp:DropDownList><button type="button" id="btn_DTag_CopyrightType" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_DecompressPassword" runat="server"><td>解压密码</td><td><jus:JcTextBox ID="txtDecompressPassword" runat="server" /><button type="button" id="btn_DTag_DecompressPassword" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="DTag_NeedPower" runat="server"><td>下载权限</td><td><asp:DropDownList ID="ddlNeedPower" runat="server" AppendDataBoundItems="true">
                 <asp:ListItem Value="0">所有人</asp:ListItem>
-            </asp:DropDownList><button type="button" id="btn_DTag_NeedPower" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_NeedMoney" runat="server"><td>需要金钱</td><td><jus:JcTextBox ID="txtNeedMoney" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_NeedMoney" runat="server">隐藏</button></td></tr>
+            </asp:DropDownList><button type="button" id="btn_DTag_NeedPower" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_NeedMoney" runat="server"><td>需要金钱</td><td><jus:JcTextBox ID="txtNeedMoney" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_NeedMoney" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
         <tr id="DTag_Rank" runat="server"><td>星级</td><td><asp:DropDownList ID="ddlRank" runat="server">
                 <asp:ListItem>0</asp:ListItem><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem Selected="True">3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem>
-            </asp:DropDownList><button type="button" id="btn_DTag_Rank" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_Hits" runat="server"><td>点击数</td><td><jus:JcTextBox ID="txtHits" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_Hits" runat="server">隐藏</button></td></tr>
-        <tr id="DTag_DownTimes" runat="server"><td>下载次数</td><td><jus:JcTextBox ID="txtDownTimes" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_DownTimes" runat="server">隐藏</button></td></tr>
+            </asp:DropDownList><button type="button" id="btn_DTag_Rank" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_Hits" runat="server"><td>点击数</td><td><jus:JcTextBox ID="txtHits" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_Hits" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
+        <tr id="DTag_DownTimes" runat="server"><td>下载次数</td><td><jus:JcTextBox ID="txtDownTimes" runat="server" Text="0" Type="Numeric" /><button type="button" id="btn_DTag_DownTimes" runat="server" onclick="HideLayout(this, 400)">隐藏</button></td></tr>
     </table>
     <p><jus:JcButton ID="btnSaveSoft" runat="server" Text="保存" OnClick="btnSaveSoft_Click" /></p>
 </asp:Panel>

@@ -4,6 +4,16 @@ function ShowExternalUrl(box, sUrlID, sContentID) {
     document.getElementById(sContentID).style.display = box.checked ? "none" : "";
 }
 
+// 自定义视图:隐藏按钮 btn_<TagName> 把表单元素 <TagName> 设为不显示(Admin_LayoutHandler 写入频道布局文件)
+function HideLayout(button, iLayout) {
+    var sTagName = button.id.substring(4);
+    var x = new XMLHttpRequest();
+    x.open("GET", "Admin_LayoutHandler.aspx?layout=" + iLayout + "&channelid=" + document.getElementById("hidChannelID").value
+        + "&laycontent=" + sTagName + "|false&t=" + new Date().getTime(), false);
+    x.send(null);
+    if (x.responseText == "true") document.getElementById(sTagName).style.display = "none";
+}
+
 // 搜索表单回传到 type=manage 的地址
 function SearchPost(f) {
     f.action = "?type=manage&" + location.search.substring(1).replace(/(^|&)(type|page)=[^&]*/ig, "");
