@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Xml;
+using Just.Security;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The member centre's jobs (issue 13), each member registered through Member_Reg.aspx.</summary>
+    [Collection("site")]
+    public class MemberCentreTests
+    {
+        readonly SiteFixture site;
+
+        public MemberCentreTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
+        static Dictionary<string, string> Fields(params string[] pairs)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
+            return fields;
+        }
+
+        /// <summary>A new visitor agrees to the rules and posts the form: Member_Reg logs the new member in.</summary>
+        SiteClient Register(string memberId, string password = "pass1234")
+        {
+            SiteClient client = site.NewClient();
+            client.Get("Member/Member_Reg.aspx");
+            client.PostBack(Fields("btnAccessRule", "同意注册条例"));
+            client.PostBack(Fields("txtMemberID", memberId, "txtPassword", password, "txtCheckPassword", password,
+                "txtMail", memberId + "@example.com", "txtPassQuestion", "我的猫", "txtPassAnswer", "咪咪", "sex", "rdbBoy",
+                "txtHeadWidth", "80", "txtHeadHeight", "80", "btnReg", "注册"));
+            return client;
+        }
+
+        const string CheckMemberID = "ajax/Just.CmsKenel.DAL.Member.JcMemberRecord,JalbeDexKenel.ashx?method=CheckMemberID";
+
+        /// <summary>The message ShowResult put in the page's JustResultBox, without tags ("" when none).</summary>
+        static string Result(SiteClient client)
+        {
+            Match box = Regex.Match(client.Html, @"<div id=""JustResultBox"">.*?<div class=""Content"">(.*?)</div>", RegexOptions.Singleline);
+            return box.Success ? Regex.Replace(box.Groups[1].Value, "<[^>]+>", "") : "";
+        }
+
+        // M1 and M3: the rules, the form, then the member centre's frames, menu and main page.
+        [Fact]
+        public void RegisteredMemberEntersTheMemberCentre()
+        {
+            SiteClient client = Register("reg_zhao");
+            Assert.Contains("注册成功", client.Html);
+
+            string frames = client.Get("Member/default.aspx");
+            Assert.Contains("Member/Member_Menu.aspx", frames);
+            Assert.Contains("Member/Member_Main.aspx", frames);
+            string menu = client.Get("Member/Member_Menu.aspx");
+            Assert.Contains("<a href=\"Member_Resume.aspx?type=base\" target=\"fraMain\">我的简历</a>", menu);
+            string main = client.Get("Member/Member_Main.aspx");
+            Assert.Contains("reg_zhao", main);
+            Assert.Contains("普通会员", main);
+            Assert.Contains("未注册", main);
+        }
+
+        // M1: a taken name (the Ajax check and the form) and an empty required field are refused.
+        [Fact]
+        public void RegistrationRefusesATakenNameAndAnEmptyPassword()
+        {
+            Register("reg_qian");
+            SiteClient client = site.NewClient();
+            Assert.Contains("\"value\":false", client.Post(CheckMemberID, Fields("sMemberID", "reg_qian")));
+            Assert.Contains("\"value\":true", client.Post(CheckMemberID, Fields("sMemberID", "reg_nobody")));
+
+            Assert.Contains("该用户名已经被注册", Register("reg_qian").Html);
+
+            client.Get("Member/Member_Reg.aspx");
+            client.PostBack(Fields("btnAccessRule", "同意注册条例"));
+            client.PostBack(Fields("txtMemberID", "reg_sun", "txtMail", "sun@example.com", "btnReg", "注册"));
+            Assert.DoesNotContain("注册成功", client.Html);
+            Assert.Contains("\"value\":true", client.Post(CheckMemberID, Fields("sMemberID", "reg_sun")));
+        }
+
+        // M5: the profile is saved and shown again as stored (sex 0 = 男); a wrong old password keeps the password.
+        [Fact]
+        public void ProfileIsSavedAndTheOldPasswordIsChecked()
+        {
+            SiteClient client = Register("info_li");
+            client.Get("Member/Member_Info.aspx");
+            Dictionary<string, string> form = Fields("txtRealName", "李明", "sex", "rdbBoy", "txtMail", "li@example.org", "txtQQ", "123456",
+                "txtHeadWidth", "80", "txtHeadHeight", "80", "txtOldPass", "wrong", "txtPassword", "newpass1", "txtCheckPassword", "newpass1", "btnEdit", "保存资料");
+            client.PostBack(form);
+            Assert.Contains("旧密码不正确", Result(client));
+            form["txtOldPass"] = "pass1234";
+            client.PostBack(form);
+            Assert.Contains("修改密码成功", Result(client));
+
+            string html = client.Get("Member/Member_Info.aspx");
+            Assert.Contains("value=\"li@example.org\"", html);
+            Assert.Contains("value=\"李明\"", html);
+            Assert.Matches("id=\"rdbBoy\"[^>]*checked", html);
+        }
+
+        // M6: the base résumé (its required name first) marks the member as having one; education rows
+        // are added, edited and deleted through the list's links.
+        [Fact]
+        public void ResumeBaseAndEducationRows()
+        {
+            SiteClient client = Register("resume_zhou");
+            client.Get("Member/Member_Resume.aspx?type=base");
+            client.PostBack(Fields("txtCnName", "", "sex", "rdbBoy", "btnModify", "保存基本资料"));
+            Assert.Equal("", Result(client));
+            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "未婚", "btnModify", "保存基本资料"));
+            Assert.Equal("简历基本资料补充成功!", Result(client));
+            Assert.Contains("已注册", client.Get("Member/Member_Main.aspx"));
+
+            client.Get("Member/Member_Resume.aspx?type=education");
+            foreach (string school in new[] { "第一中学", "师范大学" })
+                client.PostBack(Fields("txtOrganization", school, "txtPart", "数学系", "txtSpeciality", "数学", "jdsEduBeginTime", "2008-09-01",
+                    "jdsEduEndTime", "2012-07-01", "ddlStudyForm", "全日制", "btnSaveEducation", "保存教育经历"));
+            MatchCollection edits = Regex.Matches(client.Html, @"href=""(Member_Resume\.aspx\?type=education&amp;editid=\d+)""");
+            Assert.Equal(2, edits.Count);
+
+            client.Get("Member/" + HttpUtility.HtmlDecode(edits[0].Groups[1].Value));
+            Assert.Contains("value=\"第一中学\"", client.Html);
+            client.PostBack(Fields("txtOrganization", "第二中学", "txtPart", "数学系", "txtSpeciality", "数学", "jdsEduBeginTime", "2008-09-01",
+                "jdsEduEndTime", "2012-07-01", "ddlStudyForm", "全日制", "btnSaveEducation", "保存教育经历"));
+            Assert.Equal("修改个人教育经历成功!", Result(client));
+
+            string delete = Regex.Match(client.Html, @"href=""(Member_Resume\.aspx\?type=education&amp;delid=\d+)"">删除</a>").Groups[1].Value;
+            string list = client.Get("Member/" + HttpUtility.HtmlDecode(delete));
+            Assert.StartsWith("成功删除编号为", Result(client));
+            Assert.Single(Regex.Matches(list, "editid="));
+            Assert.Contains("第二中学", list);
+        }
+
+        // M3 and M8: a message reaches the receiver (unread on the main page, read when opened), a
+        // second one inside PostTimeSpan and one to nobody are refused, only the receiver may delete.
+        [Fact]
+        public void PrivateMessagesAreSentReadAndDeleted()
+        {
+            SiteClient receiver = Register("pm_wu");
+            SiteClient sender = Register("pm_zheng");
+            sender.Get("Member/Member_PM.aspx?type=add&Receiver=pm_wu");
+            sender.PostBack(Fields("txtReceiver", "pm_wu", "txtTitle", "你好", "txtContent", "第一条消息", "btnAdd", "发送"));
+            Assert.Equal("成功给[pm_wu]发送了短消息。", Result(sender));
+            Assert.Contains("你好", sender.Html);
+            sender.Get("Member/Member_PM.aspx?type=add");
+            sender.PostBack(Fields("txtReceiver", "pm_wu", "txtTitle", "再见", "txtContent", "第二条", "btnAdd", "发送"));
+            Assert.StartsWith("您需要休息", Result(sender));
+
+            Assert.Contains("您有 <span id=\"spnNewPM\">1</span> 条未读短消息", receiver.Get("Member/Member_Main.aspx"));
+            string box = receiver.Get("Member/Member_PM.aspx?type=receiveBox");
+            string info = Regex.Match(box, @"href=""(Member_PM\.aspx\?type=info&amp;PMID=(\d+))""").Groups[1].Value;
+            string pmId = Regex.Match(info, @"\d+$").Value;
+            Assert.Contains("第一条消息", receiver.Get("Member/" + HttpUtility.HtmlDecode(info)));
+            Assert.DoesNotContain("spnNewPM", receiver.Get("Member/Member_Main.aspx"));
+
+            sender.Get("Member/Member_PM.aspx?type=receiveBox&cmd=del&PMID=" + pmId);
+            Assert.Contains("你好", sender.Get("Member/Member_PM.aspx?type=sendBox"));
+            receiver.Get("Member/Member_PM.aspx?type=receiveBox&cmd=del&PMID=" + pmId);
+            Assert.DoesNotContain("你好", receiver.Html);
+            receiver.Get("Member/Member_PM.aspx?type=info&PMID=" + pmId);
+            Assert.Contains("不存在", Result(receiver));
+        }
+
+        // M9: a member's article is added unchecked, edited and deleted; another's article is refused.
+        [Fact]
+        public void MemberSubmitsEditsAndDeletesArticles()
+        {
+            SiteClient client = Register("art_feng");
+            client.Get("Member/Member_Article.aspx?type=add");
+            client.PostBack(Fields("txtShortTitle", "投稿", "txtTitle", "会员投稿一", "txtContent", "<p>正文</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
+            Assert.Equal("发表投稿[投稿]成功", Result(client));
+            string id = Regex.Match(client.Html, @"type=edit&amp;ArticleID=(\d+)").Groups[1].Value;
+            Assert.Contains("未审核", client.Html);
+
+            client.Get("Member/Member_Article.aspx?type=edit&ArticleID=" + id);
+            Assert.Contains("value=\"会员投稿一\"", client.Html);
+            client.PostBack(Fields("txtShortTitle", "投稿", "txtTitle", "会员投稿（改）", "txtContent", "<p>改</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
+            Assert.Equal("修改文章[投稿]成功", Result(client));
+            Assert.Contains("会员投稿（改）", client.Get("Member/Member_Article.aspx?isChecked=0"));
+
+            client.Get("Member/Member_Article.aspx?type=edit&ArticleID=1");
+            Assert.Equal("该文章您没有权限进行修改。", Result(client));
+            client.Get("Member/Member_Article.aspx?type=del&ArticleID=1");
+            Assert.Equal("删除失败！该文章您没有权限进行删除。", Result(client));
+            client.Get("Member/Member_Article.aspx?type=del&ArticleID=" + id);
+            Assert.Equal("删除文章稿件ID为[" + id + "]成功。", Result(client));
+            Assert.DoesNotContain("会员投稿", client.Get("Member/Member_Article.aspx"));
+        }
+
+        /// <summary>The ProductParam a paid download's link carries (JcPayRecord.GetProductEncryptStr with the EncryptKey setting).</summary>
+        string ProductParam(string name, int moduleId, int productId, int price)
+        {
+            XmlDocument settings = new XmlDocument();
+            settings.Load(Path.Combine(site.SiteDir, "Config/CmsSetting.config"));
+            string key = settings.SelectSingleNode("CmsSetting/EncryptKey").InnerText;
+            return HttpUtility.UrlEncode(new JcPBKEncrypt().Encrypt(string.Format("{0}$$$$${1}$$$$${2}$$$$${3}$$$$${4}", name, moduleId, productId, price, -1), key));
+        }
+
+        // M11: products come into the cart once each from their encrypted link; paying more than the
+        // member's money is refused and leaves them in the cart; a product is removed.
+        [Fact]
+        public void CartTakesProductsOnceAndRefusesPayingWithoutMoney()
+        {
+            SiteClient client = Register("pay_chen");
+            string param = ProductParam("下载软件：测试软件", 1, 2, 30);
+            client.Get("Member/Member_PayCenter.aspx?type=addCartProduct&ProductParam=" + param);
+            Assert.Equal("成功将商品添加至购物车中。", Result(client));
+            client.Get("Member/Member_PayCenter.aspx?type=addCartProduct&ProductParam=" + param);
+            Assert.Equal("购物车中已存在相同产品。", Result(client));
+            client.Get("Member/Member_PayCenter.aspx?type=addCartProduct&ProductParam=" + ProductParam("浏览文章：收费文章", 0, 3, 50));
+            MatchCollection ids = Regex.Matches(client.Html, @"name=""txtProductID"" value=""(\d+)""");
+            Assert.Equal(2, ids.Count);
+
+            client.PostBack(Fields("txtProductID", ids[0].Groups[1].Value + "," + ids[1].Groups[1].Value, "txtProductNum", "1,1", "btnPay", "付款"));
+            Assert.Equal("您没有足够的J币来完成本次交易。", Result(client));
+            Assert.DoesNotContain("已付款", client.Get("Member/Member_PayCenter.aspx?type=PayLog"));
+
+            client.Get("Member/Member_PayCenter.aspx?type=delCartProduct&CartProductID=" + ids[0].Groups[1].Value);
+            Assert.StartsWith("从购物车中移除编号为", Result(client));
+            Assert.Single(Regex.Matches(client.Get("Member/Member_PayCenter.aspx"), "name=\"txtProductID\""));
+        }
+    }
+}
