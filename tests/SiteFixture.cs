@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -64,6 +65,17 @@ namespace Tests
         public SiteClient NewClient()
         {
             return new SiteClient(BaseUrl);
+        }
+
+        /// <summary>The first value a query gives from the started site's database (the stand-in).</summary>
+        public object Scalar(string sql)
+        {
+            using (SqlConnection conn = new SqlConnection("Data Source=127.0.0.1," + env["SQL_PORT"] + ";Initial Catalog=JustCms;User ID=sa;Password=x"))
+            using (SqlCommand cmd = new SqlCommand(sql, conn))
+            {
+                conn.Open();
+                return cmd.ExecuteScalar();
+            }
         }
 
         static void Copy(string from, string to, string top)
