@@ -167,10 +167,11 @@ namespace Tests
             Assert.Contains("不存在", Result(receiver));
         }
 
-        // M9: a member's article is added unchecked, edited and deleted; another's article is refused.
+        // M9: a visitor is sent to the login; a member's article is added unchecked, edited and deleted; another's is refused.
         [Fact]
         public void MemberSubmitsEditsAndDeletesArticles()
         {
+            Assert.Contains("window.location.href='/Member/Member_Login.aspx'", site.NewClient().Get("Member/Member_Article.aspx"));
             SiteClient client = Register("art_feng");
             client.Get("Member/Member_Article.aspx?type=add");
             client.PostBack(Fields("txtShortTitle", "投稿", "txtTitle", "会员投稿一", "txtContent", "<p>正文</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));

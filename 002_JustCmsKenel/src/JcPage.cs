@@ -259,7 +259,7 @@ namespace Just.CmsKenel
                         }
                         break;
                     case JcMemberLoginInfo.LoginStatus.Timeout:
-                        Redirect("您还未登录,或者您过久时间未活动导致登录信息丢失.无法进行此操作.", JcGlobalMessage.GetMessage().RootPath + "Member/Admin_Login.aspx");
+                        Redirect("您还未登录,或者您过久时间未活动导致登录信息丢失.无法进行此操作.", JcGlobalMessage.GetMessage().RootPath + "Member/Member_Login.aspx");
                         break;
                 }
             }
