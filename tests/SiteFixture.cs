@@ -33,6 +33,8 @@ namespace Tests
         public readonly string SiteDir = Path.Combine(Path.GetTempPath(), "justcms-site-" + Guid.NewGuid().ToString("N"));
         /// <summary>The site's address, ending in "/".</summary>
         public readonly string BaseUrl;
+        /// <summary>The SMTP server the copy's CmsSetting.config names: a loopback address of its own (port 25).</summary>
+        public readonly string SmtpHost = "127.0." + new Random().Next(1, 255) + "." + new Random().Next(2, 255);
         readonly Dictionary<string, string> env = new Dictionary<string, string>();
 
         public SiteFixture()
@@ -41,6 +43,8 @@ namespace Tests
             while (!File.Exists(Path.Combine(RepoDir, "JustCms.slnx"))) RepoDir = Path.GetDirectoryName(RepoDir);
             string source = Path.Combine(RepoDir, "003_RalviRio/src/RalviRio");
             Copy(source, SiteDir, source);
+            string setting = Path.Combine(SiteDir, "Config/CmsSetting.config");
+            File.WriteAllText(setting, Regex.Replace(File.ReadAllText(setting), "<SMTP>[^<]*</SMTP>", "<SMTP>" + SmtpHost + "</SMTP>"));
             // the installer removes itself from a site it has installed
             foreach (string name in new[] { "Install.aspx", "Install.html" })
                 if (!File.Exists(Path.Combine(SiteDir, name)))

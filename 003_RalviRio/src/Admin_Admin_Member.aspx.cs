@@ -124,7 +124,7 @@ public partial class Admin_Admin_Member : Just.CmsKenel.JcPage
                     txtPassQuestion.Text = Convert.ToString(member["Question"]);
                     txtPassAnswer.Text =Convert.ToString(member["Answer"]);
                     txtRealName.Text = Convert.ToString(member["RealName"]);
-                    if (Convert.ToString(member["Sex"]).Equals("男"))
+                    if (Convert.ToString(member["Sex"]).Equals("0"))
                     {
                         rdbBoy.Checked = true;
                     }

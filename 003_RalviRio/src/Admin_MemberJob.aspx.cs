@@ -402,7 +402,7 @@ public partial class Admin_MemberJob : JcPage
 
             NetworkCredential myNetworkCredential = new NetworkCredential(JcGlobalMessage.GetMessage().MailUserID, JcGlobalMessage.GetMessage().MailPassword);
             System.Net.Mail.SmtpClient smtpClient = new System.Net.Mail.SmtpClient(JcGlobalMessage.GetMessage().SMTP);
-            smtpClient.UseDefaultCredentials = true;
+            // Mono's SmtpClient refuses UseDefaultCredentials = true; the Credentials set next replace them anyway.
             smtpClient.DeliveryMethod = System.Net.Mail.SmtpDeliveryMethod.Network;
             smtpClient.Credentials = myNetworkCredential;
             System.Net.Mail.MailMessage jcMail = new System.Net.Mail.MailMessage();

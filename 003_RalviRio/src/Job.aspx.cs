@@ -21,7 +21,7 @@ public partial class Admin_Admin_Job : JcPage
             if (!IsPostBack)
             {
                 JcClassRSet objRSet = new JcClassRSet();
-                objRSet.LoadByChannelID(ChannelID, ChannelClassAdminPower.AdminClassAdd);
+                objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
 
                 switch (Request.QueryString["type"])
                 {
@@ -166,7 +166,7 @@ public partial class Admin_Admin_Job : JcPage
                     jdsBeginTime.Value = objRecord["BeginTime"].ToString();
                     jdsEndTime.Value = objRecord["EndTime"].ToString();
                     JcClassRSet objRSet = new JcClassRSet();
-                    objRSet.LoadByChannelID(ChannelID, ChannelClassAdminPower.AdminClassAdd);
+                    objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
                     treeJobClass.Expanded = true;
                     treeJobClass.TreeMode = Just.WebControls.Tree.JcTree.emTreeMode.Select;
                     treeJobClass.DataSource = objRSet.DataTable.DataSet;
@@ -219,7 +219,7 @@ public partial class Admin_Admin_Job : JcPage
                 LoadJobList("", "");
 
                 JcClassRSet objRSet = new JcClassRSet();
-                objRSet.LoadByChannelID(ChannelID);
+                objRSet.LoadByChannelID(emChannelID.emJob);
                 treeSearchClass.DataSource = objRSet.DataTable.DataSet;
                 spnCurrMenu.Text = "管理招聘职位";
                 pnlManage.Visible = true;
@@ -268,7 +268,7 @@ public partial class Admin_Admin_Job : JcPage
                     break;
             }
             JcClassRSet objRSet = new JcClassRSet();
-            objRSet.LoadByChannelID(ChannelID);
+            objRSet.LoadByChannelID(emChannelID.emJob);
             LoadJobList("", "");
             treeSearchClass.DataSource = objRSet.DataTable.DataSet;
             spnCurrMenu.Text = "管理招聘职位";
@@ -281,3 +281,8 @@ public partial class Admin_Admin_Job : JcPage
     }
 
 }
+
+// The channel whose classes (JT_Class.ChannelID) are the job classes. The page's links (the menu, the
+// paging LinkPath) carry no channelid, so ChannelClassAdminPower reads the JT_ChannelPower row of
+// channel 0; the job classes are that channel's, an ID that JT_Channel's identity never gives.
+public static class emChannelID { public const int emJob = 0; }

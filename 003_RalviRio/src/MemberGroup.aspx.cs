@@ -105,6 +105,7 @@ public partial class Admin_Admin_MemberGroup : JcPage{
                         CheckAdminPage("部门管理");
                         JcMemberGroupRecord mgr = new JcMemberGroupRecord(Convert.ToInt32(Request.QueryString["groupid"]));
                         mgr.Delete();
+                        JcMemberGroupRecord.ReLoadGroupTable();
                         ShowResult("成功删除编号为<span>[" + Request.QueryString["groupid"] + "]</span>的部门", TipsEnmu.successful);
                         InitGroupList();
                         spnCurrMenu.Text = "现有部门列表";
@@ -252,6 +253,7 @@ public partial class Admin_Admin_MemberGroup : JcPage{
             {
                 mgr.Insert();
                 SaveChannelPower(JcRecord.GetLastRecordID("JT_MemberGroup"));
+                JcMemberGroupRecord.ReLoadGroupTable();
                 InitGroupList();
                 pnlInfo.Visible = false;
                 spnCurrMenu.Text = "现有部门列表";

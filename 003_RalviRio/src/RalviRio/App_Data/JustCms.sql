@@ -186,3 +186,53 @@ INSERT INTO JT_Article (ChannelID, ClassID, Title, Content, Description, Keyword
 -- JT_PageSetting rows below.
 INSERT INTO JT_PageSetting (Title, FileName, TemplatePath, Description, CacheTimeSpan, GroupID, IsSystem) VALUES
   ('网站首页', 'index.aspx', 'default/index.htm', '网站首页', 0, 0, 1);
+
+-- Jobs (issue 12). The job classes are the classes of channel 0 (Job.aspx.cs emChannelID.emJob), and
+-- Admin_Job/Admin_MemberJob read group 1's power row of channel 0 (their links carry no channelid).
+SET IDENTITY_INSERT JT_Class ON;
+INSERT INTO JT_Class (ID, ChannelID, ParentID, Title, SortNum, Tree, Content) VALUES
+  (40, 0, 0, '技术部', 2, '|40|', ''), (41, 0, 0, '市场部', 1, '|41|', '');
+SET IDENTITY_INSERT JT_Class OFF;
+INSERT INTO JT_ChannelPower (MemberGroupID, ChannelID, AdminClassView, AdminClassAdd, AdminClassManage, AdminClassAudit,
+  ChannelAdminPower, MemberClassView, MemberClassAdd, ChannelMemberPower) VALUES
+  (1, 0, '40,41', '40,41', '40,41', '40,41', 3, '40,41', '40,41', 3);
+-- Two jobs, two members (password member888) with their résumés, and their applications.
+SET IDENTITY_INSERT JT_Job ON;
+INSERT INTO JT_Job (ID, ClassID, JobName, JobDescription, JobRequire, WorkPlace, Emolument, BeginTime, EndTime, Hits,
+  MemberJobSum, AddTime) VALUES
+  (1, 40, '程序员', '网站程序开发', '熟悉C#', '北京', '面议', '2010-03-01T00:00:00', '2010-12-31T00:00:00', 0, 2, '2010-03-01T09:00:00'),
+  (2, 41, '市场专员', '市场推广', '善于沟通', '上海', '3000', '2010-03-01T00:00:00', '2010-12-31T00:00:00', 0, 1, '2010-03-02T09:00:00');
+SET IDENTITY_INSERT JT_Job OFF;
+INSERT INTO JT_Member (MemberID, MemberPass, AdminPass, Mail, RealName, Sex, MemberGroup, Cent, JMoney, Honor, IsLocked,
+  LoginTimes, RegIP, LastLoginIP, LastLoginTime, RegTime, isOnline, IsHaveResume) VALUES
+  ('zhangsan', '8439188601F07FA68AB7E1BC6A7F67E0', '8439188601F07FA68AB7E1BC6A7F67E0', 'zhangsan@localhost', '张三', 0, 38,
+   0, 0, '', 0, 0, '127.0.0.1', '127.0.0.1', '2010-03-05T10:00:00', '2010-03-05T10:00:00', 0, 1),
+  ('lisi', '8439188601F07FA68AB7E1BC6A7F67E0', '8439188601F07FA68AB7E1BC6A7F67E0', 'lisi@localhost', '李四', 1, 38,
+   0, 0, '', 0, 0, '127.0.0.1', '127.0.0.1', '2010-03-06T10:00:00', '2010-03-06T10:00:00', 0, 1);
+INSERT INTO JT_MemberResume (MemberID, CnName, Sex, Age, Diploma, ProfessionalTitle, AnticipantEmolument, Phone, Mail, Hits)
+  VALUES ('zhangsan', '张三', '男', 28, '本科', '工程师', 5000, '010-12345678', 'zhangsan@localhost', 0),
+  ('lisi', '李四', '女', 25, '大专', '助理', 3000, '021-12345678', 'lisi@localhost', 0);
+INSERT INTO JT_MemberJob (MemberID, JobID, AddTime, IsChecked, UpdateCount) VALUES
+  ('zhangsan', 1, '2010-03-07T10:00:00', 0, 1), ('lisi', 1, '2010-03-08T10:00:00', 0, 1),
+  ('lisi', 2, '2010-03-08T11:00:00', 0, 1);
+-- An exam: two questions, a paper for group 38, the answers of both members waiting to be marked.
+SET IDENTITY_INSERT JT_ExamQuestion ON;
+INSERT INTO JT_ExamQuestion (ID, QuestionClass, Title, A, B, C, D, E, F, G, Answer, DefineCent, QuestionPicture, Adder, AddTime)
+  VALUES (1, 0, '本网站使用哪种语言开发？', 'C#', 'Java', 'PHP', '', '', '', '', 'A', 10, '', 'admin', '2010-03-09T15:00:00'),
+  (2, 4, '请简述会员注册的步骤。', '', '', '', '', '', '', '', '填写资料，提交注册', 20, '', 'admin', '2010-03-09T15:05:00');
+SET IDENTITY_INSERT JT_ExamQuestion OFF;
+SET IDENTITY_INSERT JT_ExamPaper ON;
+INSERT INTO JT_ExamPaper (ID, Title, Description, Questions, MemberGroup, IsLimitMember, AcceptMember, ExceptMember,
+  ExamineTime, BaseCent, FullCent, MemberCount, Adder, AddTime) VALUES
+  (1, '入职考试', '新员工入职考试', '1,2', 38, 0, '', '', '30', 18, 30, 2, 'admin', '2010-03-09T15:10:00');
+SET IDENTITY_INSERT JT_ExamPaper OFF;
+INSERT INTO JT_ExamResult (PaperID, MemberID, AddTime, Cent, Comment, isChecked, isPass) VALUES
+  (1, 'zhangsan', '2010-03-10T09:00:00', 0, '', 0, 0), (1, 'lisi', '2010-03-10T09:30:00', 0, '', 0, 0);
+INSERT INTO JT_ExamMemberQuestion (MemberID, PaperID, QuestionID, Answer, Cent, isRight) VALUES
+  ('zhangsan', 1, 1, 'A', 0, 0), ('zhangsan', 1, 2, '填写资料后提交', 0, 0),
+  ('lisi', 1, 1, 'B', 0, 0), ('lisi', 1, 2, '不知道', 0, 0);
+-- Two paid orders (Status 0) of the members.
+INSERT INTO JT_PayLog (MemberID, PayerIP, ModuleID, ProductID, ProductName, ProductNum, OldPrice, NewPrice, Status, IsOnly,
+  AddTime, EndTime) VALUES
+  ('zhangsan', '127.0.0.1', 1, 1, '常用软件', 2, 10, 8, 0, 0, '2010-03-11T10:00:00', '2010-03-11T10:00:00'),
+  ('lisi', '127.0.0.1', 0, 1, '欢迎使用本网站', 1, 5, 5, 0, 0, '2010-03-12T10:00:00', '2010-03-12T10:00:00');
