@@ -59,7 +59,7 @@ namespace Tests
         }
 
         // A visitor who is not logged in is sent to the login page; the admin gets the frameset,
-        // the menu filtered by the group's powers, the dashboard's counts, and logs out from the top bar.
+        // the menu filtered by the group's powers, the dashboard's counts, and logs out from the top bar (isOnline reset, cookie cleared).
         [Fact]
         public void AdminFramesetMenuDashboardAndLogout()
         {
@@ -77,6 +77,7 @@ namespace Tests
             string top = client.Get("IxdeLor/CommonPage.aspx?type=admintoppage");
             client.Get(Regex.Match(top, "href=\"/([^\"]*type=loginout)\"").Groups[1].Value);
             Assert.EndsWith("/index.aspx", client.Url.AbsolutePath);
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select isOnline from JT_Member where MemberID = 'admin'")));
             Assert.Contains("Admin_Login.aspx", client.Get("admin/Admin_Main.aspx"));
         }
 
