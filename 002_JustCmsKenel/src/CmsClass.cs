@@ -120,7 +120,7 @@ namespace Just.CmsKenel
 			switch (iTreeStatus)
 			{
 				case 0://CmsClass管理
-					node.Text = string.Format("{1}&nbsp;&nbsp;{4}&nbsp;&nbsp;<span class=\"btn\"><a href=\"Admin_Class.aspx?ModuleID={2}&type=edit&ClassID={0}\"><img src=\"{3}skin/just/icon/edit.gif\" border=\"0\" alt=\"edit\" style=\"margin-bottom:-2px;\"></a>&nbsp;&nbsp;<a href=\"Admin_Class.aspx?ModuleID={2}&type=del&ClassID={0}\" onclick=\"return confirm('是否确定删除该分类及其所有子类？')\"><img src=\"{3}skin/just/icon/del.gif\" border=\"0\" alt=\"del\" style=\"margin-bottom:-2px;\"></a></span>"
+					node.Text = string.Format("{1}&nbsp;&nbsp;{4}&nbsp;&nbsp;<span class=\"btn\"><a href=\"Admin_Class.aspx?channelid={2}&type=edit&ClassID={0}\"><img src=\"{3}skin/just/icon/edit.gif\" border=\"0\" alt=\"edit\" style=\"margin-bottom:-2px;\"></a>&nbsp;&nbsp;<a href=\"Admin_Class.aspx?channelid={2}&type=del&ClassID={0}\" onclick=\"return confirm('是否确定删除该分类及其所有子类？')\"><img src=\"{3}skin/just/icon/del.gif\" border=\"0\" alt=\"del\" style=\"margin-bottom:-2px;\"></a></span>"
 						, sID, sTitle, iModuleID.ToString(), sRootPath, isShowSortNum == true ? "&nbsp;&nbsp;<span class=\"greyText\">(排序:" + sSortNum + ")</span>" : "");
 					node.NavigateUrl = "javascript:";
 					node.Expanded = true;

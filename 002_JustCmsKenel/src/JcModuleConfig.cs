@@ -69,7 +69,7 @@ namespace Just.CmsKenel
         public static int GetMaxSortNumber()
         {
 
-            string xmlFile = HttpContext.Current.Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "config/menu.config");
+            string xmlFile = HttpContext.Current.Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "Config/menu.config");
             string xmlPath = "Modules/Module";
 
             XPathDocument doc = new XPathDocument(xmlFile);

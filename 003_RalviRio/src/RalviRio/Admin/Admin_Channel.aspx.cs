@@ -357,7 +357,7 @@ namespace RalviRio.Admin
                     #endregion
 
                     //页面重定向已经添加了新的频道
-                    JcMessageBox.ResponseScript(this, "alert('添加频道成功');window.location.href='admin_channel.aspx?type=success';parent.fraLeft.document.location.reload(true);");
+                    JcMessageBox.ResponseScript(this, "alert('添加频道成功');window.location.href='Admin_Channel.aspx?type=success';parent.fraLeft.document.location.reload(true);");
                     //刷新左侧菜单
                     
                 
@@ -432,7 +432,7 @@ namespace RalviRio.Admin
                 if (this.hidTitle.Value != this.txtTitle.Text.Trim() || hidItemName.Value!=this.txtItemName.Text.Trim())
                 {
                     JcModuleConfig.UpdateChannel(Convert.ToInt32(sChannelID), txtTitle.Text.Trim(), this.txtItemName.Text.Trim());
-                    WriteScript("window.location.href='admin_channel.aspx';parent.fraLeft.document.location.reload(true);");
+                    WriteScript("window.location.href='Admin_Channel.aspx';parent.fraLeft.document.location.reload(true);");
                 }
                 //重置频道模板
 

@@ -90,6 +90,7 @@ namespace RalviRio.Admin
                     nodeTemplate = nodeTemplate.Replace("{Just:ChannelID}", channel.ChannelID.ToString());
 
                     nodeTemplate = nodeTemplate.Replace("{Just:Title}", channel.Title);
+                    nodeTemplate = nodeTemplate.Replace("{Just:ItemName}", channel.ItemName);
 
                     // Setting InnerXml parses the filled-in template. A title containing XML
                     // markup characters can make it throw, which ends the whole repair.
@@ -140,15 +141,16 @@ namespace RalviRio.Admin
 
                     foreach (string dir in subdir)
                     {
-                        // Takes the last backslash-separated segment of the full path as the
-                        // folder name. For example, "...\TemplateType\Blue" gives "Blue". This
-                        // assumes Windows path separators.
-                        string typedir = dir.Split('\\')[dir.Split('\\').Length - 1];
+                        // The folder name, e.g. ".../TemplateType/Blue" gives "Blue".
+                        string typedir = Path.GetFileName(dir);
                         XmlDocument xmlTemplateType = new XmlDocument();
                         string targetTemplateTypePath = HttpContext.Current.Server.MapPath(JcWeb.GetAppSetting("RootPath") + "Config/TemplateType/" + typedir + "/TemplateType.config");
 
                         xmlTemplateType.Load(targetTemplateTypePath);
                         XmlNode rootTemplateType = xmlTemplateType.SelectSingleNode("TypeConfig");
+                        //先去掉该频道原有的节点,重复修复时不会重复添加
+                        XmlNode oldTemplateType = rootTemplateType.SelectSingleNode("TemplateType[@ChannelID='" + channel.ChannelID + "']");
+                        if (oldTemplateType != null) rootTemplateType.RemoveChild(oldTemplateType);
 
                         XmlDocumentFragment xfTemplateType = xmlTemplateType.CreateDocumentFragment();
                         // A fragment belongs to the document that created it, so a new one is made
