@@ -58,14 +58,13 @@ namespace RalviRio.Admin
 		{
 			string rootPath = JcGlobalMessage.GetMessage().RootPath;
 			string filePath = rootPath + (fileName.Contains("/") ? "" : "www/" + JcGlobalMessage.GetMessage().SkinName + "/aspx/") + fileName;
-			// An empty root resolves against the process working directory ("."), so the
-			// containment check still has a concrete base.
-			string fullRoot = Path.GetFullPath(string.IsNullOrEmpty(rootPath) ? "." : rootPath);
+			// Both paths are compared as the files they map to in the site folder.
+			string fullRoot = Path.GetFullPath(HttpContext.Current.Server.MapPath(string.IsNullOrEmpty(rootPath) ? "~/" : rootPath));
 			// The trailing separator stops a sibling such as "C:\site2\x" passing as inside root
 			// "C:\site".
 			if (!fullRoot.EndsWith(Path.DirectorySeparatorChar.ToString()))
 				fullRoot += Path.DirectorySeparatorChar;
-			string fullPath = Path.GetFullPath(string.IsNullOrEmpty(filePath) ? "." : filePath);
+			string fullPath = Path.GetFullPath(HttpContext.Current.Server.MapPath(string.IsNullOrEmpty(filePath) ? "~/" : filePath));
 			// Comparison is case-insensitive, matching Windows paths; "..\" segments in fileName
 			// are resolved by GetFullPath before this check.
 			if (!fullPath.StartsWith(fullRoot, StringComparison.OrdinalIgnoreCase))

@@ -57,7 +57,7 @@ namespace RalviRio.Admin
             {
                 List<JcTemplateFileType> lstTemplateType = new List<JcTemplateFileType>();
                 //读取风格类型清单
-                string sConfigFilePath = Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "config/TemplateType/" + sSkinSpaceName + "/TemplateType.config");
+                string sConfigFilePath = Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "Config/TemplateType/" + sSkinSpaceName + "/TemplateType.config");
                 if (File.Exists(sConfigFilePath))
                 {
                     string pathXML = "TypeConfig/TemplateType";
@@ -82,27 +82,19 @@ namespace RalviRio.Admin
 
                 //替换赋值当前模板到当前网站
                 string sTemplatePath = Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "Template/" + sSkinSpaceName + "/");
-                string sPublishPath = Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "{0}");
+                string sPublishPath = JcGlobalMessage.GetMessage().RootPath + "{0}";
                 string sFullPublishPath = "";
                 foreach(JcTemplateFileType jcTemplateFileType in lstTemplateType)
                 {
                     if (jcTemplateFileType.ChannelIDir == "/" || jcTemplateFileType.ChannelIDir == "")
-                        sFullPublishPath = string.Format(sPublishPath, "");
+                        sFullPublishPath = string.Format(sPublishPath, "www/" + sSkinSpaceName + "/aspx/"); //根目录页面由JcHttpModule转到这里
                     else
                         sFullPublishPath = string.Format(sPublishPath, jcTemplateFileType.ChannelIDir + "/");
 
-                    //检查是否存在目录
-                    if (!Directory.Exists(sFullPublishPath))
-                    {
-                        Directory.CreateDirectory(sFullPublishPath);
-                    }
-
-                    string sHtml = "";
                     string sDefaultTemplateFilePath = jcTemplateFileType.DefaultTemplate;
                     if (File.Exists(sTemplatePath + sDefaultTemplateFilePath))
                     {
-                        sHtml = TransformPath(File.ReadAllText(sTemplatePath + sDefaultTemplateFilePath, System.Text.Encoding.GetEncoding(JcWeb.GetAppSetting("DefaultEncoding"))));
-                        JcFile.CreateFile(sFullPublishPath + jcTemplateFileType.TargetFile, sHtml, JcWeb.GetAppSetting("DefaultEncoding"));
+                        Just.CmsKenel.DAL.Utility.JcPageSettingRecord.InstallPage(sSkinSpaceName + "/" + sDefaultTemplateFilePath, sFullPublishPath + jcTemplateFileType.TargetFile, 0);
                     }
                 }
                 //更新当前风格空间名
@@ -225,7 +217,7 @@ namespace RalviRio.Admin
                     DataRow drSkinVersionLog = dtSkinList.NewRow();
                     XPathDocument docXML = new XPathDocument(sSkinConfigFileList[i] + "/SkinConfig.config");
                     XPathNavigator nav = docXML.CreateNavigator();
-                    drSkinVersionLog["SkinSpaceName"] = sSkinConfigFileList[i].Split('\\')[sSkinConfigFileList[i].Split('\\').Length - 1];
+                    drSkinVersionLog["SkinSpaceName"] = Path.GetFileName(sSkinConfigFileList[i]);
                     drSkinVersionLog["SkinName"] = nav.SelectSingleNode("Skin/SkinName");
                     drSkinVersionLog["CurrVersion"] = nav.SelectSingleNode("Skin/CurrVersion").Value;
                     drSkinVersionLog["SkinImage"] = nav.SelectSingleNode("Skin/SkinImage").Value.Replace("{RootPath}", JcGlobalMessage.GetMessage().RootPath);
@@ -252,11 +244,11 @@ namespace RalviRio.Admin
             List<string> noTypeItemSkins = new List<string>();
             foreach (string skin in skinList)
             {
-                string skinName = skin.Split('\\')[skin.Split('\\').Length - 1];
+                string skinName = Path.GetFileName(skin);
                 bool exsits = false;
                 foreach(string type in typeList)
                 {
-                    string typeName = type.Split('\\')[type.Split('\\').Length - 1];
+                    string typeName = Path.GetFileName(type);
                     if (skinName.Equals(typeName, StringComparison.CurrentCultureIgnoreCase))
                     {
                         exsits = true;
