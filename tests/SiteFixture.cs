@@ -26,7 +26,7 @@ namespace Tests
         public static readonly Encoding Encoding = Encoding.GetEncoding("gb2312");
 
         /// <summary>What a running site writes; not copied, so each run starts from the seed.</summary>
-        static readonly string[] Generated = { "App_Data/run", "www", "Article", "Soft", "Picture", "Upfile", "IxdeLor/~JustHtmlCache" };
+        static readonly string[] Generated = { "App_Data/run", "www", "Article", "Soft", "Picture", "Comment", "Upfile", "IxdeLor/~JustHtmlCache" };
 
         public readonly string RepoDir;
         /// <summary>The copy of the site folder that is served.</summary>

@@ -181,7 +181,7 @@ namespace Just.CmsKenel.WebControls
                 {
                     classIDPara = " and ClassID=" + iClassID.ToString();
                 }
-                DataTable dt = db.GetTable("Select Top 1 ID,Title,isExternal,HtmlPath,Addtime From JT_Article Where ID>" +
+                DataTable dt = db.GetTable("Select Top 1 ID,Title,isExternal,HtmlPath,Addtime,ChannelID From JT_Article Where ID>" +
                                 ArticleID.ToString() + classIDPara + " Order by ID asc");
                 //累计查询次数
                 AddQuery();
@@ -224,7 +224,7 @@ namespace Just.CmsKenel.WebControls
                     classIDPara = " and ClassID=" + iClassID.ToString();
                 }
                 //上一篇
-                DataTable dt = db.GetTable("Select Top 1 ID,Title,isExternal,HtmlPath,Addtime From JT_Article Where ID<" +
+                DataTable dt = db.GetTable("Select Top 1 ID,Title,isExternal,HtmlPath,Addtime,ChannelID From JT_Article Where ID<" +
                                 ArticleID.ToString() + classIDPara + " Order by ID desc");
                 //累计查询次数
                 AddQuery();

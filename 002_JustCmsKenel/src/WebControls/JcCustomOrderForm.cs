@@ -217,7 +217,7 @@ namespace Just.CmsKenel.WebControls
                         }
                         if (sType == "textarea")
                         {
-                            htCommonTags.Add(sTagName, string.Format("<textarea " + sClass + " type=\"text\" name=\"{0}\" id=\"{1}\" />", sFormName, sFormName));
+                            htCommonTags.Add(sTagName, string.Format("<textarea " + sClass + " name=\"{0}\" id=\"{1}\"></textarea>", sFormName, sFormName));
                         }
                     }
                 }

@@ -73,11 +73,12 @@ namespace Just.CmsKenel.WebControls
         /// <summary>
         ///  初始化数据集
         /// </summary>
-        void InitTagList()
+        protected override void InitTagList()
         {
             // The template is loaded first so that each access check below can replace it with a
             // plain message and return early.
             sTemplate = JcTemplate.GetTemplate(TemplateName, SkinName);
+            base.InitTagList();
 
             JcExamPaperRecord tRecord = new JcExamPaperRecord(PaperID);
             tRecord.FillTable();
@@ -151,7 +152,7 @@ namespace Just.CmsKenel.WebControls
                     {
                         // The button reloads the current URL with "&Start=true" appended, which
                         // assumes the URL already has a query string.
-                        htCommonTags.Add("开始考试按钮", "<input type=\"button\" value=\"立即开始考试\" id=\"btnBeginExamine\" onclick=\"window.location.href = window.location.href + '&Start=true'\"");
+                        htCommonTags.Add("开始考试按钮", "<input type=\"button\" value=\"立即开始考试\" id=\"btnBeginExamine\" onclick=\"window.location.href = window.location.href + '&Start=true'\" />");
                         htCommonTags.Add("考试时间", "<input type=\"text\" value=\"" + Convert.ToString(tRecord["ExamineTime"]) + "\" readonly=\"readonly\" id=\"txtExamineTime\" name=\"txtExamineTime\" />");
                     }
                 }
@@ -332,8 +333,6 @@ namespace Just.CmsKenel.WebControls
         /// </summary>
         public override string GetRenderHtml()
         {
-            // InitTagList must fill sTemplate and the tags before GetSingleHtml merges them.
-            InitTagList();
             return GetSingleHtml();
         }
         #endregion

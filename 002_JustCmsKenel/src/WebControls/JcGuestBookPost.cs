@@ -51,7 +51,7 @@ namespace Just.CmsKenel.WebControls
         {
             string sGuestBookHtml;
             sGuestBookHtml = GetSingleHtml();
-            sGuestBookHtml = string.Format("<form method=\"post\" id=\"frmGuestBook\" action=\"Machine.aspx\">{0}</form>", sGuestBookHtml);
+            sGuestBookHtml = string.Format("<form method=\"post\" id=\"frmGuestBook\" action=\"{1}GuestBook.aspx\">{0}</form>", sGuestBookHtml, JcGlobalMessage.GetMessage().RootPath);
             return sGuestBookHtml;
         }
 

@@ -28,9 +28,10 @@ namespace Just.CmsKenel.WebControls
 		#endregion
 
 	
-		private void InitTagList()
+		protected override void InitTagList()
 		{
 			this.sTemplate = JcTemplate.GetTemplate(TemplateName,SkinName);
+			base.InitTagList();
 
 			Just.CmsKenel.DAL.Job.JcJobRecord recordObj = new Just.CmsKenel.DAL.Job.JcJobRecord(JobID);
 			
@@ -71,7 +72,6 @@ namespace Just.CmsKenel.WebControls
 
 		public override string GetRenderHtml()
 		{
-			InitTagList();
 			return GetCacheHtml(new OnRenderHtml(GetSingleHtml),new string[]{JobID.ToString()});
 		}
 

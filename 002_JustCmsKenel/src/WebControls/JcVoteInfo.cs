@@ -78,7 +78,7 @@ namespace Just.CmsKenel.WebControls
             if (Page.Request.Form["VoteThemeID"] != null)
             {
                 string sReultMessage = JcVoteThemeRecord.Vote(Page.Request.Form["VoteOptions"], iVoteThemeID);
-                sRenderHtml += "<script type=\"text/javascript\">alert('" + sReultMessage.Replace("'", "'") + "');</script>";
+                sRenderHtml = GetRenderHtml() + "<script type=\"text/javascript\">alert('" + sReultMessage.Replace("'", "'") + "');</script>";
             }
         }
 

@@ -236,3 +236,51 @@ INSERT INTO JT_PayLog (MemberID, PayerIP, ModuleID, ProductID, ProductName, Prod
   AddTime, EndTime) VALUES
   ('zhangsan', '127.0.0.1', 1, 1, '常用软件', 2, 10, 8, 0, 0, '2010-03-11T10:00:00', '2010-03-11T10:00:00'),
   ('lisi', '127.0.0.1', 0, 1, '欢迎使用本网站', 1, 5, 5, 0, 0, '2010-03-12T10:00:00', '2010-03-12T10:00:00');
+
+-- Visitor pages (issue 14): the pages generated from the default skin besides the home page (root
+-- FileNames in lower case: JcHttpModule lower-cases the URL of a root page), and sample content they show.
+INSERT INTO JT_PageSetting (Title, FileName, TemplatePath, Description, CacheTimeSpan, GroupID, IsSystem) VALUES
+  ('公告', 'announce.aspx', 'default/Announce.htm', '查看公告', 0, 0, 1),
+  ('留言本', 'guestbook.aspx', 'default/GuestBook.htm', '查看和发表留言', 0, 0, 1),
+  ('在线订单', 'order.aspx', 'default/Order.htm', '发送订单', 0, 0, 1),
+  ('线路预订', 'lineorder.aspx', 'default/LineOrder.htm', '预订旅游线路', 0, 0, 1),
+  ('投票结果', 'voteresult.aspx', 'default/VoteResult.htm', '投票和查看投票结果', 0, 0, 1),
+  ('查看评论', 'commentlist.aspx', 'default/CommentList.htm', '查看评论', 0, 0, 1),
+  ('评论列表', 'Comment/List.aspx', 'default/CommentList.htm', '查看评论', 0, 0, 1),
+  ('发表评论', 'Comment/Post.aspx', 'default/CommentPost.htm', '发表评论', 0, 0, 1),
+  ('会员注册', 'register.aspx', 'default/Register.htm', '注册会员', 0, 0, 1),
+  ('招聘职位', 'job.aspx', 'default/Job.htm', '职位列表', 0, 0, 1),
+  ('职位详细', 'jobinfo.aspx', 'default/JobInfo.htm', '职位详细和应聘', 0, 0, 1),
+  ('在线考试', 'exam.aspx', 'default/Exam.htm', '参加考试', 0, 0, 1);
+INSERT INTO JT_Soft (ChannelID, ClassID, Title, Content, Description, Keywords, Author, ComeFrom, SoftType, CopyrightType,
+  SoftSize, SoftLanguage, OperatingSystem, Hits, DownTimes, NeedMoney, NeedPower, IsChecked, CommentSum, Adder, AddTime) VALUES
+  (2, 2, '示例文本编辑器', '<p>小巧的文本编辑器。</p>', '文本编辑器', '编辑器', '本站', '本站', '国产软件', '免费软件',
+   '1 MB', '简体中文', 'Windows/Linux', 0, 0, 0, 0, 1, 0, 'admin', '2010-03-14T10:00:00'),
+  (2, 2, '示例看图工具', '<p>看图工具，下载需要支付金钱。</p>', '看图工具', '看图', '本站', '本站', '国产软件', '共享软件',
+   '2 MB', '简体中文', 'Windows', 0, 0, 5, 0, 1, 0, 'admin', '2010-03-15T10:00:00');
+INSERT INTO JT_ExtentUrl (ModuleID, RecordID, UrlTitle, UrlPath, IsLocalPath)
+  SELECT 2, ID, '本地下载', 'Upfile/file/editor.zip', 1 FROM JT_Soft WHERE Title = '示例文本编辑器';
+INSERT INTO JT_ExtentUrl (ModuleID, RecordID, UrlTitle, UrlPath, IsLocalPath)
+  SELECT 2, ID, '本地下载', 'Upfile/file/viewer.zip', 1 FROM JT_Soft WHERE Title = '示例看图工具';
+INSERT INTO JT_Picture (ChannelID, ClassID, Title, Content, Keywords, Author, ComeFrom, Hits, IsChecked, CommentSum, Adder, AddTime)
+  VALUES (3, 3, '示例风景', '<p>一组风景图片。</p>', '风景', '本站', '本站', 0, 1, 0, 'admin', '2010-03-16T10:00:00');
+INSERT INTO JT_ExtentUrl (ModuleID, RecordID, UrlTitle, UrlPath, IsLocalPath)
+  SELECT 3, ID, '图片', '/skin/just/nopic.gif', 1 FROM JT_Picture WHERE Title = '示例风景';
+INSERT INTO JT_Announce (ClassID, Title, TitleColor, Content, Adder, AddTime) VALUES
+  (0, '网站开通', '', '<p>本网站正式开通。</p>', 'admin', '2010-03-09T15:00:00'),
+  (0, '欢迎注册会员', '', '<p>注册会员可以应聘职位和参加考试。</p>', 'admin', '2010-03-10T15:00:00');
+INSERT INTO JT_VoteTheme (Title, VoteType, LimitType, EndTime, IsCurrent, Adder, AddTime)
+  VALUES ('您最常用哪个频道？', 0, 1, '2099-12-31T00:00:00', 1, 'admin', '2010-03-09T15:00:00');
+INSERT INTO JT_VoteOption (ThemeID, Title, VoteCount) SELECT ID, '文章中心', 0 FROM JT_VoteTheme WHERE Title = '您最常用哪个频道？';
+INSERT INTO JT_VoteOption (ThemeID, Title, VoteCount) SELECT ID, '下载中心', 0 FROM JT_VoteTheme WHERE Title = '您最常用哪个频道？';
+INSERT INTO JT_VoteOption (ThemeID, Title, VoteCount) SELECT ID, '图片中心', 0 FROM JT_VoteTheme WHERE Title = '您最常用哪个频道？';
+INSERT INTO JT_Job (ClassID, JobName, JobDescription, JobRequire, WorkPlace, Emolument, BeginTime, EndTime, Hits, MemberJobSum, AddTime) VALUES
+  (0, '网站编辑', '负责网站文章的编辑和审核。', '熟悉网站内容管理。', '北京', '面议', '2010-03-09T00:00:00', '2099-12-31T00:00:00', 0, 0, '2010-03-09T16:00:00'),
+  (0, '网站美工', '负责网站页面的设计。', '熟悉网页设计。', '上海', '面议', '2010-03-09T00:00:00', '2099-12-31T00:00:00', 0, 0, '2010-03-10T16:00:00');
+INSERT INTO JT_ExamQuestion (QuestionClass, Title, A, B, C, D, Answer, DefineCent, Adder, AddTime) VALUES
+  (0, '网站的首页文件是哪一个？', 'index.aspx', 'list.aspx', 'view.aspx', 'order.aspx', 'A', 50, 'admin', '2010-03-09T16:00:00'),
+  (3, '会员可以在会员中心修改自己的资料。', '', '', '', '', 'true', 50, 'admin', '2010-03-09T16:00:00');
+INSERT INTO JT_ExamPaper (Title, Description, Questions, MemberGroup, IsLimitMember, AcceptMember, ExceptMember, ExamineTime,
+  BaseCent, FullCent, MemberCount, Adder, AddTime)
+  SELECT '网站知识测试', '了解本网站的使用。', CAST(MIN(ID) AS nvarchar(10)) + ',' + CAST(MAX(ID) AS nvarchar(10)), -1, 0, '', '',
+    '30', 60, 100, 0, 'admin', '2010-03-09T16:00:00' FROM JT_ExamQuestion WHERE Adder = 'admin' AND AddTime = '2010-03-09T16:00:00';

@@ -79,7 +79,7 @@ namespace RalviRio.IxdeLor
                             {
                                 DateTime tempTime = System.DateTime.Now;
                                 //检查会员是否购买该产品
-                                if (JcPayRecord.CheckMemberPayHistory(JcMemberRecord.GetLoginInfo().MemberID, Convert.ToInt32(GameDownRS["ID"]),0,out tempTime) < 1)
+                                if (JcPayRecord.CheckMemberPayHistory(JcMemberRecord.GetLoginInfo().MemberID, Convert.ToInt32(GameDownRS["ID"]),1,out tempTime) < 1)
                                 {
                                     isCanDown = false;
                                     string PayEncryStr = HttpUtility.UrlEncode(JcPayRecord.GetProductEncryptStr("下载软件：" + Convert.ToString(GameDownRS["Title"]),

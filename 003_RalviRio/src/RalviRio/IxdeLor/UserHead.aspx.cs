@@ -18,7 +18,7 @@ namespace RalviRio.IxdeLor
                 DataTable dtblHeadTemp = new DataTable();
                 dtblHeadTemp.Columns.Add("Head", typeof(string));
 
-                string[] sPhotoArry = System.IO.Directory.GetFiles(Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "Skin/Just/Head/"));
+                string[] sPhotoArry = System.IO.Directory.GetFiles(Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "skin/just/head/"));
 
                 for (int i = 0; i < sPhotoArry.Length; i++)
                 {

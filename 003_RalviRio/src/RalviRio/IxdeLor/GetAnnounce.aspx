@@ -1,0 +1,1 @@
+﻿<%@ Page Language="C#" AutoEventWireup="true" Inherits="RalviRio.IxdeLor.GetAnnounce" ContentType="text/javascript" %>
