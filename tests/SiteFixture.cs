@@ -37,7 +37,11 @@ namespace Tests
         public readonly string SmtpHost = "127.0." + new Random().Next(1, 255) + "." + new Random().Next(2, 255);
         readonly Dictionary<string, string> env = new Dictionary<string, string>();
 
-        public SiteFixture()
+        public SiteFixture() : this(true) { }
+
+        /// <param name="install">false: Install.aspx is put in place after the start, so that site.sh
+        /// leaves the install to the test (Install.html's form)</param>
+        internal SiteFixture(bool install)
         {
             RepoDir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(RepoDir, "JustCms.slnx"))) RepoDir = Path.GetDirectoryName(RepoDir);
@@ -49,6 +53,8 @@ namespace Tests
             foreach (string name in new[] { "Install.aspx", "Install.html" })
                 if (!File.Exists(Path.Combine(SiteDir, name)))
                     GitShow("003_RalviRio/src/RalviRio/" + name, Path.Combine(SiteDir, name));
+            string installer = Path.Combine(SiteDir, "Install.aspx");
+            if (!install) File.Move(installer, installer + ".held");
             env["SITE_PORT"] = FreePort().ToString();
             env["FCGI_PORT"] = FreePort().ToString();
             env["SQL_PORT"] = FreePort().ToString();
@@ -57,6 +63,7 @@ namespace Tests
             try
             {
                 Run("start");
+                if (!install) File.Move(installer + ".held", installer);
             }
             catch
             {
