@@ -44,7 +44,9 @@ start() {
     echo $! >"$RUN/sql.pid"
     wait_port "$SQL_PORT"
 
-    setsid fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:"$FCGI_PORT" >"$RUN/fcgi.log" 2>&1 &
+    # Mono's polling file watcher: pages the admin regenerates (templates, skins, channels) are
+    # recompiled when they change even when the machine's inotify instances run out
+    MONO_MANAGED_WATCHER=enabled setsid fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:127.0.0.1:"$FCGI_PORT" >"$RUN/fcgi.log" 2>&1 &
     echo $! >"$RUN/fcgi.pid"
     wait_port "$FCGI_PORT"
 
