@@ -262,6 +262,9 @@ INSERT INTO JT_ExtentUrl (ModuleID, RecordID, UrlTitle, UrlPath, IsLocalPath)
   SELECT 2, ID, '本地下载', 'Upfile/file/editor.zip', 1 FROM JT_Soft WHERE Title = '示例文本编辑器';
 INSERT INTO JT_ExtentUrl (ModuleID, RecordID, UrlTitle, UrlPath, IsLocalPath)
   SELECT 2, ID, '本地下载', 'Upfile/file/viewer.zip', 1 FROM JT_Soft WHERE Title = '示例看图工具';
+INSERT INTO JT_PayLog (MemberID, PayerIP, ModuleID, ProductID, ProductName, ProductNum, OldPrice, NewPrice, Status, IsOnly,
+  AddTime, EndTime) SELECT 'zhangsan', '127.0.0.1', 1, ID, '下载软件：示例看图工具', 1, 5, 5, 0, 1, '2010-03-15T11:00:00',
+  '2010-03-15T11:00:00' FROM JT_Soft WHERE Title = '示例看图工具';
 INSERT INTO JT_Picture (ChannelID, ClassID, Title, Content, Keywords, Author, ComeFrom, Hits, IsChecked, CommentSum, Adder, AddTime)
   VALUES (3, 3, '示例风景', '<p>一组风景图片。</p>', '风景', '本站', '本站', 0, 1, 0, 'admin', '2010-03-16T10:00:00');
 INSERT INTO JT_ExtentUrl (ModuleID, RecordID, UrlTitle, UrlPath, IsLocalPath)
