@@ -137,6 +137,28 @@ namespace Tests
             Assert.Contains("第二中学", list);
         }
 
+        // M7: a member with a résumé applies (the Ajax method the job pages call) and sees the
+        // applications; one is deleted, a second delete of it is refused.
+        [Fact]
+        public void JobApplicationsAreListedAndDeleted()
+        {
+            SiteClient client = Register("job_yang");
+            client.Get("Member/Member_Resume.aspx?type=base");
+            client.PostBack(Fields("txtCnName", "杨一", "sex", "rdbBoy", "btnModify", "保存基本资料"));
+            foreach (string job in new[] { "1", "2" })
+                Assert.Contains("\"value\":1", client.Post("ajax/Just.CmsKenel.DAL.Member.JcMemberJobRecord,JalbeDexKenel.ashx?method=AddNewMemberJob", Fields("iJobID", job)));
+
+            string list = client.Get("Member/Member_Job.aspx");
+            Assert.Contains("程序员", list);
+            Assert.Contains("市场专员", list);
+            string id = Regex.Match(list, @"type=del&amp;ID=(\d+)").Groups[1].Value;
+            client.Get("Member/Member_Job.aspx?type=del&ID=" + id);
+            Assert.Equal("删除ID号为[" + id + "]的应聘应录成功", Result(client));
+            Assert.Single(Regex.Matches(client.Html, "href=\"Member_Job.aspx\\?type=del"));
+            client.Get("Member/Member_Job.aspx?type=del&ID=" + id);
+            Assert.StartsWith("失败!", Result(client));
+        }
+
         // M3 and M8: a message reaches the receiver (unread on the main page, read when opened), a
         // second one inside PostTimeSpan and one to nobody are refused, only the receiver may delete.
         [Fact]
