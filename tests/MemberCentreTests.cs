@@ -39,6 +39,18 @@ namespace Tests
             return client;
         }
 
+        /// <summary>
+        /// Logs in as a visitor does from the home page's login box (JcLoginForm without the image: it
+        /// leaves "LoginByCookies" as the session's code and posts it to Member_Login.aspx).
+        /// </summary>
+        SiteClient HomeLogin(string memberId, string password)
+        {
+            SiteClient client = site.NewClient();
+            client.Get("index.aspx");
+            client.Post("Member/Member_Login.aspx?BackUrl=/Member/Member_Main.aspx", Fields("userid", memberId, "userpass", password, "verifycode", "LoginByCookies"));
+            return client;
+        }
+
         const string CheckMemberID = "ajax/Just.CmsKenel.DAL.Member.JcMemberRecord,JalbeDexKenel.ashx?method=CheckMemberID";
 
         /// <summary>The message ShowResult put in the page's JustResultBox, without tags ("" when none).</summary>
@@ -64,6 +76,49 @@ namespace Tests
             Assert.Contains("reg_zhao", main);
             Assert.Contains("普通会员", main);
             Assert.Contains("未注册", main);
+        }
+
+        // M2: the login page refuses a wrong code and a wrong password, then logs in and lands on the
+        // member centre's frames. The image's text can't be read here: the home page's login box
+        // leaves "LoginByCookies" as the session's code.
+        [Fact]
+        public void MemberLogsInAfterAWrongCodeAndAWrongPassword()
+        {
+            Register("login_he").Get("IxdeLor/CommonPage.aspx?type=loginout");
+            SiteClient client = site.NewClient();
+            client.Get("Member/Member_Login.aspx");
+            Assert.Contains("验证码填写不正确！", client.PostBack(Fields("userid", "login_he", "userpass", "pass1234", "verifycode", "abcd")));
+            client.Get("index.aspx");
+            client.Get("Member/Member_Login.aspx");
+            Assert.Contains("您的帐号密码有误", client.PostBack(Fields("userid", "login_he", "userpass", "wrong", "verifycode", "LoginByCookies")));
+            client.PostBack(Fields("userid", "login_he", "userpass", "pass1234", "verifycode", "LoginByCookies"));
+            Assert.EndsWith("/Member/default.aspx", client.Url.AbsolutePath);
+            Assert.Contains("Member/Member_Main.aspx", client.Html);
+            Assert.Contains("<span id=\"spnMemberID\">login_he</span>", client.Get("Member/Member_Main.aspx"));
+        }
+
+        // M4: the security answer and the code are checked before the new password is set, which then logs in.
+        [Fact]
+        public void ForgottenPasswordIsResetWithTheAnswerAndTheCode()
+        {
+            Register("find_lu");
+            SiteClient client = site.NewClient();
+            client.Get("index.aspx");
+            client.Get("Member/member_FindPassword.aspx");
+            Assert.Contains("帐号[find_nobody]不存在！", client.PostBack(Fields("txtMemberID", "find_nobody", "btnStep1", "下一步")));
+            Assert.Contains("我的猫", client.PostBack(Fields("txtMemberID", "find_lu", "btnStep1", "下一步")));
+            string step2 = client.Html;
+            client.PostBack(Fields("txtAnswer", "狗狗", "txtNewPassword", "newpass1", "txtCheckPassword", "newpass1", "txtVerifyCode", "LoginByCookies", "btnFindPassword", "重置密码"));
+            Assert.Equal("您填写的密码答案不正确！", Result(client));
+            client.Html = step2;
+            client.PostBack(Fields("txtAnswer", "咪咪", "txtNewPassword", "newpass1", "txtCheckPassword", "newpass1", "txtVerifyCode", "abcd", "btnFindPassword", "重置密码"));
+            Assert.Equal("验证码填写不正确！", Result(client));
+            client.Html = step2;
+            client.PostBack(Fields("txtAnswer", "咪咪", "txtNewPassword", "newpass1", "txtCheckPassword", "newpass1", "txtVerifyCode", "LoginByCookies", "btnFindPassword", "重置密码"));
+            Assert.Equal("您已经成功重置了密码,请使用新密码登录!", Result(client));
+
+            Assert.Contains("您的帐号密码有误", HomeLogin("find_lu", "pass1234").Html);
+            Assert.Contains("find_lu", HomeLogin("find_lu", "newpass1").Html);
         }
 
         // M1: a taken name (the Ajax check and the form) and an empty required field are refused.
@@ -159,6 +214,24 @@ namespace Tests
             Assert.StartsWith("失败!", Result(client));
         }
 
+        // M10: the papers of the member's group link to the exam page; a started exam leaves the list
+        // for the results; a visitor is sent to the login.
+        [Fact]
+        public void ExamsAreListedUntilTakenThenShownAsResults()
+        {
+            Assert.Contains("Member_Login.aspx", site.NewClient().Get("Member/Member_Exam.aspx"));
+            SiteClient client = Register("exam_xu");
+            string link = Regex.Match(client.Get("Member/Member_Exam.aspx"), @"href=""(\.\./exam\.aspx\?PaperID=1)""[^>]*>入职考试<").Groups[1].Value;
+            Assert.NotEqual("", link);
+            Assert.DoesNotContain("入职考试", client.Get("Member/Member_Exam.aspx?type=examine"));
+
+            client.Get("Member/" + link + "&Start=true");
+            Assert.DoesNotContain("入职考试", client.Get("Member/Member_Exam.aspx"));
+            string results = client.Get("Member/Member_Exam.aspx?type=examine");
+            Assert.Contains("入职考试", results);
+            Assert.Contains("未阅卷", results);
+        }
+
         // M3 and M8: a message reaches the receiver (unread on the main page, read when opened), a
         // second one inside PostTimeSpan and one to nobody are refused, only the receiver may delete.
         [Fact]
@@ -226,9 +299,10 @@ namespace Tests
         }
 
         // M11: products come into the cart once each from their encrypted link; paying more than the
-        // member's money is refused and leaves them in the cart; a product is removed.
+        // member's money is refused and leaves them in the cart; a product is removed; after a top-up
+        // the rest is paid.
         [Fact]
-        public void CartTakesProductsOnceAndRefusesPayingWithoutMoney()
+        public void CartTakesProductsOnceAndIsPaidOnlyWithEnoughMoney()
         {
             SiteClient client = Register("pay_chen");
             string param = ProductParam("下载软件：测试软件", 1, 2, 30);
@@ -247,6 +321,18 @@ namespace Tests
             client.Get("Member/Member_PayCenter.aspx?type=delCartProduct&CartProductID=" + ids[0].Groups[1].Value);
             Assert.StartsWith("从购物车中移除编号为", Result(client));
             Assert.Single(Regex.Matches(client.Get("Member/Member_PayCenter.aspx"), "name=\"txtProductID\""));
+
+            // the admin tops the account up; paid on the member's next login, the money is taken
+            SiteClient admin = site.NewClient();
+            admin.RememberLogin("admin", "admin888", true);
+            admin.Get("Admin/Admin_PayCenter.aspx?type=prepaid");
+            admin.PostBack(Fields("txtMemberID", "pay_chen", "txtPrepaidMoney", "100", "btnPrepaid", "充值"));
+            client = HomeLogin("pay_chen", "pass1234");
+            client.Get("Member/Member_PayCenter.aspx");
+            client.PostBack(Fields("txtProductID", ids[1].Groups[1].Value, "txtProductNum", "1", "btnPay", "付款"));
+            Assert.StartsWith("祝贺您，成功完成了本次交易", Result(client));
+            Assert.Contains("已付款", client.Get("Member/Member_PayCenter.aspx?type=PayLog"));
+            Assert.Equal(70.0, Convert.ToDouble(site.Scalar("select JMoney from JT_Member where MemberID='pay_chen'")));
         }
     }
 }

@@ -15,7 +15,7 @@
 <asp:Panel ID="pnlPaperManage" runat="server" Visible="false">
 <asp:DataList ID="dlPaperList" runat="server" Width="100%">
 <HeaderTemplate><table width="100%"><tr><th>编号</th><th>试卷</th><th>考试时间</th><th>及格分</th><th>满分</th></tr></HeaderTemplate>
-<ItemTemplate><tr><td><%#Eval("ID")%></td><td><%#Eval("Title")%></td><td><%#Eval("ExamineTime")%></td><td><%#Eval("BaseCent")%></td><td><%#Eval("FullCent")%></td></tr></ItemTemplate>
+<ItemTemplate><tr><td><%#Eval("ID")%></td><td><a href="../exam.aspx?PaperID=<%#Eval("ID")%>" target="_blank"><%#Eval("Title")%></a></td><td><%#Eval("ExamineTime")%></td><td><%#Eval("BaseCent")%></td><td><%#Eval("FullCent")%></td></tr></ItemTemplate>
 <FooterTemplate></table></FooterTemplate>
 </asp:DataList>
 <Just:JcCmsPageButton ID="pbPaper" runat="server" LinkPath="Member_Exam.aspx?type=paper" />
