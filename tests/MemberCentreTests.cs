@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.RegularExpressions;
 using System.Web;
-using System.Xml;
-using Just.Security;
 using Xunit;
 
 namespace Tests
@@ -289,50 +286,41 @@ namespace Tests
             Assert.DoesNotContain("会员投稿", client.Get("Member/Member_Article.aspx"));
         }
 
-        /// <summary>The ProductParam a paid download's link carries (JcPayRecord.GetProductEncryptStr with the EncryptKey setting).</summary>
-        string ProductParam(string name, int moduleId, int productId, int price)
-        {
-            XmlDocument settings = new XmlDocument();
-            settings.Load(Path.Combine(site.SiteDir, "Config/CmsSetting.config"));
-            string key = settings.SelectSingleNode("CmsSetting/EncryptKey").InnerText;
-            return HttpUtility.UrlEncode(new JcPBKEncrypt().Encrypt(string.Format("{0}$$$$${1}$$$$${2}$$$$${3}$$$$${4}", name, moduleId, productId, price, -1), key));
-        }
-
-        // M11: products come into the cart once each from their encrypted link; paying more than the
-        // member's money is refused and leaves them in the cart; a product is removed; after a top-up
-        // the rest is paid.
+        // M11: the paid download's buy link (its ProductParam encrypted with the EncryptKey setting) puts
+        // the soft into the cart once; paying without money is refused; a removed product goes; after
+        // a top-up it is paid, the money taken, and the download allowed.
         [Fact]
-        public void CartTakesProductsOnceAndIsPaidOnlyWithEnoughMoney()
+        public void CartTakesAProductOnceAndIsPaidOnlyWithEnoughMoney()
         {
             SiteClient client = Register("pay_chen");
-            string param = ProductParam("下载软件：测试软件", 1, 2, 30);
-            client.Get("Member/Member_PayCenter.aspx?type=addCartProduct&ProductParam=" + param);
+            string buy = HttpUtility.HtmlDecode(Regex.Match(client.Get("IxdeLor/DownPage.aspx?DownID=2"), @"href=""([^""]*type=addCartProduct[^""]*)""").Groups[1].Value);
+            client.Get(buy);
             Assert.Equal("成功将商品添加至购物车中。", Result(client));
-            client.Get("Member/Member_PayCenter.aspx?type=addCartProduct&ProductParam=" + param);
+            client.Get(buy);
             Assert.Equal("购物车中已存在相同产品。", Result(client));
-            client.Get("Member/Member_PayCenter.aspx?type=addCartProduct&ProductParam=" + ProductParam("浏览文章：收费文章", 0, 3, 50));
-            MatchCollection ids = Regex.Matches(client.Html, @"name=""txtProductID"" value=""(\d+)""");
-            Assert.Equal(2, ids.Count);
+            string id = Regex.Match(client.Html, @"name=""txtProductID"" value=""(\d+)""").Groups[1].Value;
 
-            client.PostBack(Fields("txtProductID", ids[0].Groups[1].Value + "," + ids[1].Groups[1].Value, "txtProductNum", "1,1", "btnPay", "付款"));
+            client.Get("Member/Member_PayCenter.aspx");
+            client.PostBack(Fields("txtProductID", id, "txtProductNum", "1", "btnPay", "付款"));
             Assert.Equal("您没有足够的J币来完成本次交易。", Result(client));
             Assert.DoesNotContain("已付款", client.Get("Member/Member_PayCenter.aspx?type=PayLog"));
+            client.Get("Member/Member_PayCenter.aspx?type=delCartProduct&CartProductID=" + id);
+            Assert.Equal("从购物车中移除编号为[" + id + "]的商品成功", Result(client));
+            Assert.DoesNotContain("txtProductID", client.Get("Member/Member_PayCenter.aspx"));
+            client.Get(buy);
 
-            client.Get("Member/Member_PayCenter.aspx?type=delCartProduct&CartProductID=" + ids[0].Groups[1].Value);
-            Assert.StartsWith("从购物车中移除编号为", Result(client));
-            Assert.Single(Regex.Matches(client.Get("Member/Member_PayCenter.aspx"), "name=\"txtProductID\""));
-
-            // the admin tops the account up; paid on the member's next login, the money is taken
             SiteClient admin = site.NewClient();
             admin.RememberLogin("admin", "admin888", true);
             admin.Get("Admin/Admin_PayCenter.aspx?type=prepaid");
             admin.PostBack(Fields("txtMemberID", "pay_chen", "txtPrepaidMoney", "100", "btnPrepaid", "充值"));
             client = HomeLogin("pay_chen", "pass1234");
             client.Get("Member/Member_PayCenter.aspx");
-            client.PostBack(Fields("txtProductID", ids[1].Groups[1].Value, "txtProductNum", "1", "btnPay", "付款"));
+            client.PostBack(Fields("txtProductID", Regex.Match(client.Html, @"name=""txtProductID"" value=""(\d+)""").Groups[1].Value, "txtProductNum", "1", "btnPay", "付款"));
             Assert.StartsWith("祝贺您，成功完成了本次交易", Result(client));
             Assert.Contains("已付款", client.Get("Member/Member_PayCenter.aspx?type=PayLog"));
-            Assert.Equal(70.0, Convert.ToDouble(site.Scalar("select JMoney from JT_Member where MemberID='pay_chen'")));
+            Assert.Equal(95.0, Convert.ToDouble(site.Scalar("select JMoney from JT_Member where MemberID='pay_chen'")));
+            client.Get("IxdeLor/DownPage.aspx?DownID=2");
+            Assert.EndsWith("/Upfile/file/viewer.zip", client.Url.AbsolutePath);
         }
     }
 }
