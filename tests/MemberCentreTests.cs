@@ -218,7 +218,9 @@ namespace Tests
         {
             Assert.Contains("Member_Login.aspx", site.NewClient().Get("Member/Member_Exam.aspx"));
             SiteClient client = Register("exam_xu");
-            string link = Regex.Match(client.Get("Member/Member_Exam.aspx"), @"href=""(\.\./exam\.aspx\?PaperID=1)""[^>]*>入职考试<").Groups[1].Value;
+            string list = client.Get("Member/Member_Exam.aspx");
+            Assert.Contains("<td>1</td><td>入职考试</td>", list);
+            string link = Regex.Match(list, @"href=""(\.\./Exam\.aspx\?PaperID=1)""").Groups[1].Value;
             Assert.NotEqual("", link);
             Assert.DoesNotContain("入职考试", client.Get("Member/Member_Exam.aspx?type=examine"));
 

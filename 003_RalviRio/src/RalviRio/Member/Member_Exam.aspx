@@ -14,8 +14,8 @@
 <p><jus:JcSpan ID="spnMenu" runat="server"><a href="Member_Exam.aspx">可参加的考试</a> | <a href="Member_Exam.aspx?type=examine">我的考试结果</a></jus:JcSpan></p>
 <asp:Panel ID="pnlPaperManage" runat="server" Visible="false">
 <asp:DataList ID="dlPaperList" runat="server" Width="100%">
-<HeaderTemplate><table width="100%"><tr><th>编号</th><th>试卷</th><th>考试时间</th><th>及格分</th><th>满分</th></tr></HeaderTemplate>
-<ItemTemplate><tr><td><%#Eval("ID")%></td><td><a href="../exam.aspx?PaperID=<%#Eval("ID")%>" target="_blank"><%#Eval("Title")%></a></td><td><%#Eval("ExamineTime")%></td><td><%#Eval("BaseCent")%></td><td><%#Eval("FullCent")%></td></tr></ItemTemplate>
+<HeaderTemplate><table width="100%"><tr><th>编号</th><th>试卷</th><th>考试时间</th><th>及格分</th><th>满分</th><th>操作</th></tr></HeaderTemplate>
+<ItemTemplate><tr><td><%#Eval("ID")%></td><td><%#Eval("Title")%></td><td><%#Eval("ExamineTime")%></td><td><%#Eval("BaseCent")%></td><td><%#Eval("FullCent")%></td><td><a href="../Exam.aspx?PaperID=<%#Eval("ID")%>" target="_blank">参加考试</a></td></tr></ItemTemplate>
 <FooterTemplate></table></FooterTemplate>
 </asp:DataList>
 <Just:JcCmsPageButton ID="pbPaper" runat="server" LinkPath="Member_Exam.aspx?type=paper" />
