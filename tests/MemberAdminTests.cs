@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -31,17 +30,9 @@ namespace Tests
             return client;
         }
 
-        // One value from the site's database, through the stand-in named by the copy's web.config.
         object Scalar(string sql, params object[] values)
         {
-            string config = File.ReadAllText(Path.Combine(site.SiteDir, "web.config"));
-            using (SqlConnection conn = new SqlConnection(Regex.Match(config, "key=\"ConnStr\" value=\"([^\"]*)\"").Groups[1].Value))
-            using (SqlCommand cmd = new SqlCommand(sql, conn))
-            {
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                conn.Open();
-                return cmd.ExecuteScalar();
-            }
+            return site.Scalar(sql, values);
         }
 
         static Dictionary<string, string> Fields(params string[] pairs)
@@ -119,6 +110,11 @@ namespace Tests
             Assert.DoesNotContain("t17kefu", member.Html);
             member.Get("Admin/Admin_MemberGroup.aspx");
             Assert.Contains("t17客服部", member.Html);
+            // nor does anything run past the failed check (here a delete)
+            object id = Scalar("select ID from JT_Member where MemberID=@p0", "t17kefu");
+            member.Get("Admin/Admin_Member.aspx?cmd=del&id=" + id);
+            Assert.Contains("本操作需要[会员管理]权限才能完成", member.Html);
+            Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from JT_Member where ID=@p0", id)));
         }
 
         [Fact]

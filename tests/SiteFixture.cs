@@ -78,12 +78,13 @@ namespace Tests
             return new SiteClient(BaseUrl);
         }
 
-        /// <summary>The first value a query gives from the started site's database (the stand-in).</summary>
-        public object Scalar(string sql)
+        /// <summary>The first value a query gives from the started site's database (the stand-in); values are @p0, @p1...</summary>
+        public object Scalar(string sql, params object[] values)
         {
             using (SqlConnection conn = new SqlConnection("Data Source=127.0.0.1," + env["SQL_PORT"] + ";Initial Catalog=JustCms;User ID=sa;Password=x"))
             using (SqlCommand cmd = new SqlCommand(sql, conn))
             {
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
                 conn.Open();
                 return cmd.ExecuteScalar();
             }

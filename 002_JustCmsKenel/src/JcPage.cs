@@ -315,6 +315,7 @@ namespace Just.CmsKenel
             catch
             {
             }
+            EndIfStillAborting();
         }
         /// <summary>
         /// 转向URL
@@ -330,6 +331,21 @@ namespace Just.CmsKenel
             }
             catch
             {
+            }
+            EndIfStillAborting();
+        }
+
+        /// <summary>
+        /// Mono does not always raise the abort of Response.End again at the end of the catch above, and
+        /// the page would go on past a failed check: the abort still pending is reset and the response
+        /// ended anew.
+        /// </summary>
+        static void EndIfStillAborting()
+        {
+            if ((System.Threading.Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
+            {
+                System.Threading.Thread.ResetAbort();
+                System.Web.HttpContext.Current.Response.End();
             }
         }
 
