@@ -274,8 +274,8 @@ namespace Tests
         }
 
         // The maintenance pages: the online list, the admin log, the talent counts, the cache (shown
-        // and cleared), the backup (only an Access file is copied) and the upgrade, which asks for
-        // its update package.
+        // and cleared), the backup (only an Access file is copied) and the upgrade, which finds no
+        // update package (CmsUserVersion is the kernel's version) and asks for one.
         [Fact]
         public void MaintenancePagesShowTheirData()
         {
@@ -291,7 +291,7 @@ namespace Tests
             Assert.Contains("没有任何缓存文件可供清空。", client.Get("Admin/Admin_Single.aspx?type=cache"));
             client.Get("Admin/Admin_Single.aspx?type=bakDB");
             Assert.Equal("", Result(client.PostBack(Fields("btnBak", "备份数据库"))));
-            Assert.Contains("请把要升级的<span>[CmsUpdate.dll]</span>文件放到网站[Bin]文件夹下面", client.Get("Admin/Admin_Single.aspx?type=update"));
+            Assert.Contains("找不到可用的更新补丁包，请从官方下载补丁文件后，并把相应的DLL放置到BIN目录下。", client.Get("Admin/Admin_Single.aspx?type=update"));
         }
     }
 }
