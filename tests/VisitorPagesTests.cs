@@ -243,20 +243,22 @@ namespace Tests
             Assert.Equal("{\"value\":0,\"error\":null}", apply(full, editor));
         }
 
-        // V9: exam.aspx?PaperID (JcExamInfo) asks a guest to log in; a member starts the paper listed in
+        // V9: exam.aspx?PaperID (JcExamInfo) asks a guest to log in; a member starts the paper linked from
         // the member centre, sees its questions, and cannot start it again.
         [Fact]
         public void MemberStartsAnExamOnce()
         {
             SiteClient member = Register(Unique("exam"));
-            string paper = Link(member.Get("Member/Member_Exam.aspx"), @"<td>(\d+)</td><td>网站知识测试</td>");
+            string paper = Link(member.Get("Member/Member_Exam.aspx"), "<a href=\"../exam.aspx\\?PaperID=(\\d+)\" target=\"_blank\">网站知识测试</a>");
             Assert.Contains("您还未[<a href=\"/Member/Member_Login.aspx", site.NewClient().Get("Exam.aspx?PaperID=" + paper));
             Assert.Contains("id=\"btnBeginExamine\" onclick=\"window.location.href = window.location.href + '&Start=true'\" />",
-                member.Get("Exam.aspx?PaperID=" + paper));
-            member.Get("Exam.aspx?PaperID=" + paper + "&Start=true");
+                member.Get("Member/../exam.aspx?PaperID=" + paper));
+            member.Get("?PaperID=" + paper + "&Start=true");
             Assert.Contains("网站的首页文件是哪一个？ (50分)", member.Html);
             Assert.Contains("<input type=\"radio\" value=\"A\" name=\"EQ_", member.Html);
             Assert.Contains("<input type=\"hidden\" name=\"FinishExam\" value=\"true\" />", member.Html);
+            // js/just.js is deferred: the countdown starts on load
+            Assert.Contains("<script language=\"javascript\" type=\"text/javascript\">window.onload = function () { CountExmaineTime(); };</script>", member.Html);
             Assert.Equal("您已经参加过本场考试了！", Alert(member.Get("Exam.aspx?PaperID=" + paper + "&Start=true")));
         }
 

@@ -144,9 +144,9 @@ namespace Just.CmsKenel.WebControls
                         // Questions are built only after the member presses start, because
                         // GetQuestionList records the attempt as soon as it runs.
                         htCommonTags.Add("题目列表", GetQuestionList(Convert.ToString(tRecord["Questions"])));
-                        // The inline script call starts the client-side countdown from the
-                        // ExamineTime value in this field.
-                        htCommonTags.Add("考试时间", "<input type=\"text\" value=\"" + Convert.ToString(tRecord["ExamineTime"]) + "\" readonly=\"readonly\" id=\"txtExamineTime\" name=\"txtExamineTime\" /><script language=\"javascript\" type=\"text/javascript\">CountExmaineTime();</script>");
+                        // The countdown starts when the page has loaded: js/just.js, which holds
+                        // CountExmaineTime, is a deferred script.
+                        htCommonTags.Add("考试时间", "<input type=\"text\" value=\"" + Convert.ToString(tRecord["ExamineTime"]) + "\" readonly=\"readonly\" id=\"txtExamineTime\" name=\"txtExamineTime\" /><script language=\"javascript\" type=\"text/javascript\">window.onload = function () { CountExmaineTime(); };</script>");
                     }
                     else
                     {
