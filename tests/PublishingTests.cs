@@ -107,6 +107,27 @@ namespace Tests
             Assert.Equal(1, Convert.ToInt32(Sql("select IsHot from JT_Picture where ID=" + id)));
         }
 
+        // The list's 审核 link calls Admin_Article.CheckArticle through the Ajax proxy, which also sends
+        // the page's query string: the method runs with the request, so it reads the channel's power
+        // of an editor who has power on the article channel alone.
+        [Fact]
+        public void ArticleIsCheckedThroughItsAjaxMethod()
+        {
+            admin.Get("Admin/Admin_MemberGroup.aspx?type=add");
+            admin.PostBack(Fields("txtGroupName", "文章审核组", "txtDescription", "审核", "txtPowerLevel", "5", "ckbIsAdminGroup", "on", "AdminPower", "所有文章管理", "btnSaveInfo", "保存"));
+            string group = Sql("select ID from JT_MemberGroup where GroupName='文章审核组'").ToString();
+            Sql("insert into JT_Member (MemberID, MemberPass, AdminPass, MemberGroup, LastLoginTime) select 'checker11', AdminPass, AdminPass, " + group + ", LastLoginTime from JT_Member where MemberID='admin'");
+            Sql("insert into JT_ChannelPower (MemberGroupID, ChannelID, ChannelAdminPower) values (" + group + ", 1, 3)");
+            Sql("insert into JT_Article (ChannelID, ClassID, Title, Content, IsChecked, Adder, AddTime) values (1, 1, '待审核的文章', '正文', 0, 'admin', '2010-03-11 10:00:00')");
+            string id = Sql("select ID from JT_Article where Title='待审核的文章'").ToString();
+            SiteClient editor = site.NewClient();
+            editor.RememberLogin("checker11", "admin888", true);
+            editor.Get("Admin/Admin_Article.aspx?type=manage&ChannelID=1");
+            Assert.Contains("Admin_Article.CheckArticle(" + id + ",1,", editor.Html);
+            editor.Post("ajax/RalviRio.Admin.Admin_Article,RalviRio.ashx?method=CheckArticle&type=manage&ChannelID=1", Fields("iID", id, "iStatus", "1"));
+            Assert.Equal(1, Convert.ToInt32(Sql("select IsChecked from JT_Article where ID=" + id)));
+        }
+
         // A special of the soft module is added, found by its title and deleted.
         [Fact]
         public void SpecialIsAddedSearchedAndDeleted()
@@ -120,7 +141,8 @@ namespace Tests
             Assert.Equal(0, Convert.ToInt32(Sql("select count(*) from JT_Special where ID=" + id)));
         }
 
-        // The ticked comments of a record are deleted; posting none is reported as a failure.
+        // The ticked comments of a record are deleted; posting none is reported as a failure; an
+        // article's list (module 0) holds only the article module's comments.
         [Fact]
         public void CommentsAreDeleted()
         {
@@ -132,6 +154,11 @@ namespace Tests
             Assert.Equal("图片评论二", Sql("select Content from JT_Comment where RecordID=901"));
             admin.PostBack(Fields("btnDelete", "删除所选"));
             Assert.Contains("出现异常", admin.Html);
+            // module 0 is the article module: its list holds no picture comment on the same record
+            Sql("insert into JT_Comment (ModuleID, RecordID, Content, Adder, AddTime) values (0, 901, '文章评论', 'guest', '2010-03-10 12:00:00')");
+            admin.Get("Admin/Admin_Comment.aspx?ModuleID=0&RecordID=901");
+            Assert.Contains("文章评论", admin.Html);
+            Assert.DoesNotContain("图片评论二", admin.Html);
         }
 
         // Announcements are JT_Announce rows of class 0, single pages of class 1.

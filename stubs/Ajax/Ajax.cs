@@ -2,9 +2,10 @@
 // [AjaxMethod] 标出可从脚本调用的方法;Utility.RegisterTypeForAjax(Type) 把该类型的客户端代理脚本写入页面,
 // 脚本里用 类名.方法(参数1, ..., 回调) 调用,回调收到的 res.value 是返回值,res.error 是异常信息;
 // 不带回调时同步调用并直接返回 res.
-// 代理以 POST 请求 ajax/<类型全名>,<程序集名>.ashx?method=<方法名>,参数按参数名以表单编码(UTF-8)提交;
+// 代理以 POST 请求 ajax/<类型全名>,<程序集名>.ashx?method=<方法名>&<页面自己的查询串>,参数按参数名以表单编码(UTF-8)提交;
 // 该路径在 web.config 中注册为 path="ajax/*.ashx" type="Ajax.PageHandlerFactory, Ajax",
-// 处理程序按特性要求的会话访问调用服务器上的方法,以 JSON {"value":..., "error":...} 返回结果.
+// 处理程序按特性要求的会话访问调用服务器上的方法(页面类的实例方法在带有当前请求的新页面实例上调用),
+// 以 JSON {"value":..., "error":...} 返回结果.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -57,7 +58,7 @@ namespace Ajax
 	var cb = typeof args[names.length] == 'function' ? args[names.length] : null, body = [];
 	for (var i = 0; i < names.length; i++) body.push(names[i] + '=' + encodeURIComponent(args[i] == null ? '' : args[i]));
 	var x = window.XMLHttpRequest ? new XMLHttpRequest() : new ActiveXObject('Microsoft.XMLHTTP');
-	x.open('POST', url + '?method=' + method, cb != null);
+	x.open('POST', url + '?method=' + method + location.search.replace('?', '&'), cb != null);
 	x.setRequestHeader('Content-Type', 'application/x-www-form-urlencoded; charset=utf-8');
 	var done = function () {
 		var r;
@@ -195,6 +196,11 @@ namespace Ajax
 					args[i] = ToParameter(form[parameters[i].Name], parameters[i].ParameterType);
 				}
 				object target = method.IsStatic ? null : Activator.CreateInstance(type);
+				if (target is Page)
+				{
+					// Mono 的 Page.SetContext(内部方法)给页面接上当前请求,页面的 Request/Response/Cache 才可用
+					typeof(Page).GetMethod("SetContext", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { context });
+				}
 				sValue = serializer.Serialize(method.Invoke(target, args));
 			}
 			catch (Exception e)

@@ -20,8 +20,8 @@ namespace Just.CmsKenel.DAL.Comment
         public void LoadComment(int iModuleID, int iRecordID)
         {
             string sWhereStr = "1=1";
-            // Zero or negative ids drop that filter, so LoadComment(0, 0) loads every comment.
-            if (iModuleID > 0)
+            // A negative module id (0 is the article module) or a record id below 1 drops that filter.
+            if (iModuleID > -1)
             {
                 sWhereStr += " and ModuleID=" + iModuleID.ToString();
             }

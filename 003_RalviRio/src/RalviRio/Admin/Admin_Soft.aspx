@@ -39,7 +39,7 @@
             <%# Eval("ID") %> |
             <a href="<%# Just.CmsKenel.JcChannelProvider.Current.GetChannelDynamicViewPath(1, ChannelID, Convert.ToInt32(Eval("ID"))) %>" target="_blank"><%# Eval("Title") %></a> |
             <%# Eval("ClassName") %> | <%# Eval("Adder") %> | <%# Eval("AddTime") %> | <%# Eval("Hits") %> |
-            <%# Convert.ToInt32(Eval("IsChecked")) == 1 ? "已审核" : "未审核" %><%# Convert.ToInt32(Eval("IsTop")) == 1 ? " 置顶" : "" %><%# Convert.ToInt32(Eval("IsCommend")) == 1 ? " 推荐" : "" %><%# Convert.ToInt32(Eval("IsHot")) == 1 ? " 热门" : "" %> |
+            <%# Convert.ToInt32(Eval("IsChecked")) == 1 ? "已审核 <a href=\"javascript:\" onclick=\"Admin_Soft.CheckSoft(" + Eval("ID") + ",0,function(){location.reload();})\">取消审核</a>" : "未审核 <a href=\"javascript:\" onclick=\"Admin_Soft.CheckSoft(" + Eval("ID") + ",1,function(){location.reload();})\">审核</a>" %><%# Convert.ToInt32(Eval("IsTop")) == 1 ? " 置顶" : "" %><%# Convert.ToInt32(Eval("IsCommend")) == 1 ? " 推荐" : "" %><%# Convert.ToInt32(Eval("IsHot")) == 1 ? " 热门" : "" %> |
             <a href="?type=edit&amp;ChannelID=<%=ChannelID %>&amp;SoftID=<%# Eval("ID") %>">修改</a>
             <a href="?type=del&amp;ChannelID=<%=ChannelID %>&amp;SoftID=<%# Eval("ID") %>" onclick="return confirm('确定删除吗？');">删除</a>
             <a href="Admin_Comment.aspx?ModuleID=1&amp;RecordID=<%# Eval("ID") %>">评论(<%# Eval("CommentSum") %>)</a>
