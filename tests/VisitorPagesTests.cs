@@ -249,10 +249,10 @@ namespace Tests
         public void MemberStartsAnExamOnce()
         {
             SiteClient member = Register(Unique("exam"));
-            string paper = Link(member.Get("Member/Member_Exam.aspx"), "<a href=\"../exam.aspx\\?PaperID=(\\d+)\" target=\"_blank\">网站知识测试</a>");
+            string paper = Link(member.Get("Member/Member_Exam.aspx"), "<a href=\"../[Ee]xam.aspx\\?PaperID=(\\d+)\" target=\"_blank\">网站知识测试</a>");
             Assert.Contains("您还未[<a href=\"/Member/Member_Login.aspx", site.NewClient().Get("Exam.aspx?PaperID=" + paper));
             Assert.Contains("id=\"btnBeginExamine\" onclick=\"window.location.href = window.location.href + '&Start=true'\" />",
-                member.Get("Member/../exam.aspx?PaperID=" + paper));
+                member.Get("Member/../Exam.aspx?PaperID=" + paper));
             member.Get("?PaperID=" + paper + "&Start=true");
             Assert.Contains("网站的首页文件是哪一个？ (50分)", member.Html);
             Assert.Contains("<input type=\"radio\" value=\"A\" name=\"EQ_", member.Html);
