@@ -114,8 +114,8 @@ namespace Tests
             Assert.DoesNotContain(name + "又来", list);
         }
 
-        // V3: the view page's comment link leads to Comment/Post.aspx (JcCommentPost); the comment
-        // shows on the view page, on Comment/Post.aspx and on the comment list page.
+        // V3: the view page's comment link leads to Comment/Post.aspx (JcCommentPost); the comment is
+        // counted in the picture's CommentSum and shows on its view page and the comment list page.
         [Fact]
         public void CommentIsPostedFromThePictureViewPage()
         {
@@ -124,9 +124,12 @@ namespace Tests
             string post = Link(client.Get(view), "<a href=\"([^\"]*)\">发表评论</a>");
             Assert.StartsWith("/Comment/Post.aspx?ModuleID=2&RecordID=", post);
             string listLink = Link(client.Get(post), "<a href=\"([^\"]*)\">查看全部评论</a>");
+            string id = Link(post, @"RecordID=(\d+)");
+            int sum = Convert.ToInt32(site.Scalar("select CommentSum from JT_Picture where ID=@p0", int.Parse(id)));
             string text = Unique("风景很美");
             client.PostBack(Fields("txtPosterName", "小王", "txtContent", text));
             Assert.Equal("评论发表成功!", Alert(client.Html));
+            Assert.Equal(sum + 1, Convert.ToInt32(site.Scalar("select CommentSum from JT_Picture where ID=@p0", int.Parse(id))));
 
             Assert.Contains("<b>小王</b>", client.Get(view));
             Assert.Contains(text, client.Html);
@@ -134,7 +137,7 @@ namespace Tests
             Assert.Contains(text, client.Get(Regex.Replace(listLink, "[^\\x00-\\x7f]+", m => HttpUtility.UrlEncode(m.Value, SiteFixture.Encoding))));
             Assert.Contains("查看评论 示例风景", client.Html);
             // the soft with the picture's id: its comments are module 1's
-            Assert.DoesNotContain(text, client.Get("Soft/View.aspx?SoftID=" + Link(post, @"RecordID=(\d+)")));
+            Assert.DoesNotContain(text, client.Get("Soft/View.aspx?SoftID=" + id));
         }
 
         // V4: the home page's poll posts to VoteResult.aspx (JcVoteInfo -> JcVoteThemeRecord.Vote), which
@@ -248,13 +251,16 @@ namespace Tests
         [Fact]
         public void MemberStartsAnExamOnce()
         {
-            SiteClient member = Register(Unique("exam"));
-            string paper = Link(member.Get("Member/Member_Exam.aspx"), "<a href=\"../[Ee]xam.aspx\\?PaperID=(\\d+)\" target=\"_blank\">网站知识测试</a>");
+            string name = Unique("exam");
+            SiteClient member = Register(name);
+            string link = Link(member.Get("Member/Member_Exam.aspx"), "网站知识测试(?:</a>)?</td>.*?<a href=\"([^\"]*PaperID=\\d+)\"");
+            string paper = Link(link, @"PaperID=(\d+)");
             Assert.Contains("您还未[<a href=\"/Member/Member_Login.aspx", site.NewClient().Get("Exam.aspx?PaperID=" + paper));
             Assert.Contains("id=\"btnBeginExamine\" onclick=\"window.location.href = window.location.href + '&Start=true'\" />",
-                member.Get("Member/../Exam.aspx?PaperID=" + paper));
+                member.Get("Member/" + link));
             member.Get("?PaperID=" + paper + "&Start=true");
             Assert.Contains("网站的首页文件是哪一个？ (50分)", member.Html);
+            Assert.Equal(1, Convert.ToInt32(site.Scalar("select count(*) from JT_ExamResult where MemberID=@p0 and PaperID=@p1", name, int.Parse(paper))));
             Assert.Contains("<input type=\"radio\" value=\"A\" name=\"EQ_", member.Html);
             Assert.Contains("<input type=\"hidden\" name=\"FinishExam\" value=\"true\" />", member.Html);
             // js/just.js is deferred: the countdown starts on load
