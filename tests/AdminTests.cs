@@ -4,6 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
 using Xunit;
+using static Tests.SiteClient;
 
 namespace Tests
 {
@@ -25,13 +26,6 @@ namespace Tests
             SiteClient client = site.NewClient();
             client.RememberLogin("admin", "admin888", true);
             return client;
-        }
-
-        static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            Dictionary<string, string> fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
-            return fields;
         }
 
         // The verification image comes up at the URL the login pages use; the login form refuses a

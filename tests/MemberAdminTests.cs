@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
+using static Tests.SiteClient;
 
 namespace Tests
 {
@@ -33,13 +34,6 @@ namespace Tests
         object Scalar(string sql, params object[] values)
         {
             return site.Scalar(sql, values);
-        }
-
-        static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            Dictionary<string, string> fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
-            return fields;
         }
 
         [Fact]

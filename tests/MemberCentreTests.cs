@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
+using static Tests.SiteClient;
 
 namespace Tests
 {
@@ -15,13 +16,6 @@ namespace Tests
         public MemberCentreTests(SiteFixture site)
         {
             this.site = site;
-        }
-
-        static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            Dictionary<string, string> fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
-            return fields;
         }
 
         /// <summary>A new visitor agrees to the rules and posts the form: Member_Reg logs the new member in.</summary>

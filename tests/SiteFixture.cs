@@ -184,6 +184,14 @@ namespace Tests
                 + Just.Security.JcStringEncode.MD5(password)));
         }
 
+        /// <summary>Form fields from name/value pairs: Fields("name", "value", ...).</summary>
+        public static Dictionary<string, string> Fields(params string[] pairs)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
+            return fields;
+        }
+
         /// <summary>GETs a page; path is relative to the site's address or to the last page ("?a=1").</summary>
         public string Get(string path)
         {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Web;
 using Xunit;
+using static Tests.SiteClient;
 
 namespace Tests
 {
@@ -24,13 +25,6 @@ namespace Tests
             SiteClient client = site.NewClient();
             client.RememberLogin("admin", password, true);
             return client;
-        }
-
-        static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            Dictionary<string, string> fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
-            return fields;
         }
 
         // A file of the site: config files are UTF-8, the generated pages gb2312.

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using Xunit;
+using static Tests.SiteClient;
 
 namespace Tests
 {
@@ -32,13 +33,6 @@ namespace Tests
             Match m = Regex.Match(html, pattern);
             Assert.True(m.Success, pattern);
             return WebUtility.HtmlDecode(m.Groups[1].Value);
-        }
-
-        static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            Dictionary<string, string> fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
-            return fields;
         }
 
         static string Unique(string prefix)
