@@ -305,6 +305,38 @@ namespace Tests
             Assert.Contains("<body>", site.NewClient().Get("index.aspx"));
         }
 
+        // V12: JcHttpModule's short URLs reach the channel templates generated into www/<skin>/aspx/:
+        // /<module>view/<id> (<module>Info.aspx) and /<module>list/[<classid>_]<page> (<module>List.aspx, 20 rows a page).
+        [Fact]
+        public void ShortUrlsShowTheRecordsAndTheListPages()
+        {
+            SiteClient client = site.NewClient();
+            foreach (string[] view in new[] { new[] { "article", "会员注册说明" }, new[] { "article", "图片频道上线" },
+                new[] { "soft", "示例文本编辑器" }, new[] { "picture", "示例风景" } })
+            {
+                object id = site.Scalar("select ID from JT_" + view[0] + " where Title=@p0", view[1]);
+                Assert.Contains("<h2><span style=\"font-family:;color:;\">" + view[1] + "</span></h2>", client.Get(view[0] + "view/" + id));
+            }
+            Assert.Contains("您访问的文章已不存在", client.Get("articleview/" + (Convert.ToInt32(site.Scalar("select max(ID) from JT_Article")) + 1)));
+
+            // a sub-class of 网站新闻 holding 21 articles older than the others
+            site.Scalar("insert into JT_Class (ChannelID, ParentID, Title, SortNum, Tree, Content) values (1, 1, @p0, 0, '', '')", "t21分类");
+            object classId = site.Scalar("select ID from JT_Class where Title=@p0", "t21分类");
+            site.Scalar("update JT_Class set Tree=@p0 where ID=@p1", "|1|" + classId + "|", classId);
+            for (int i = 1; i <= 21; i++)
+                site.Scalar("insert into JT_Article (ChannelID, ClassID, Title, IsChecked, Adder, AddTime) values (1, @p0, @p1, 1, 'admin', @p2)",
+                    classId, "t21第" + i + "篇", new DateTime(2001, 1, i));
+            const string oldest = ">t21第1篇</span>";
+            Assert.Contains(oldest, client.Get("articlelist/" + classId + "_2"));
+            Assert.DoesNotContain("t21第2篇", client.Html);
+            Assert.Contains("t21第21篇", client.Get("articlelist/" + classId + "_1"));
+            Assert.DoesNotContain(oldest, client.Html);
+            Assert.DoesNotContain("会员注册说明", client.Html);
+            Assert.Contains("会员注册说明", client.Get("articlelist/1"));
+            Assert.DoesNotContain(oldest, client.Html);
+            Assert.Contains(oldest, client.Get("articlelist/2"));
+        }
+
         // H2 and H4: the sub-class lookup, the avatar and member pickers and the announcement feed.
         [Fact]
         public void HelperPagesAnswer()

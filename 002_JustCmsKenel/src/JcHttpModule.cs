@@ -73,7 +73,7 @@ namespace Just.CmsKenel
                     //取得文件后缀
                     string sPulisherExtension = JcGlobalMessage.GetMessage().PageType;
                     string sModuleString = GetNextPathString(strUrl, sAppPath);
-                    if (Regex.IsMatch(GetNextPathString(strUrl, "/" + sModuleString + "/"), "^\\d+$", RegexOptions.IgnoreCase | RegexOptions.Compiled))
+                    if (Regex.IsMatch(GetNextPathString(strUrl, "/" + sModuleString + "/"), "^(\\d+_)?\\d+$", RegexOptions.IgnoreCase | RegexOptions.Compiled))
                     {
                         Match match = Regex.Match(sModuleString, @"(?<Module>\w+?)(?<PageType>view|list)",
           RegexOptions.IgnoreCase | RegexOptions.Compiled);

@@ -186,6 +186,15 @@ INSERT INTO JT_Article (ChannelID, ClassID, Title, Content, Description, Keyword
 -- JT_PageSetting rows below.
 INSERT INTO JT_PageSetting (Title, FileName, TemplatePath, Description, CacheTimeSpan, GroupID, IsSystem) VALUES
   ('网站首页', 'index.aspx', 'default/index.htm', '网站首页', 0, 0, 1);
+-- The pages JcHttpModule sends its short URLs to (issue 21): /<module>view/<id> to <module>Info.aspx?<module>ID=,
+-- /<module>list/[<classid>_]<page> to <module>List.aspx?ClassID=&Page= (the module as the URL writes it, in lower case).
+INSERT INTO JT_PageSetting (Title, FileName, TemplatePath, Description, CacheTimeSpan, GroupID, IsSystem) VALUES
+  ('文章详细', 'articleInfo.aspx', 'default/Article/View.htm', '/articleview/文章ID', 0, 0, 1),
+  ('文章列表', 'articleList.aspx', 'default/Article/List.htm', '/articlelist/[类别ID_]页码', 0, 0, 1),
+  ('软件详细', 'softInfo.aspx', 'default/Soft/View.htm', '/softview/软件ID', 0, 0, 1),
+  ('软件列表', 'softList.aspx', 'default/Soft/List.htm', '/softlist/[类别ID_]页码', 0, 0, 1),
+  ('图片详细', 'pictureInfo.aspx', 'default/Picture/View.htm', '/pictureview/图片ID', 0, 0, 1),
+  ('图片列表', 'pictureList.aspx', 'default/Picture/List.htm', '/picturelist/[类别ID_]页码', 0, 0, 1);
 
 -- Jobs (issue 12). The job classes are the classes of channel 0 (Job.aspx.cs emChannelID.emJob), and
 -- Admin_Job/Admin_MemberJob read group 1's power row of channel 0 (their links carry no channelid).
