@@ -186,7 +186,7 @@ INSERT INTO JT_Article (ChannelID, ClassID, Title, Content, Description, Keyword
 -- JT_PageSetting rows below.
 INSERT INTO JT_PageSetting (Title, FileName, TemplatePath, Description, CacheTimeSpan, GroupID, IsSystem) VALUES
   ('网站首页', 'index.aspx', 'default/index.htm', '网站首页', 0, 0, 1);
--- The pages JcHttpModule sends its short URLs to (issue 21): /<module>view/<id> to <module>Info.aspx?<module>ID=,
+-- The pages JcHttpModule sends its short URLs to: /<module>view/<id> to <module>Info.aspx?<module>ID=,
 -- /<module>list/[<classid>_]<page> to <module>List.aspx?ClassID=&Page= (the module as the URL writes it, in lower case).
 INSERT INTO JT_PageSetting (Title, FileName, TemplatePath, Description, CacheTimeSpan, GroupID, IsSystem) VALUES
   ('文章详细', 'articleInfo.aspx', 'default/Article/View.htm', '/articleview/文章ID', 0, 0, 1),
