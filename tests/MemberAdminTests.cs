@@ -79,8 +79,11 @@ namespace Tests
             admin.Get("Admin/Admin_MemberGroup.aspx?type=add");
             admin.PostBack(Fields("txtGroupName", "", "txtDescription", "x", "txtPowerLevel", "5", "btnSaveInfo", "保存"));
             Assert.Contains("请输入部门名称", admin.Html);
+            // the job classes' powers (channel 0): classes 40 and 41, not a third one
+            Scalar("insert into JT_Class (ChannelID, Title) values (0, @p0)", "t17后勤部");
             Dictionary<string, string> group = Fields("txtGroupName", "t17客服部", "txtDescription", "客服", "txtPowerLevel", "5",
-                "ckbIsAdminGroup", "on", "AdminPower", "会员查询,部门查询", "MemberPower", "会员查询", "btnSaveInfo", "保存");
+                "ckbIsAdminGroup", "on", "AdminPower", "会员查询,部门查询,职位查询,职位添加,职位修改,应聘记录查询", "MemberPower", "会员查询",
+                "rdoChannelAdminPower_0", "1", "ClassAdminAddPower_0_NodeValue", "40,41", "btnSaveInfo", "保存");
             admin.PostBack(group);
             Assert.Contains("添加部门<span>t17客服部</span>成功!", admin.Html);
             string groupId = Regex.Match(admin.Html, @"(\d+) \| t17客服部").Groups[1].Value;
@@ -91,9 +94,23 @@ namespace Tests
             SiteClient member = Login("t17kefu", "kf17");
             member.Get("Admin/Admin_Member.aspx");
             Assert.Contains("t17kefu", member.Html);
+            member.Get("Admin/Admin_Job.aspx?type=add");
+            Assert.Contains("<option value=\"41\">市场部</option>", member.Html);
+            Assert.DoesNotContain("t17后勤部", member.Html);
+            member.PostBack(Fields("treeJobClass", "41", "txtJobName", "t17客服专员", "btnSave", "保存"));
+            Assert.Contains("添加职位<span>[t17客服专员]</span>成功", member.Html);
+            object job = Scalar("select ID from JT_Job where JobName=@p0", "t17客服专员");
+            member.Get("Admin/Admin_Job.aspx?type=edit&jobid=" + job);
+            member.PostBack(Fields("treeJobClass", "40", "txtJobName", "t17客服主管", "btnSave", "保存"));
+            Assert.Contains("修改职位<span>[t17客服主管]</span>成功", member.Html);
+            Assert.Contains("t17客服主管 | 技术部", member.Get("Admin/Admin_Job.aspx"));
+            Assert.Contains("zhangsan | 程序员", member.Get("Admin/Admin_MemberJob.aspx"));
+            Assert.Contains("本操作需要[职位删除]权限才能完成", member.Get("Admin/Admin_Job.aspx?type=del&JobID=" + job));
+            Assert.Contains("本操作需要[应聘记录管理]权限才能完成", member.Get("Admin/Admin_MemberJob.aspx?type=del&MemberJobID=1"));
 
             admin.Get("Admin/Admin_MemberGroup.aspx?type=edit&groupid=" + groupId);
             Assert.Matches("checked=\"checked\" name=\"AdminPower\" type=\"checkbox\"\\s*value=\"会员查询\"", admin.Html);
+            Assert.Contains("id=\"ClassAdminAddPower_0_41\" value=\"41\" checked=\"checked\"", admin.Html);
             group["AdminPower"] = "部门查询";
             admin.PostBack(group);
             Assert.Contains("修改<span>[t17客服部]</span>部门成功!", admin.Html);
@@ -102,6 +119,7 @@ namespace Tests
             member.Get("Admin/Admin_Member.aspx");
             Assert.Contains("本操作需要[会员查询]权限才能完成", member.Html);
             Assert.DoesNotContain("t17kefu", member.Html);
+            Assert.Contains("本操作需要[职位查询]权限才能完成", member.Get("Admin/Admin_Job.aspx"));
             member.Get("Admin/Admin_MemberGroup.aspx");
             Assert.Contains("t17客服部", member.Html);
             // nor does anything run past the failed check (here a delete)

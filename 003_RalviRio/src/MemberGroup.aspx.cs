@@ -319,7 +319,7 @@ public partial class Admin_Admin_MemberGroup : JcPage{
             JcTree treeClassViewPower, treeClassManagePower, treeClassAuditPower,
                 treeClassAddPower;
             int iChannelPowerType;
-            foreach (JcChannelInfo CurrChannel in JcChannelProvider.Current.ChannelList)
+            foreach (JcChannelInfo CurrChannel in PowerChannels())
             {
                 classList = new JcClassRSet();
                 classList.LoadByChannelID(CurrChannel.ChannelID);
@@ -377,6 +377,12 @@ public partial class Admin_Admin_MemberGroup : JcPage{
         }
     }
 
+    // 设置权限的频道：各频道及招聘职位栏目所在的频道
+    private System.Collections.Generic.IEnumerable<JcChannelInfo> PowerChannels()
+    {
+        return JcChannelProvider.Current.ChannelList.Concat(new[] { new JcChannelInfo() { ChannelID = emChannelID.emJob, Title = "人才招聘" } });
+    }
+
     private int GetChannelPowerType(int iChannelID,DataTable dtChannelPower,bool isAdminChannelPower)
     {
         if (dtChannelPower != null)
@@ -414,7 +420,7 @@ public partial class Admin_Admin_MemberGroup : JcPage{
     {
         try
         {
-            foreach (JcChannelInfo CurrChannel in JcChannelProvider.Current.ChannelList)
+            foreach (JcChannelInfo CurrChannel in PowerChannels())
             {
                 JcChannelPowerRecord.AddNewPowerInfo(new JcChannelPowerInfo()
                 {
