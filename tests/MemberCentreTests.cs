@@ -255,21 +255,39 @@ namespace Tests
             Assert.Contains("不存在", Result(receiver));
         }
 
-        // M9: a visitor is sent to the login; a member's article is added unchecked, edited and deleted; another's is refused.
+        // M9: a visitor is sent to the login; a member's articles are added unchecked in the article channel's class,
+        // the admin finds them unchecked in that channel and checks one, which a visitor reads; the other is edited
+        // and deleted, the list staying shown; another's is refused.
         [Fact]
         public void MemberSubmitsEditsAndDeletesArticles()
         {
             Assert.Contains("window.location.href='/Member/Member_Login.aspx'", site.NewClient().Get("Member/Member_Article.aspx"));
             SiteClient client = Register("art_feng");
-            client.Get("Member/Member_Article.aspx?type=add");
-            client.PostBack(Fields("txtShortTitle", "投稿", "txtTitle", "会员投稿一", "txtContent", "<p>正文</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
-            Assert.Equal("发表投稿[投稿]成功", Result(client));
-            string id = Regex.Match(client.Html, @"type=edit&amp;ArticleID=(\d+)").Groups[1].Value;
-            Assert.Contains("未审核", client.Html);
+            Assert.Contains("<option value=\"1\">网站新闻</option>", client.Get("Member/Member_Article.aspx?type=add"));
+            string[] ids = new string[2];
+            for (int i = 0; i < 2; i++)
+            {
+                client.Get("Member/Member_Article.aspx?type=add");
+                client.PostBack(Fields("ddlArticleClass", "1", "txtShortTitle", "投稿", "txtTitle", "会员投稿" + "一二"[i], "txtContent", "<p>正文" + i + "</p>",
+                    "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
+                Assert.Equal("发表投稿[投稿]成功", Result(client));
+                ids[i] = Regex.Match(client.Html, @"type=edit&amp;ArticleID=(\d+)").Groups[1].Value;
+            }
+            string id = ids[0];
+            SiteClient admin = site.NewClient();
+            admin.RememberLogin("admin", "admin888", true);
+            admin.Get("Admin/Admin_Article.aspx?ChannelID=1&isChecked=0");
+            Assert.Contains("会员投稿一", admin.Html);
+            Assert.Contains("Admin_Article.CheckArticle(" + ids[1] + ",1,", admin.Html);
+            admin.Post("ajax/RalviRio.Admin.Admin_Article,RalviRio.ashx?method=CheckArticle&ChannelID=1&isChecked=0", Fields("iID", ids[1], "iStatus", "1"));
+            string index = site.NewClient().Get("Article/Index.aspx");
+            Assert.Contains("会员投稿二", index);
+            Assert.DoesNotContain("会员投稿一", index);
+            Assert.Contains("正文1", site.NewClient().Get("Article/View.aspx?ArticleID=" + ids[1]));
 
             client.Get("Member/Member_Article.aspx?type=edit&ArticleID=" + id);
             Assert.Contains("value=\"会员投稿一\"", client.Html);
-            client.PostBack(Fields("txtShortTitle", "投稿", "txtTitle", "会员投稿（改）", "txtContent", "<p>改</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
+            client.PostBack(Fields("ddlArticleClass", "1", "txtShortTitle", "投稿", "txtTitle", "会员投稿（改）", "txtContent", "<p>改</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
             Assert.Equal("修改文章[投稿]成功", Result(client));
             Assert.Contains("会员投稿（改）", client.Get("Member/Member_Article.aspx?isChecked=0"));
 
@@ -279,7 +297,8 @@ namespace Tests
             Assert.Equal("删除失败！该文章您没有权限进行删除。", Result(client));
             client.Get("Member/Member_Article.aspx?type=del&ArticleID=" + id);
             Assert.Equal("删除文章稿件ID为[" + id + "]成功。", Result(client));
-            Assert.DoesNotContain("会员投稿", client.Get("Member/Member_Article.aspx"));
+            Assert.Contains("会员投稿二", client.Html);
+            Assert.DoesNotContain("会员投稿（改）", client.Html);
         }
 
         // M11: the paid download's buy link (its ProductParam encrypted with the EncryptKey setting) puts

@@ -23,7 +23,7 @@ namespace RalviRio.Member
                 CheckMemberPage("自助文章发布,自助文章修改,自助文章删除", false);
                 // 加载文章栏目目录
                 JcClassRSet rsClass = new JcClassRSet();
-                rsClass.LoadByChannelID(0);
+                rsClass.LoadWith(" ChannelID in (select ID from JT_Channel where ModuleID=0)", "sortNum desc");
                 ddlArticleClass.DataSource = rsClass.DataTable.DataSet;
                 ckbIsExternal.Attributes.Add("onclick", "ShowExternalUrl(this, '"
                     + txtHtmlPath.ClientID + "','" + trContent.ClientID + "');");
@@ -46,6 +46,7 @@ namespace RalviRio.Member
                     case "del":
                         DelMemberArticle(Convert.ToInt32(GetRequestInt("ArticleID", 0)));
                         InitArticleList(false);
+                        pnlArticleManage.Visible = true;
                         break;
                     default:
                         InitArticleList(false);
@@ -217,6 +218,9 @@ namespace RalviRio.Member
                 record["ShortTitle"] = txtShortTitle.Text;
                 record["Title"] = txtTitle.Text;
                 record["ClassID"] = ddlArticleClass.Value;
+                JcClassRecord rClass = new JcClassRecord(Convert.ToInt32(ddlArticleClass.Value));
+                rClass.FillTable();
+                record["ChannelID"] = rClass["ChannelID"];
                 record["NeedPower"] = 0;
                 record["PageSplitType"] = ddlPageSplitType.SelectedValue;
                 record["ArticleRank"] = 3;
