@@ -241,7 +241,8 @@ namespace Tests
         }
 
         // V9: exam.aspx?PaperID (JcExamInfo) asks a guest to log in; a member starts the paper linked from
-        // the member centre, sees its questions, and cannot start it again.
+        // the member centre, sees its questions, cannot start it again, hands it in once (the answers
+        // stored in JT_ExamMemberQuestion), and sees the admin's marking under 我的考试结果.
         [Fact]
         public void MemberStartsAnExamOnce()
         {
@@ -255,11 +256,26 @@ namespace Tests
             member.Get("?PaperID=" + paper + "&Start=true");
             Assert.Contains("网站的首页文件是哪一个？ (50分)", member.Html);
             Assert.Equal(1, Convert.ToInt32(site.Scalar("select count(*) from JT_ExamResult where MemberID=@p0 and PaperID=@p1", name, int.Parse(paper))));
-            Assert.Contains("<input type=\"radio\" value=\"A\" name=\"EQ_", member.Html);
+            string choice = Link(member.Html, "<input type=\"radio\" value=\"A\" name=\"(EQ_\\d+)\"");
+            string tick = Link(member.Html, "<input type=\"checkbox\" value=\"true\" name=\"(EQ_\\d+)\"");
+            int taken = int.Parse(Link(member.Html, @"已考人数：(\d+)"));
             Assert.Contains("<input type=\"hidden\" name=\"FinishExam\" value=\"true\" />", member.Html);
             // js/just.js is deferred: the countdown starts on load
             Assert.Contains("<script language=\"javascript\" type=\"text/javascript\">window.onload = function () { CountExmaineTime(); };</script>", member.Html);
+            string exam = member.Url.ToString();
             Assert.Equal("您已经参加过本场考试了！", Alert(member.Get("Exam.aspx?PaperID=" + paper + "&Start=true")));
+
+            // the answer form posts back to the exam page; a second hand-in stores nothing
+            member.Post(exam, Fields("FinishExam", "true", choice, "A", tick, "true"));
+            Assert.Equal("您已经参加过本场考试了！", Alert(member.Post(exam, Fields("FinishExam", "true", choice, "B"))));
+            Assert.Contains("已考人数：" + (taken + 1), member.Html);
+            Assert.Equal(2, Convert.ToInt32(site.Scalar("select count(*) from JT_ExamMemberQuestion where MemberID=@p0 and PaperID=@p1", name, int.Parse(paper))));
+            SiteClient admin = site.NewClient();
+            admin.RememberLogin("admin", "admin888", true);
+            admin.Get("Admin/Admin_ExamResult.aspx?type=correct&MemberID=" + name + "&PaperID=" + paper);
+            admin.PostBack(Fields("btnSaveCorrect", "保存评阅"));
+            Assert.Contains("成功评阅[<span>" + name + "</span>]的试卷，成绩为[<span>100</span>]分", admin.Html);
+            Assert.Matches(@"<td>网站知识测试</td><td>[^<]*</td><td>100</td>\s*<td>已阅卷</td><td>通过</td>", member.Get("Member/Member_Exam.aspx?type=examine"));
         }
 
         // V10: the soft page's download link (IxdeLor/DownPage.aspx) redirects to the file and counts

@@ -11,6 +11,7 @@ using Just.Utility;
 using System.Text;
 using System.Data;
 using Just.CmsKenel.DAL.Member;
+using Just.CmsKenel.DAL.Vote;
 #endregion
 
 namespace Just.CmsKenel.WebControls
@@ -171,7 +172,8 @@ namespace Just.CmsKenel.WebControls
         }
         /// <summary>
         /// Builds the answer form for the comma-separated question IDs and records one attempt per
-        /// member and paper. A second visit only shows an alert and closes the window.
+        /// member and paper; stores the answers of the first hand-in (FinishExam). A second visit or
+        /// hand-in only shows an alert and closes the window.
         /// </summary>
         string GetQuestionList(string sQuestions)
         {
@@ -184,6 +186,20 @@ namespace Just.CmsKenel.WebControls
                 // literal.
                 string sMemberID = Convert.ToString(JcMemberRecord.GetLoginInfo().MemberID).Replace("'", "''");
                 DataTable aRecord = tDbFactory.GetTable("select id from JT_ExamResult where MemberID='" + sMemberID + "' and PaperID=" + this.PaperID);
+                // 交卷：开始考试时已写下JT_ExamResult行、本场考试还没有答案时，每题一行写入会员的答案(未答为空)，
+                // 已考人数加一；交卷后与再次开始考试一样被下面的检查拒绝
+                string sConnStr = tDbFactory.GetConnStr();
+                string sMember = JcMemberRecord.GetLoginInfo().MemberID;
+                if (aRecord != null && aRecord.Rows.Count > 0 && GetRequestFormStr("FinishExam", "").Equals("true")
+                    && JcDbOperator.GetDataSet(sConnStr, "select ID from JT_ExamMemberQuestion where MemberID=@p0 and PaperID=@p1", CommandType.Text, JcVoteThemeRecord.GetParams(sMember, PaperID)).Tables[0].Rows.Count == 0)
+                {
+                    foreach (string sID in System.Text.RegularExpressions.Regex.Replace(sQuestions, "[^0-9,]", "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        JcDbOperator.ExecuteNonQuery(sConnStr, "insert into JT_ExamMemberQuestion (MemberID, PaperID, QuestionID, Answer, Cent, isRight) values (@p0, @p1, @p2, @p3, 0, 0)", CommandType.Text,
+                            JcVoteThemeRecord.GetParams(sMember, PaperID, Convert.ToInt32(sID), GetRequestFormStr("EQ_" + sID, "")));
+                    }
+                    JcDbOperator.ExecuteNonQuery(sConnStr, "update JT_ExamPaper set MemberCount=MemberCount+1 where ID=@p0", CommandType.Text, JcVoteThemeRecord.GetParams(PaperID));
+                }
                 if (aRecord != null && aRecord.Rows.Count > 0)
                 {
                     sbResult.Append("<script type=\"text/javascript\">alert('您已经参加过本场考试了！');window.close();</script>");

@@ -136,7 +136,7 @@ namespace Just.CmsKenel.DAL.Vote
 		/// <summary>
 		/// 按顺序命名为@p0,@p1...的SQL参数
 		/// </summary>
-		private static DbParameter[] GetParams(params object[] values)
+		internal static DbParameter[] GetParams(params object[] values)
 		{
 			DbParameter[] parameters = new DbParameter[values.Length];
 			for (int i = 0; i < values.Length; i++)
