@@ -93,7 +93,7 @@ namespace Tests
         }
 
         // The repair rebuilds every channel's menu node (item names filled in), layout file and skin
-        // template type; run twice, it leaves one of each.
+        // template type (the channel's Index.aspx, List.aspx and View.aspx); run twice, it leaves one of each.
         [Fact]
         public void ChannelRepairRebuildsMenusLayoutsAndTemplateTypes()
         {
@@ -108,7 +108,7 @@ namespace Tests
             Assert.Single(Regex.Matches(menu, "<Module KeyID=\"2\" ChannelID=\"2\""));
             Assert.Contains("Title=\"发布新的软件\"", menu);
             Assert.DoesNotContain("{Just:", menu);
-            Assert.Single(Regex.Matches(Read("Config/TemplateType/default/TemplateType.config"), "ChannelID=\"3\" ChannelIDir=\"Picture\""));
+            Assert.Single(Regex.Matches(Read("Config/TemplateType/default/TemplateType.config"), "ChannelID=\"3\" ChannelIDir=\"Picture\">\\s*<SubTemplateType [^>]*TargetFile=\"Index.aspx\""));
         }
 
         // Classes are added (one under another), listed with edit and delete links to this page,
@@ -174,21 +174,40 @@ namespace Tests
             Assert.Equal(0, (int)site.Scalar("select count(*) from JT_PageSetting where ID = " + id));
         }
 
-        // The skin list reads Template/*/SkinConfig.config; installing the default skin writes the
-        // pages its TemplateType lists as pages that compile (Register directive, SkinName), the
-        // home page where JcHttpModule sends visitors, and keeps SkinName.
+        // The skin list reads Template/*/SkinConfig.config; installing a skin writes the pages its
+        // TemplateType lists as pages that compile (Register directive, SkinName): the channel pages
+        // visitors use, the home page where JcHttpModule sends visitors; and keeps SkinName. A second
+        // skin (a copy of the default one) gets a TemplateType of its own and serves the root pages.
         [Fact]
         public void SkinIsInstalled()
         {
+            foreach (string file in Directory.GetFiles(Path.Combine(site.SiteDir, "Template/default"), "*", SearchOption.AllDirectories))
+            {
+                string copy = file.Replace("/Template/default/", "/Template/blue/");
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
+            string home = Path.Combine(site.SiteDir, "www/default/aspx/index.aspx");
+            File.Delete(home);
+            File.Delete(Path.Combine(site.SiteDir, "Soft/List.aspx"));
             SiteClient client = Admin();
             string list = client.Get("Admin/Admin_Skin.aspx");
             Assert.Contains("<b>默认风格</b> (default)", list);
-            string home = Path.Combine(site.SiteDir, "www/default/aspx/index.aspx");
-            File.Delete(home);
-            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(list, "href=\"(Admin_Skin.aspx\\?type=setSkin[^\"]*)\"").Groups[1].Value));
+            Assert.Contains("href=\"Admin_Skin.aspx?type=setSkin&amp;SkinSpaceName=blue\"", list);
+            try
+            {
+                Assert.Equal("安装<span>[blue]</span>风格成功", Result(client.Get("Admin/Admin_Skin.aspx?type=setSkin&SkinSpaceName=blue")));
+                Assert.True(File.Exists(Path.Combine(site.SiteDir, "Config/TemplateType/blue/TemplateType.config")));
+                Assert.Contains("SkinName=\"blue\"", Read("www/blue/aspx/index.aspx"));
+                Assert.Contains("<a href=\"/Soft/Index.aspx\">", site.NewClient().Get("index.aspx"));
+            }
+            finally
+            {
+                client.Get("Admin/Admin_Skin.aspx?type=setSkin&SkinSpaceName=default");
+            }
             Assert.Equal("安装<span>[default]</span>风格成功", Result(client.Html));
 
-            string page = Read("Soft/softlist.aspx");
+            string page = Read("Soft/List.aspx");
             Assert.StartsWith("<%@ Register Assembly=\"JalbeDexKenel\"", page);
             Assert.Contains("SkinName=\"default\"", page);
             Assert.True(File.Exists(home));

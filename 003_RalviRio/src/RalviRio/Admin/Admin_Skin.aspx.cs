@@ -56,6 +56,7 @@ namespace RalviRio.Admin
             try
             {
                 List<JcTemplateFileType> lstTemplateType = new List<JcTemplateFileType>();
+                CheckTemplateTypeFolder(); //为没有风格类型清单的风格建立清单
                 //读取风格类型清单
                 string sConfigFilePath = Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "Config/TemplateType/" + sSkinSpaceName + "/TemplateType.config");
                 if (File.Exists(sConfigFilePath))
@@ -269,7 +270,7 @@ namespace RalviRio.Admin
                 {
                     Directory.CreateDirectory(targetFolder);
                 }
-                string targetFile = targetFolder + "TemplateType.Config";
+                string targetFile = targetFolder + "TemplateType.config";
                 File.Copy(templateTypeConfigFile,targetFile,true);
             }
         }

@@ -109,21 +109,21 @@ namespace RalviRio.Admin
                     {
                         case "0":
                             typeTemplateNode = JcString.ReadSignT("templatetype_article", typeTemplateNode);
-                            targetIndex = "articleindex.aspx";
-                            targetList = "articlelist.aspx";
-                            targetView = "articleview.aspx";
+                            targetIndex = "Index.aspx";
+                            targetList = "List.aspx";
+                            targetView = "View.aspx";
                             break;
                         case "1":
                             typeTemplateNode = JcString.ReadSignT("templatetype_soft", typeTemplateNode);
-                            targetIndex = "softindex.aspx";
-                            targetList = "softlist.aspx";
-                            targetView = "softview.aspx";
+                            targetIndex = "Index.aspx";
+                            targetList = "List.aspx";
+                            targetView = "View.aspx";
                             break;
                         case "2":
                             typeTemplateNode = JcString.ReadSignT("templatetype_pictrue", typeTemplateNode);
-                            targetIndex = "pictrueindex.aspx";
-                            targetList = "pictruelist.aspx";
-                            targetView = "pictrueview.aspx";
+                            targetIndex = "Index.aspx";
+                            targetList = "List.aspx";
+                            targetView = "View.aspx";
                             break;
                     }
 
