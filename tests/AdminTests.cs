@@ -57,7 +57,7 @@ namespace Tests
         [Fact]
         public void AdminFramesetMenuDashboardAndLogout()
         {
-            Assert.Contains("window.location.href='/admin/Admin_Login.aspx'", site.NewClient().Get("admin/Admin_Main.aspx"));
+            Assert.Contains("window.location.href='/Admin/Admin_Login.aspx'", site.NewClient().Get("admin/Admin_Main.aspx"));
 
             SiteClient client = Admin();
             string frames = client.Get("admin/default.aspx");

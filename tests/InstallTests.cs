@@ -32,15 +32,15 @@ namespace Tests
                 XmlDocument config = new XmlDocument();
                 config.Load(Path.Combine(site.SiteDir, "web.config"));
                 Assert.StartsWith("Data Source=127.0.0.1,", config.SelectSingleNode("//add[@key='ConnStr']/@value").Value);
-                Assert.Equal("/admin/", config.SelectSingleNode("//add[@key='AdminPath']/@value").Value);
+                Assert.Equal("/Admin/", config.SelectSingleNode("//add[@key='AdminPath']/@value").Value);
 
                 SiteClient admin = site.NewClient();
                 admin.RememberLogin("admin", "Owner8pw", true);
-                Assert.DoesNotContain("href='/admin/Admin_Login.aspx'", admin.Get(AdminPage));
+                Assert.DoesNotContain("href='/Admin/Admin_Login.aspx'", admin.Get(AdminPage));
                 Assert.Equal(HttpStatusCode.OK, admin.Status);
                 SiteClient old = site.NewClient();
                 old.RememberLogin("admin", "admin888", true);
-                Assert.Contains("href='/admin/Admin_Login.aspx'", old.Get(AdminPage));
+                Assert.Contains("href='/Admin/Admin_Login.aspx'", old.Get(AdminPage));
 
                 SiteClient visitor = site.NewClient();
                 Assert.Contains("<a href=\"/Article/Index.aspx\">", visitor.Get("index.aspx"));

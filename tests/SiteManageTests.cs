@@ -215,29 +215,42 @@ namespace Tests
             Assert.Contains("<SkinName>default</SkinName>", Read("Config/CmsSetting.config"));
         }
 
-        // A plugin dropped into Plugin/ is listed, installed (its SQL, its menu item, its file) and
-        // uninstalled again; a plugin folder that does not exist gives the error.
+        // Plugins dropped into Plugin/ are listed, installed (their SQL, their menu items, their files)
+        // and uninstalled again: Hello puts two admin and two member items under 人才招聘 and a page at
+        // the root, Big a menu module of its own (IsBigMenu) and a page in the admin folder
+        // ({$AdminPath}); a plugin folder that does not exist gives the error.
         [Fact]
         public void PluginIsInstalledAndUninstalled()
         {
-            string dir = Path.Combine(site.SiteDir, "Plugin/Hello");
-            Directory.CreateDirectory(dir);
-            foreach (string file in Directory.GetFiles(Path.Combine(site.RepoDir, "tests/Plugin/Hello")))
-                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+            foreach (string name in new[] { "Hello", "Big" })
+            {
+                string dir = Path.Combine(site.SiteDir, "Plugin", name);
+                Directory.CreateDirectory(dir);
+                foreach (string file in Directory.GetFiles(Path.Combine(site.RepoDir, "tests/Plugin", name)))
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+            }
             SiteClient client = Admin();
             Assert.Contains("<b>问候插件</b>", client.Get("Admin/Admin_Plugin.aspx"));
-            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=install[^\"]*)\"").Groups[1].Value));
+            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=install[^\"]*Hello)\"").Groups[1].Value));
             Assert.Equal("安装插件<span>[问候插件]成功</span>", Result(client.Html));
             Assert.Equal("你好", site.Scalar("select Words from JT_Hello"));
             Assert.Contains("<Menu Title=\"问候语\" Link=\"../hello.htm\"", Read("Config/menu.config"));
             Assert.Contains("Hello", site.NewClient().Get("hello.htm"));
 
-            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=uninstall[^\"]*)\"").Groups[1].Value));
+            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=uninstall[^\"]*Hello)\"").Groups[1].Value));
             Assert.Equal("卸载插件<span>[问候插件]成功</span>", Result(client.Html));
             Assert.ThrowsAny<Exception>(() => site.Scalar("select count(*) from JT_Hello"));
-            Assert.DoesNotContain("问候语", Read("Config/menu.config"));
+            Assert.DoesNotContain("问候", Read("Config/menu.config"));
             Assert.False(File.Exists(Path.Combine(site.SiteDir, "hello.htm")));
             Assert.Contains("<IsInstalled>false</IsInstalled>", Read("Plugin/Hello/PluginConfig.config"));
+
+            string big = "Admin/Admin_Plugin.aspx?PluginPath=" + HttpUtility.UrlEncode(site.SiteDir + "/Plugin/Big") + "&type=";
+            Assert.Equal("安装插件<span>[留言板插件]成功</span>", Result(client.Get(big + "install")));
+            Assert.Contains(">留言板</span>", client.Get("Admin/admin_left.aspx"));
+            Assert.Contains("Big", site.NewClient().Get("Admin/big.htm"));
+            Assert.Equal("卸载插件<span>[留言板插件]成功</span>", Result(client.Get(big + "uninstall")));
+            Assert.DoesNotContain("留言板", Read("Config/menu.config"));
+            Assert.ThrowsAny<Exception>(() => site.Scalar("select count(*) from JT_Big"));
 
             client.Get("Admin/Admin_Plugin.aspx?type=install&PluginPath=" + HttpUtility.UrlEncode(site.SiteDir + "/Plugin/None"));
             Assert.StartsWith("安装插件<span>[" + site.SiteDir + "/Plugin/None]</span>时出现异常", Result(client.Html));

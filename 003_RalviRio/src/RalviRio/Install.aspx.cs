@@ -31,7 +31,7 @@ namespace RalviRio
                 //根据访问路径设置系统应用程序路径
                 sRootPath = Request.Path.Substring(0, Request.Path.Length - 12);
                 JcWeb.SetAppSetting("WebControlPath", sRootPath + "WebControls", sRootPath);
-                JcWeb.SetAppSetting("AdminPath", sRootPath + "admin/", sRootPath);
+                JcWeb.SetAppSetting("AdminPath", sRootPath + "Admin/", sRootPath);
                 JcWeb.SetAppSetting("RootPath", sRootPath, sRootPath);
                 Response.Write("设置网站路径成功。<br /><br />");
 

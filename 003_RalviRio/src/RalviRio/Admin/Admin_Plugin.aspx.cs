@@ -91,9 +91,9 @@ namespace RalviRio.Admin
 				if (nav.SelectSingleNode("Plugin/Install/Menus").GetAttribute("IsBigMenu","").Equals("true"))
 				{
 					System.Text.StringBuilder xml= new System.Text.StringBuilder();
-					xml.Append(String.Format("<Module Name=\"{0}\"  IsAssembly=\"false\" SpaceName=\"{1}\" KeyID=\"-1\" Enable=\"true\" SortNum=\"{2}\" IsHaveClass=\"false\">", nav.SelectSingleNode("PluginName").Value, nav.SelectSingleNode("SpaceName").Value, nav.SelectSingleNode("SortNum").Value));
-					xml.Append(String.Format("<MemberPower>{0}</MemberPower>", nav.SelectSingleNode("MemberPower").Value));
-					xml.Append(String.Format("<AdminPower>{0}</AdminPower>", nav.SelectSingleNode("AdminPower").Value));
+					xml.Append(String.Format("<Module Name=\"{0}\"  IsAssembly=\"false\" SpaceName=\"{1}\" KeyID=\"-1\" Enable=\"true\" SortNum=\"{2}\" IsHaveClass=\"false\">", nav.SelectSingleNode("Plugin/PluginName").Value, nav.SelectSingleNode("Plugin/SpaceName").Value, nav.SelectSingleNode("Plugin/SortNum").Value));
+					xml.Append(String.Format("<MemberPower>{0}</MemberPower>", nav.SelectSingleNode("Plugin/MemberPower").Value));
+					xml.Append(String.Format("<AdminPower>{0}</AdminPower>", nav.SelectSingleNode("Plugin/AdminPower").Value));
 					xml.Append(String.Format("<AdminMenus Title=\"{0}\" Active=\"false\">", nav.SelectSingleNode("Plugin/Install/Menus/AdminMenus").GetAttribute("Title","")));
 					iterator = nav.Select("Plugin/Install/Menus/AdminMenus/Menu");
 					while(iterator.MoveNext())
@@ -109,7 +109,7 @@ namespace RalviRio.Admin
 					}
 					xml.Append("</MemberMenus>");
 					xml.Append("</Module>");
-					menuNav.AppendChild(xml.ToString());
+					menuNav.SelectSingleNode("Modules").AppendChild(xml.ToString());
 				}
 				else
 				{
@@ -217,6 +217,7 @@ namespace RalviRio.Admin
 					{
 						if(moduleIterator.Current.GetAttribute("KeyID","").Equals(nav.SelectSingleNode("Plugin/Install/Menus").GetAttribute("ParentMenuID","")))
 						{
+							System.Collections.Generic.List<XPathNavigator> found = new System.Collections.Generic.List<XPathNavigator>(); //先找出插件的菜单再删除,边找边删会跳过下一项
 							XPathNodeIterator adminIterator = moduleIterator.Current.Select("AdminMenus/Menu");
 							while(adminIterator.MoveNext())
 							{
@@ -225,7 +226,7 @@ namespace RalviRio.Admin
 								{
 									if(adminIterator.Current.GetAttribute("Title", "").Equals(iterator5.Current.GetAttribute("Title", "")))
 									{
-										adminIterator.Current.DeleteSelf();
+										found.Add(adminIterator.Current.Clone());
 									}
 								}
 							}
@@ -237,10 +238,11 @@ namespace RalviRio.Admin
 								{
 									if(memberIterator.Current.GetAttribute("Title", "").Equals(iterator6.Current.GetAttribute("Title", "")))
 									{
-										memberIterator.Current.DeleteSelf();
+										found.Add(memberIterator.Current.Clone());
 									}
 								}
 							}
+							foreach (XPathNavigator menu in found) menu.DeleteSelf();
 						}
 					}
 				}
