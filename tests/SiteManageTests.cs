@@ -93,7 +93,7 @@ namespace Tests
         }
 
         // The repair rebuilds every channel's menu node (item names filled in), layout file and skin
-        // template type; run twice, it leaves one of each.
+        // template type (the channel's Index.aspx, List.aspx and View.aspx); run twice, it leaves one of each.
         [Fact]
         public void ChannelRepairRebuildsMenusLayoutsAndTemplateTypes()
         {
@@ -108,7 +108,7 @@ namespace Tests
             Assert.Single(Regex.Matches(menu, "<Module KeyID=\"2\" ChannelID=\"2\""));
             Assert.Contains("Title=\"发布新的软件\"", menu);
             Assert.DoesNotContain("{Just:", menu);
-            Assert.Single(Regex.Matches(Read("Config/TemplateType/default/TemplateType.config"), "ChannelID=\"3\" ChannelIDir=\"Picture\""));
+            Assert.Single(Regex.Matches(Read("Config/TemplateType/default/TemplateType.config"), "ChannelID=\"3\" ChannelIDir=\"Picture\">\\s*<SubTemplateType [^>]*TargetFile=\"Index.aspx\""));
         }
 
         // Classes are added (one under another), listed with edit and delete links to this page,
@@ -174,21 +174,40 @@ namespace Tests
             Assert.Equal(0, (int)site.Scalar("select count(*) from JT_PageSetting where ID = " + id));
         }
 
-        // The skin list reads Template/*/SkinConfig.config; installing the default skin writes the
-        // pages its TemplateType lists as pages that compile (Register directive, SkinName), the
-        // home page where JcHttpModule sends visitors, and keeps SkinName.
+        // The skin list reads Template/*/SkinConfig.config; installing a skin writes the pages its
+        // TemplateType lists as pages that compile (Register directive, SkinName): the channel pages
+        // visitors use, the home page where JcHttpModule sends visitors; and keeps SkinName. A second
+        // skin (a copy of the default one) gets a TemplateType of its own and serves the root pages.
         [Fact]
         public void SkinIsInstalled()
         {
+            foreach (string file in Directory.GetFiles(Path.Combine(site.SiteDir, "Template/default"), "*", SearchOption.AllDirectories))
+            {
+                string copy = file.Replace("/Template/default/", "/Template/blue/");
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
+            string home = Path.Combine(site.SiteDir, "www/default/aspx/index.aspx");
+            File.Delete(home);
+            File.Delete(Path.Combine(site.SiteDir, "Soft/List.aspx"));
             SiteClient client = Admin();
             string list = client.Get("Admin/Admin_Skin.aspx");
             Assert.Contains("<b>默认风格</b> (default)", list);
-            string home = Path.Combine(site.SiteDir, "www/default/aspx/index.aspx");
-            File.Delete(home);
-            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(list, "href=\"(Admin_Skin.aspx\\?type=setSkin[^\"]*)\"").Groups[1].Value));
+            Assert.Contains("href=\"Admin_Skin.aspx?type=setSkin&amp;SkinSpaceName=blue\"", list);
+            try
+            {
+                Assert.Equal("安装<span>[blue]</span>风格成功", Result(client.Get("Admin/Admin_Skin.aspx?type=setSkin&SkinSpaceName=blue")));
+                Assert.True(File.Exists(Path.Combine(site.SiteDir, "Config/TemplateType/blue/TemplateType.config")));
+                Assert.Contains("SkinName=\"blue\"", Read("www/blue/aspx/index.aspx"));
+                Assert.Contains("<a href=\"/Soft/Index.aspx\">", site.NewClient().Get("index.aspx"));
+            }
+            finally
+            {
+                client.Get("Admin/Admin_Skin.aspx?type=setSkin&SkinSpaceName=default");
+            }
             Assert.Equal("安装<span>[default]</span>风格成功", Result(client.Html));
 
-            string page = Read("Soft/softlist.aspx");
+            string page = Read("Soft/List.aspx");
             Assert.StartsWith("<%@ Register Assembly=\"JalbeDexKenel\"", page);
             Assert.Contains("SkinName=\"default\"", page);
             Assert.True(File.Exists(home));
@@ -196,29 +215,42 @@ namespace Tests
             Assert.Contains("<SkinName>default</SkinName>", Read("Config/CmsSetting.config"));
         }
 
-        // A plugin dropped into Plugin/ is listed, installed (its SQL, its menu item, its file) and
-        // uninstalled again; a plugin folder that does not exist gives the error.
+        // Plugins dropped into Plugin/ are listed, installed (their SQL, their menu items, their files)
+        // and uninstalled again: Hello puts two admin and two member items under 人才招聘 and a page at
+        // the root, Big a menu module of its own (IsBigMenu) and a page in the admin folder
+        // ({$AdminPath}); a plugin folder that does not exist gives the error.
         [Fact]
         public void PluginIsInstalledAndUninstalled()
         {
-            string dir = Path.Combine(site.SiteDir, "Plugin/Hello");
-            Directory.CreateDirectory(dir);
-            foreach (string file in Directory.GetFiles(Path.Combine(site.RepoDir, "tests/Plugin/Hello")))
-                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+            foreach (string name in new[] { "Hello", "Big" })
+            {
+                string dir = Path.Combine(site.SiteDir, "Plugin", name);
+                Directory.CreateDirectory(dir);
+                foreach (string file in Directory.GetFiles(Path.Combine(site.RepoDir, "tests/Plugin", name)))
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
+            }
             SiteClient client = Admin();
             Assert.Contains("<b>问候插件</b>", client.Get("Admin/Admin_Plugin.aspx"));
-            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=install[^\"]*)\"").Groups[1].Value));
+            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=install[^\"]*Hello)\"").Groups[1].Value));
             Assert.Equal("安装插件<span>[问候插件]成功</span>", Result(client.Html));
             Assert.Equal("你好", site.Scalar("select Words from JT_Hello"));
             Assert.Contains("<Menu Title=\"问候语\" Link=\"../hello.htm\"", Read("Config/menu.config"));
             Assert.Contains("Hello", site.NewClient().Get("hello.htm"));
 
-            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=uninstall[^\"]*)\"").Groups[1].Value));
+            client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=uninstall[^\"]*Hello)\"").Groups[1].Value));
             Assert.Equal("卸载插件<span>[问候插件]成功</span>", Result(client.Html));
             Assert.ThrowsAny<Exception>(() => site.Scalar("select count(*) from JT_Hello"));
-            Assert.DoesNotContain("问候语", Read("Config/menu.config"));
+            Assert.DoesNotContain("问候", Read("Config/menu.config"));
             Assert.False(File.Exists(Path.Combine(site.SiteDir, "hello.htm")));
             Assert.Contains("<IsInstalled>false</IsInstalled>", Read("Plugin/Hello/PluginConfig.config"));
+
+            string big = "Admin/Admin_Plugin.aspx?PluginPath=" + HttpUtility.UrlEncode(site.SiteDir + "/Plugin/Big") + "&type=";
+            Assert.Equal("安装插件<span>[留言板插件]成功</span>", Result(client.Get(big + "install")));
+            Assert.Contains(">留言板</span>", client.Get("Admin/admin_left.aspx"));
+            Assert.Contains("Big", site.NewClient().Get("Admin/big.htm"));
+            Assert.Equal("卸载插件<span>[留言板插件]成功</span>", Result(client.Get(big + "uninstall")));
+            Assert.DoesNotContain("留言板", Read("Config/menu.config"));
+            Assert.ThrowsAny<Exception>(() => site.Scalar("select count(*) from JT_Big"));
 
             client.Get("Admin/Admin_Plugin.aspx?type=install&PluginPath=" + HttpUtility.UrlEncode(site.SiteDir + "/Plugin/None"));
             Assert.StartsWith("安装插件<span>[" + site.SiteDir + "/Plugin/None]</span>时出现异常", Result(client.Html));
