@@ -264,7 +264,8 @@ namespace Tests
 
             Assert.Equal("0", JcModuleConfig.SetCustomMenu("1_1", 0));
             Assert.Equal("1", JcModuleConfig.SetCustomMenu("1_1", 0));
-            Assert.False(JcModuleConfig.SetOrderMenu("1", "9", "1", "2"));
+            Assert.False(JcModuleConfig.SetOrderMenu("1", "", "1", ""));
+            Assert.Equal(2, JcModuleConfig.GetMaxSortNumber());
         }
     }
 }

@@ -52,13 +52,13 @@ namespace Just.CmsKenel
                     break;
                 }
             }
-            xmldoc.Save(sMenuConfigFile);
             if (iCount < 2)
             {
                 return false;
             }
             else
             {
+                xmldoc.Save(sMenuConfigFile);
                 return true;
             }
         }
