@@ -159,9 +159,10 @@ namespace Tests
             client.Get("Member/Member_Resume.aspx?type=base");
             client.PostBack(Fields("txtCnName", "", "sex", "rdbBoy", "btnModify", "保存基本资料"));
             Assert.Equal("", Result(client));
-            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "未婚", "btnModify", "保存基本资料"));
+            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "已婚", "btnModify", "保存基本资料"));
             Assert.Equal("简历基本资料补充成功!", Result(client));
             Assert.Contains("已注册", client.Get("Member/Member_Main.aspx"));
+            Assert.Contains("<option selected=\"selected\" value=\"已婚\">", client.Get("Member/Member_Resume.aspx?type=base"));
 
             client.Get("Member/Member_Resume.aspx?type=education");
             foreach (string school in new[] { "第一中学", "师范大学" })

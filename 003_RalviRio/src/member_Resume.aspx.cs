@@ -195,6 +195,7 @@ public class member_Member_Resume : JcPage
                 }
                 jdsBirthday.Value = Convert.ToDateTime(resume["Birthday"]).ToShortDateString();
                 jdsFinishStudyTime.Value = Convert.ToString(resume["FinishStudyTime"]);
+                ddlMarriage.ClearSelection();
                 foreach (ListItem item in ddlMarriage.Items)
                 {
                     if (item.Value.Equals(Convert.ToString(resume["Marriage"])))
