@@ -182,7 +182,7 @@ namespace Tests
         }
 
         // V6: the search form (JcSearchForm, Search() in js/just.js) leads to the module's list page with
-        // the keyword as escape() writes it; matches are marked, other titles left out.
+        // the keyword as escape() writes it; matches are marked, other titles left out, also on the pager's link.
         [Fact]
         public void SearchListsTheMatchingTitles()
         {
@@ -194,6 +194,7 @@ namespace Tests
             Assert.DoesNotContain("欢迎使用本网站", found);
             Assert.Contains("<span class=\"keyword\">看图</span>", client.Get("Soft/List.aspx?Keyword=%u770B%u56FE"));
             Assert.DoesNotContain("示例文本编辑器", client.Html);
+            Assert.Contains("<span class=\"keyword\">看图</span>", client.Get(Regex.Match(client.Html, @"href=""(\?keyword=[^""]*)""").Groups[1].Value));
             Assert.Contains("很抱歉,找不到列表记录", client.Get("Article/List.aspx?Keyword=zzz"));
         }
 

@@ -79,7 +79,7 @@ namespace Just.CmsKenel.WebControls
 			if(option != JcSoftRSet.SearchOptions.Title)
 				this.sLinkPath +="&SearchType=" + option.ToString();
 			if(this.Keyword.Length > 0)
-				this.sLinkPath +="&keyword=" + HttpUtility.UrlEncode(this.Keyword);
+				this.sLinkPath +="&keyword=" + HttpUtility.UrlEncode(this.Keyword,this.Context!=null?this.Context.Request.ContentEncoding:Encoding.UTF8);
 			if(this.IsTop != -1)
 				this.sLinkPath += "&isTop=" +this.IsTop.ToString();
 			if(this.IsCommend != -1)
