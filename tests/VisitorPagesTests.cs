@@ -317,6 +317,7 @@ namespace Tests
             Assert.Contains(">网站开通</span></a>", client.Html);
             Assert.DoesNotContain("SelectMember('zhangsan')", client.Get("IxdeLor/MiniMemberList.aspx"));
             Assert.Contains("您还未登录", client.Html);
+            Assert.Contains("window.location.href='/Member/Member_Login.aspx'", client.Html);
             SiteClient admin = site.NewClient();
             admin.RememberLogin("admin", "admin888", true);
             Assert.Contains("<a href=\"javascript:SelectMember('zhangsan');\">zhangsan</a>", admin.Get("IxdeLor/MiniMemberList.aspx?selectMode=multi"));

@@ -223,7 +223,7 @@ namespace Just.CmsKenel
                     Alert("本操作需要[" + sPower + "]权限才能完成,您的权限不足!");
                     break;
                 case JcMemberLoginInfo.LoginStatus.Timeout:
-                    Redirect("您还未登录,或者您过久时间未活动导致登录信息丢失.无法进行此操作.", "Member_Login.aspx");
+                    Redirect("您还未登录,或者您过久时间未活动导致登录信息丢失.无法进行此操作.", JcGlobalMessage.GetMessage().RootPath + "Member/Member_Login.aspx");
                     break;
                 default:
                     break;
