@@ -284,8 +284,9 @@ namespace Tests
         }
 
         // M11: the paid download's buy link (its ProductParam encrypted with the EncryptKey setting) puts
-        // the soft into the cart once; paying without money is refused; a removed product goes; after
-        // a top-up it is paid, the money taken, and the download allowed.
+        // the soft into the cart once; paying without money is refused; a removed product goes, the rest
+        // of the cart is shown; after a top-up it is paid in the same session, the money taken, and the
+        // download allowed.
         [Fact]
         public void CartTakesAProductOnceAndIsPaidOnlyWithEnoughMoney()
         {
@@ -301,16 +302,17 @@ namespace Tests
             client.PostBack(Fields("txtProductID", id, "txtProductNum", "1", "btnPay", "付款"));
             Assert.Equal("您没有足够的J币来完成本次交易。", Result(client));
             Assert.DoesNotContain("已付款", client.Get("Member/Member_PayCenter.aspx?type=PayLog"));
+            site.Scalar("insert into JT_PayLog (MemberID, ProductName, ProductNum, Status) values (@p0, @p1, @p2, @p3)", "pay_chen", "免费附件", 1, -1);
             client.Get("Member/Member_PayCenter.aspx?type=delCartProduct&CartProductID=" + id);
             Assert.Equal("从购物车中移除编号为[" + id + "]的商品成功", Result(client));
-            Assert.DoesNotContain("txtProductID", client.Get("Member/Member_PayCenter.aspx"));
+            Assert.Contains("免费附件", client.Html);
+            Assert.DoesNotContain("name=\"txtProductID\" value=\"" + id + "\"", client.Html);
             client.Get(buy);
 
             SiteClient admin = site.NewClient();
             admin.RememberLogin("admin", "admin888", true);
             admin.Get("Admin/Admin_PayCenter.aspx?type=prepaid");
             admin.PostBack(Fields("txtMemberID", "pay_chen", "txtPrepaidMoney", "100", "btnPrepaid", "充值"));
-            client = HomeLogin("pay_chen", "pass1234");
             client.Get("Member/Member_PayCenter.aspx");
             client.PostBack(Fields("txtProductID", Regex.Match(client.Html, @"name=""txtProductID"" value=""(\d+)""").Groups[1].Value, "txtProductNum", "1", "btnPay", "付款"));
             Assert.StartsWith("祝贺您，成功完成了本次交易", Result(client));

@@ -213,6 +213,7 @@ namespace Just.CmsKenel.DAL.Pay
                     }
                 }
 
+                JcMemberRecord.GetLoginInfo().ReLoad();
                 int iMoneyTotal = dbFact.GetCount("SELECT sum(newprice*productnum) AS price from JT_PayLog Where MemberID='" + sMemberID + "' and Status=-1");
                 if (iMoneyTotal < JcMemberRecord.GetLoginInfo().Money)
                 {

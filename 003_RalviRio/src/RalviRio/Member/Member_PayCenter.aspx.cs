@@ -188,6 +188,7 @@ using System.Web.UI.WebControls;
                     else if (str2.Equals("delCartProduct"))
                     {
                         this.RemoveCartProduct(Convert.ToInt32(base.Request.QueryString["CartProductID"]));
+                        this.InitPayCart();
                         this.pnlPayCart.Visible = true;
                     }
                     else if (str2.Equals("addCartProduct"))
