@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using System.Web.UI;
 
 namespace Just.WebControls
@@ -91,36 +90,12 @@ namespace Just.WebControls
         /// <summary>
         /// 取得分页按钮的HTML
         /// </summary>
-        public virtual string GetDefaultButton()
-        {
-            return string.Format("<a href=\"{0}\" title=\"首页\">{1}</a> {2} <a href=\"{3}\" title=\"末页\">{4}</a> 页次：{5}/{6}页",
-                GetPageUrl(1), FirstButton, GetPageList(), GetPageUrl(PageCount), LastButton, PageCount < 1 ? 0 : Page, PageCount);
-        }
+        public abstract string GetDefaultButton();
 
         /// <summary>
         /// 取得上一页、页码列表和下一页的HTML
         /// </summary>
-        protected virtual string GetPageList()
-        {
-            StringBuilder sb = new StringBuilder();
-            if (Page > 1)
-                sb.AppendFormat("<a href=\"{0}\" title=\"上一页\">{1}</a> ", GetPageUrl(Page - 1), PrevButton);
-            for (int i = Math.Max(1, Page - PageListNum); i <= Math.Min(PageCount, Page + PageListNum); i++)
-            {
-                if (i == Page)
-                    sb.Append("<b>" + i + "</b> ");
-                else
-                    sb.AppendFormat("<a href=\"{0}\">{1}</a> ", GetPageUrl(i), i);
-            }
-            if (Page < PageCount)
-                sb.AppendFormat("<a href=\"{0}\" title=\"下一页\">{1}</a>", GetPageUrl(Page + 1), NextButton);
-            return sb.ToString();
-        }
-
-        private string GetPageUrl(int iPage)
-        {
-            return LinkPath + "&page=" + iPage + anchor;
-        }
+        protected abstract string GetPageList();
 
         /// <summary>
         /// 当前地址去掉page参数后的部分

@@ -13,11 +13,7 @@ namespace Just.WebControls
             /// <summary>
             /// b,i,u,url,img,color,quote
             /// </summary>
-            Basic,
-            /// <summary>
-            /// 另加code,indent,table,list
-            /// </summary>
-            Full
+            Basic
         }
 
         public emUBBType UBBType
@@ -64,7 +60,7 @@ namespace Just.WebControls
         {
             string sButtons = OnlyUBBButtons;
             if (sButtons.Length == 0)
-                sButtons = UBBType == emUBBType.Basic ? "b,i,u,url,img,color,quote" : "b,i,u,url,img,color,quote,code,indent,table,list";
+                sButtons = "b,i,u,url,img,color,quote";
             Control target = NamingContainer == null ? null : NamingContainer.FindControl(Target);
             string sTargetID = target == null ? Target : target.ClientID;
             foreach (string sButton in sButtons.Split(','))

@@ -37,7 +37,7 @@ namespace Just.CmsKenel.DAL.Comment
         /// </summary>
         public void LoadComment(int iModuleID, int iRecordID, int iRecordNum)
         {
-            // Unlike the other overload, both filters always apply here, even when an id is 0.
+            // Both filters always apply here, whatever the ids (the other overload drops a negative module id and a record id below 1).
             LoadWith(iRecordNum,
                 "ModuleID=" + iModuleID.ToString() +
                 " and RecordID=" + iRecordID.ToString(),

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using System.Web;
 using Just.DataBase;
-using Just.Web;
 
 namespace Just.CmsKenel.DAL.Vote
 {
@@ -130,25 +129,26 @@ namespace Just.CmsKenel.DAL.Vote
 		/// </summary>
 		private static string GetConnStr()
 		{
-			return IsAccess() ? JcOleDb.getConnStr() : JcSqlDb.getConnStr();
+			using (JcDbFactory dbf = new JcDbFactory())
+			{
+				return dbf.GetConnStr();
+			}
 		}
 
 		/// <summary>
-		/// 按顺序命名为@p0,@p1...的SQL参数
+		/// 按顺序命名为@p0,@p1...的SQL参数,类型随当前数据库的连接
 		/// </summary>
 		private static DbParameter[] GetParams(params object[] values)
 		{
 			DbParameter[] parameters = new DbParameter[values.Length];
-			for (int i = 0; i < values.Length; i++)
+			using (JcDbFactory dbf = new JcDbFactory())
 			{
-				parameters[i] = IsAccess() ? (DbParameter)new OleDbParameter("@p" + i, values[i]) : new SqlParameter("@p" + i, values[i]);
+				for (int i = 0; i < values.Length; i++)
+				{
+					parameters[i] = dbf.DBConn is JcOleDb ? (DbParameter)new OleDbParameter("@p" + i, values[i]) : new SqlParameter("@p" + i, values[i]);
+				}
 			}
 			return parameters;
-		}
-
-		private static bool IsAccess()
-		{
-			return JcWeb.GetAppSetting("DBType").Equals("Access", StringComparison.CurrentCultureIgnoreCase);
 		}
 	}
 }
