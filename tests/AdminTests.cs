@@ -20,14 +20,6 @@ namespace Tests
             this.site = site;
         }
 
-        // A browser that keeps the admin's login cookie (the code's cookie login).
-        SiteClient Admin()
-        {
-            SiteClient client = site.NewClient();
-            client.RememberLogin("admin", "admin888", true);
-            return client;
-        }
-
         // The verification image comes up at the URL the login pages use; the login form refuses a
         // wrong code and a wrong password with their messages. The code's text can't be read here:
         // the cookie login leaves "LoginByCookies" as the session's code, which the form accepts;
@@ -42,14 +34,14 @@ namespace Tests
 
             client.RememberLogin("admin", "admin888", true);
             Assert.Contains("<span id=\"spnMemberID\">admin</span>", client.Get("admin/Admin_Main.aspx"));
-            int logs = (int)site.Scalar("select count(*) from JT_AdminLog where Description = '管理员登录'");
+            int logs = (int)site.Scalar("select count(*) from JT_AdminLog where Description = @p0", "管理员登录");
             client.Get("admin/Admin_Login.aspx");
             Assert.Contains("您的帐号密码有误", client.PostBack(Fields("userid", "admin", "password", "wrong", "verifycode", "LoginByCookies")));
             client.PostBack(Fields("userid", "admin", "password", "admin888", "verifycode", "LoginByCookies"));
 
             Assert.EndsWith("/admin/default.aspx", client.Url.AbsolutePath, StringComparison.OrdinalIgnoreCase);
             Assert.Contains("/Admin/admin_left.aspx", client.Html);
-            Assert.Equal(logs + 1, (int)site.Scalar("select count(*) from JT_AdminLog where Description = '管理员登录'"));
+            Assert.Equal(logs + 1, (int)site.Scalar("select count(*) from JT_AdminLog where Description = @p0", "管理员登录"));
         }
 
         // A visitor who is not logged in is sent to the login page; the admin gets the frameset,
@@ -59,7 +51,7 @@ namespace Tests
         {
             Assert.Contains("window.location.href='/admin/Admin_Login.aspx'", site.NewClient().Get("admin/Admin_Main.aspx"));
 
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             string frames = client.Get("admin/default.aspx");
             Assert.Contains("SRC=\"/Admin/admin_left.aspx\"", frames);
             Assert.Contains("SRC=\"/Admin/Admin_Main.aspx\"", frames);
@@ -71,7 +63,7 @@ namespace Tests
             string top = client.Get("IxdeLor/CommonPage.aspx?type=admintoppage");
             client.Get(Regex.Match(top, "href=\"/([^\"]*type=loginout)\"").Groups[1].Value);
             Assert.EndsWith("/index.aspx", client.Url.AbsolutePath);
-            Assert.Equal(0, Convert.ToInt32(site.Scalar("select isOnline from JT_Member where MemberID = 'admin'")));
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select isOnline from JT_Member where MemberID = @p0", "admin")));
             Assert.Contains("Admin_Login.aspx", client.Get("admin/Admin_Main.aspx"));
         }
 
@@ -81,7 +73,7 @@ namespace Tests
         [Fact]
         public void CustomMenuAndFormLayout()
         {
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             Assert.Contains("/Admin/Admin_CustomMenu.aspx", client.Get("admin/default.aspx?ViewMode=Custome"));
             Assert.Contains("toogleMenu('System_15')", client.Get("Admin/Admin_CustomMenu.aspx"));
             Assert.Equal("System_15$0", client.Get("Admin/Admin_LayoutHandler.aspx?menuop=toogle&menuid=System_15&isparent=0"));
@@ -106,7 +98,7 @@ namespace Tests
             XmlDocument before = new XmlDocument();
             before.Load(file);
             string title = before.SelectSingleNode("CmsSetting/SiteTitle").InnerText;
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
 
             client.Get("Admin/Admin_Config.aspx");
             Assert.Contains("style=\"color:red;\">请填写网站名称</span>", Save(client, ""));

@@ -34,12 +34,10 @@ namespace Tests
                 Assert.StartsWith("Data Source=127.0.0.1,", config.SelectSingleNode("//add[@key='ConnStr']/@value").Value);
                 Assert.Equal("/admin/", config.SelectSingleNode("//add[@key='AdminPath']/@value").Value);
 
-                SiteClient admin = site.NewClient();
-                admin.RememberLogin("admin", "Owner8pw", true);
+                SiteClient admin = site.Admin("admin", "Owner8pw");
                 Assert.DoesNotContain("href='/admin/Admin_Login.aspx'", admin.Get(AdminPage));
                 Assert.Equal(HttpStatusCode.OK, admin.Status);
-                SiteClient old = site.NewClient();
-                old.RememberLogin("admin", "admin888", true);
+                SiteClient old = site.Admin();
                 Assert.Contains("href='/admin/Admin_Login.aspx'", old.Get(AdminPage));
 
                 SiteClient visitor = site.NewClient();

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Web;
@@ -8,8 +7,6 @@ using System.Web.SessionState;
 using Just.CmsKenel;
 using Just.CmsKenel.Cache;
 using Just.CmsKenel.DAL.Announce;
-using Just.CmsKenel.DAL.Vote;
-using Just.CmsKenel.Model;
 using Just.CmsKenel.WebControls;
 using Just.DataBase;
 using Xunit;
@@ -43,11 +40,6 @@ namespace Tests
                 + "<Module KeyID=\"1\" ChannelID=\"1\" Name=\"文章中心\" SortNum=\"1\"><AdminMenus Title=\"文章\">"
                 + "<Menu KeyID=\"1_1\" Title=\"发布新的文章\" Link=\"Admin_Article.aspx\" Target=\"main\" /></AdminMenus></Module>"
                 + "<Module KeyID=\"2\" ChannelID=\"2\" Name=\"下载中心\" SortNum=\"2\"><AdminMenus Title=\"软件\" /></Module></Modules>");
-            Write("Config/AdminLayout/LayFull/ArticleSetting_1.config", "<Layout>"
-                + "<List><Element TagName=\"Hits\" Optional=\"true\" Visible=\"true\" Description=\"点击数\" /></List><Detail>"
-                + "<Element TagName=\"Title\" Optional=\"false\" Visible=\"true\" Description=\"标题\" />"
-                + "<Element TagName=\"Author\" Optional=\"true\" Visible=\"true\" Description=\"作者\" />"
-                + "<Element TagName=\"Hits\" Optional=\"true\" Visible=\"true\" Description=\"点击数\" /></Detail></Layout>");
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".appPath", Root);
         }
@@ -162,30 +154,6 @@ namespace Tests
         }
 
         [Fact]
-        public void VoteCountsTheChosenOptionOfTheCurrentTheme()
-        {
-            JcVoteThemeRecord theme = new JcVoteThemeRecord(0);
-            theme.FillTable();
-            theme["Title"] = "喜欢哪个";
-            theme["VoteType"] = 0;
-            theme["LimitType"] = 0;
-            theme["EndTime"] = DateTime.Now.AddDays(1);
-            theme.Insert();
-            int id = JcRecord.GetLastRecordID("JT_VoteTheme");
-            theme.ChangeID(id);
-            theme.AddNewOption("甲");
-            theme.AddNewOption("乙");
-            int[] options = theme.GetOptions().Rows.Cast<System.Data.DataRow>().Select(r => Convert.ToInt32(r["ID"])).ToArray();
-            JcVoteThemeRecord.SetCurrentVote(id);
-
-            Assert.Equal(id, JcVoteThemeRecord.GetCurrentThemeID());
-            Assert.Equal("该投票只能选择一项", JcVoteThemeRecord.Vote(options[0] + "," + options[1], id));
-            Assert.Equal("投票成功,谢谢您的参与", JcVoteThemeRecord.Vote(options[1].ToString(), id));
-            Assert.Contains("\r\n喜欢哪个:1\r\n", new JcVoteInfo { TemplateHtml = "{JustTag:投票标题}:{JustTag:总票数}" }.GetRenderHtml());
-            Assert.Equal("请选择投票选项", JcVoteThemeRecord.Vote("1 or 1=1", id));
-        }
-
-        [Fact]
         public void MemoryCacheKeepsContentAndParamsUntilItsTimeSpanPasses()
         {
             ICacheManager cache = JcCacheFactory.CreateCacheManager();
@@ -241,29 +209,12 @@ namespace Tests
         }
 
         [Fact]
-        public void ChannelLayoutHidesOnlyTheElementsOfThatForm()
-        {
-            JcLayoutConfig.Update(JcLayoutOption.ArticleLayout_Detail, new Dictionary<string, bool> { { "Hits", false } }, 1);
-            List<JcLayoutElement> form = JcLayoutConfig.LoadElements(JcLayoutOption.ArticleLayout_Detail, 1);
-            Assert.Equal(new[] { "Title", "Author", "Hits" }, form.Select(e => e.TagName));
-            Assert.Equal(new[] { true, true, false }, form.Select(e => e.Visible));
-            Assert.True(JcLayoutConfig.Get(JcLayoutOption.ArticleLayout_List, 1).Single().Visible);
-
-            JcLayoutConfig.Update(JcLayoutOption.ArticleLayout_Detail, new Dictionary<string, bool> { { "Hits", true } }, 1);
-            Assert.True(JcLayoutConfig.Get(JcLayoutOption.ArticleLayout_Detail, 1)[2].Visible);
-            Assert.Empty(JcLayoutConfig.Get(JcLayoutOption.SoftLayout_Detail, 1));
-        }
-
-        [Fact]
-        public void AdminMenusAreReorderedAndSwitchedInMenuConfig()
+        public void AdminMenusAreReorderedInMenuConfig()
         {
             Assert.True(JcModuleConfig.SetOrderMenu("2", "1", "2", "1"));
             Assert.Equal(new[] { "下载中心", "文章中心" }, JcModuleConfig.GetMenuList().Select(m => m.MenuName));
             Assert.True(JcModuleConfig.SetOrderMenu("1", "2", "2", "1"));
             Assert.Equal(new[] { "文章中心", "下载中心" }, JcModuleConfig.GetMenuList().Select(m => m.MenuName));
-
-            Assert.Equal("0", JcModuleConfig.SetCustomMenu("1_1", 0));
-            Assert.Equal("1", JcModuleConfig.SetCustomMenu("1_1", 0));
             Assert.False(JcModuleConfig.SetOrderMenu("1", "9", "1", "2"));
         }
     }

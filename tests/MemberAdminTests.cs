@@ -24,13 +24,6 @@ namespace Tests
             this.site = site;
         }
 
-        SiteClient Login(string memberId, string password)
-        {
-            SiteClient client = site.NewClient();
-            client.RememberLogin(memberId, password, true);
-            return client;
-        }
-
         object Scalar(string sql, params object[] values)
         {
             return site.Scalar(sql, values);
@@ -39,7 +32,7 @@ namespace Tests
         [Fact]
         public void AdminAddsEditsFindsLocksAndDeletesAMember()
         {
-            SiteClient admin = Login("admin", "admin888");
+            SiteClient admin = site.Admin();
             Dictionary<string, string> form = Fields("ddlMemberGroup", "38", "txtMemberID", "t16member", "txtPassword", "pw16",
                 "txtMail", "t16@example.com", "txtRealName", "赵六", "sex", "rdbGirl", "txtCent", "3", "txtMoney", "9", "btnMemberInfo", "保存");
             admin.Get("Admin/Admin_Member.aspx?type=add");
@@ -75,7 +68,7 @@ namespace Tests
         [Fact]
         public void AGroupsMembersUseThePagesOfItsPowersAndLoseThemWhenAPowerIsTakenAway()
         {
-            SiteClient admin = Login("admin", "admin888");
+            SiteClient admin = site.Admin();
             admin.Get("Admin/Admin_MemberGroup.aspx?type=add");
             admin.PostBack(Fields("txtGroupName", "", "txtDescription", "x", "txtPowerLevel", "5", "btnSaveInfo", "保存"));
             Assert.Contains("请输入部门名称", admin.Html);
@@ -88,7 +81,7 @@ namespace Tests
             admin.PostBack(Fields("ddlMemberGroup", groupId, "txtMemberID", "t17kefu", "txtPassword", "kf17", "txtCent", "0", "txtMoney", "0",
                 "sex", "rdbBoy", "btnMemberInfo", "保存"));
 
-            SiteClient member = Login("t17kefu", "kf17");
+            SiteClient member = site.Admin("t17kefu", "kf17");
             member.Get("Admin/Admin_Member.aspx");
             Assert.Contains("t17kefu", member.Html);
 
@@ -114,7 +107,7 @@ namespace Tests
         [Fact]
         public void AdminPublishesEditsFindsAndDeletesJobsOfTheJobClasses()
         {
-            SiteClient admin = Login("admin", "admin888");
+            SiteClient admin = site.Admin();
             admin.Get("Admin/Admin_Job.aspx?type=add");
             Assert.Contains("<option value=\"40\">技术部</option>", admin.Html);
             admin.PostBack(Fields("treeJobClass", "0", "txtJobName", "t18无类别", "btnSave", "保存"));
@@ -142,7 +135,7 @@ namespace Tests
         [Fact]
         public void AdminApprovesRejectsAndMailsApplicants()
         {
-            SiteClient admin = Login("admin", "admin888");
+            SiteClient admin = site.Admin();
             Dictionary<string, string> search = Fields("ddlMemberGroup", "-1", "ddlSex", "", "checked", "rdoAll");
             admin.Get("Admin/Admin_MemberJob.aspx?MemberID=lisi");
             Assert.Contains("lisi | 市场专员", admin.Html);
@@ -193,7 +186,7 @@ namespace Tests
         [Fact]
         public void AdminAddsQuestionsWithAPictureAndPicksThemInTheQuestionList()
         {
-            SiteClient admin = Login("admin", "admin888");
+            SiteClient admin = site.Admin();
             admin.Get("Admin/Admin_ExamQuestion.aspx?type=add");
             admin.PostBack(Fields("ddlQuestionClass", "0", "txtTitle", "", "txtDefineCent", "x", "btnSaveQuestion", "保存"));
             Assert.Contains("请输入题目", admin.Html);
@@ -242,7 +235,7 @@ namespace Tests
         [Fact]
         public void AdminMakesAPaperAndMarksTheAnswers()
         {
-            SiteClient admin = Login("admin", "admin888");
+            SiteClient admin = site.Admin();
             admin.Get("Admin/Admin_ExamPaper.aspx?type=add");
             admin.PostBack(Fields("txtTitle", "", "txtFullCent", "x", "txtBaseCent", "15", "ddlMemberGroup", "38", "btnSavePaper", "保存"));
             Assert.Contains("请输入试卷名称", admin.Html);
@@ -268,7 +261,7 @@ namespace Tests
         [Fact]
         public void AdminApprovesRefundsAndTopsUp()
         {
-            SiteClient admin = Login("admin", "admin888");
+            SiteClient admin = site.Admin();
             Dictionary<string, string> search = Fields("ddlModuleID", "-1", "status", "rdoAll", "txtMinNewMoney", "-1", "txtMaxNewMoney", "-1");
             admin.Get("Admin/Admin_PayCenter.aspx");
             admin.PostBack(new Dictionary<string, string>(search) { { "IDList", "1" }, { "ddlBatchType", "审核所选" }, { "btnBatchManage", "执行" } });

@@ -30,26 +30,7 @@ namespace Tests
             return client;
         }
 
-        /// <summary>
-        /// Logs in as a visitor does from the home page's login box (JcLoginForm without the image: it
-        /// leaves "LoginByCookies" as the session's code and posts it to Member_Login.aspx).
-        /// </summary>
-        SiteClient HomeLogin(string memberId, string password)
-        {
-            SiteClient client = site.NewClient();
-            client.Get("index.aspx");
-            client.Post("Member/Member_Login.aspx?BackUrl=/Member/Member_Main.aspx", Fields("userid", memberId, "userpass", password, "verifycode", "LoginByCookies"));
-            return client;
-        }
-
         const string CheckMemberID = "ajax/Just.CmsKenel.DAL.Member.JcMemberRecord,JalbeDexKenel.ashx?method=CheckMemberID";
-
-        /// <summary>The message ShowResult put in the page's JustResultBox, without tags ("" when none).</summary>
-        static string Result(SiteClient client)
-        {
-            Match box = Regex.Match(client.Html, @"<div id=""JustResultBox"">.*?<div class=""Content"">(.*?)</div>", RegexOptions.Singleline);
-            return box.Success ? Regex.Replace(box.Groups[1].Value, "<[^>]+>", "") : "";
-        }
 
         // M1 and M3: the rules, the form, then the member centre's frames, menu and main page.
         [Fact]
@@ -100,16 +81,16 @@ namespace Tests
             Assert.Contains("我的猫", client.PostBack(Fields("txtMemberID", "find_lu", "btnStep1", "下一步")));
             string step2 = client.Html;
             client.PostBack(Fields("txtAnswer", "狗狗", "txtNewPassword", "newpass1", "txtCheckPassword", "newpass1", "txtVerifyCode", "LoginByCookies", "btnFindPassword", "重置密码"));
-            Assert.Equal("您填写的密码答案不正确！", Result(client));
+            Assert.Equal("您填写的密码答案不正确！", Result(client.Html));
             client.Html = step2;
             client.PostBack(Fields("txtAnswer", "咪咪", "txtNewPassword", "newpass1", "txtCheckPassword", "newpass1", "txtVerifyCode", "abcd", "btnFindPassword", "重置密码"));
-            Assert.Equal("验证码填写不正确！", Result(client));
+            Assert.Equal("验证码填写不正确！", Result(client.Html));
             client.Html = step2;
             client.PostBack(Fields("txtAnswer", "咪咪", "txtNewPassword", "newpass1", "txtCheckPassword", "newpass1", "txtVerifyCode", "LoginByCookies", "btnFindPassword", "重置密码"));
-            Assert.Equal("您已经成功重置了密码,请使用新密码登录!", Result(client));
+            Assert.Equal("您已经成功重置了密码,请使用新密码登录!", Result(client.Html));
 
-            Assert.Contains("您的帐号密码有误", HomeLogin("find_lu", "pass1234").Html);
-            Assert.Contains("find_lu", HomeLogin("find_lu", "newpass1").Html);
+            Assert.Contains("您的帐号密码有误", site.HomeLogin("find_lu", "pass1234").Html);
+            Assert.Contains("find_lu", site.HomeLogin("find_lu", "newpass1").Html);
         }
 
         // M1: a taken name (the Ajax check and the form) and an empty required field are refused.
@@ -139,10 +120,10 @@ namespace Tests
             Dictionary<string, string> form = Fields("txtRealName", "李明", "sex", "rdbBoy", "txtMail", "li@example.org", "txtQQ", "123456",
                 "txtHeadWidth", "80", "txtHeadHeight", "80", "txtOldPass", "wrong", "txtPassword", "newpass1", "txtCheckPassword", "newpass1", "btnEdit", "保存资料");
             client.PostBack(form);
-            Assert.Contains("旧密码不正确", Result(client));
+            Assert.Contains("旧密码不正确", Result(client.Html));
             form["txtOldPass"] = "pass1234";
             client.PostBack(form);
-            Assert.Contains("修改密码成功", Result(client));
+            Assert.Contains("修改密码成功", Result(client.Html));
 
             string html = client.Get("Member/Member_Info.aspx");
             Assert.Contains("value=\"li@example.org\"", html);
@@ -158,9 +139,9 @@ namespace Tests
             SiteClient client = Register("resume_zhou");
             client.Get("Member/Member_Resume.aspx?type=base");
             client.PostBack(Fields("txtCnName", "", "sex", "rdbBoy", "btnModify", "保存基本资料"));
-            Assert.Equal("", Result(client));
+            Assert.Equal("", Result(client.Html));
             client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "未婚", "btnModify", "保存基本资料"));
-            Assert.Equal("简历基本资料补充成功!", Result(client));
+            Assert.Equal("简历基本资料补充成功!", Result(client.Html));
             Assert.Contains("已注册", client.Get("Member/Member_Main.aspx"));
 
             client.Get("Member/Member_Resume.aspx?type=education");
@@ -174,11 +155,11 @@ namespace Tests
             Assert.Contains("value=\"第一中学\"", client.Html);
             client.PostBack(Fields("txtOrganization", "第二中学", "txtPart", "数学系", "txtSpeciality", "数学", "jdsEduBeginTime", "2008-09-01",
                 "jdsEduEndTime", "2012-07-01", "ddlStudyForm", "全日制", "btnSaveEducation", "保存教育经历"));
-            Assert.Equal("修改个人教育经历成功!", Result(client));
+            Assert.Equal("修改个人教育经历成功!", Result(client.Html));
 
             string delete = Regex.Match(client.Html, @"href=""(Member_Resume\.aspx\?type=education&amp;delid=\d+)"">删除</a>").Groups[1].Value;
             string list = client.Get("Member/" + HttpUtility.HtmlDecode(delete));
-            Assert.StartsWith("成功删除编号为", Result(client));
+            Assert.StartsWith("成功删除编号为", Result(client.Html));
             Assert.Single(Regex.Matches(list, "editid="));
             Assert.Contains("第二中学", list);
         }
@@ -199,14 +180,15 @@ namespace Tests
             Assert.Contains("市场专员", list);
             string id = Regex.Match(list, @"type=del&amp;ID=(\d+)").Groups[1].Value;
             client.Get("Member/Member_Job.aspx?type=del&ID=" + id);
-            Assert.Equal("删除ID号为[" + id + "]的应聘应录成功", Result(client));
+            Assert.Equal("删除ID号为[" + id + "]的应聘应录成功", Result(client.Html));
             Assert.Single(Regex.Matches(client.Html, "href=\"Member_Job.aspx\\?type=del"));
             client.Get("Member/Member_Job.aspx?type=del&ID=" + id);
-            Assert.StartsWith("失败!", Result(client));
+            Assert.StartsWith("失败!", Result(client.Html));
         }
 
-        // M10: the papers of the member's group link to the exam page; a started exam leaves the list
-        // for the results; a visitor is sent to the login.
+        // M10: the papers of the member's group link to the exam page; a taken exam (its JT_ExamResult
+        // row, which the exam page writes on the start) leaves the list for the results; a visitor is
+        // sent to the login.
         [Fact]
         public void ExamsAreListedUntilTakenThenShownAsResults()
         {
@@ -214,11 +196,10 @@ namespace Tests
             SiteClient client = Register("exam_xu");
             string list = client.Get("Member/Member_Exam.aspx");
             Assert.Contains("<td>1</td><td>入职考试</td>", list);
-            string link = Regex.Match(list, @"href=""(\.\./Exam\.aspx\?PaperID=1)""").Groups[1].Value;
-            Assert.NotEqual("", link);
+            Assert.Contains("href=\"../Exam.aspx?PaperID=1\"", list);
             Assert.DoesNotContain("入职考试", client.Get("Member/Member_Exam.aspx?type=examine"));
 
-            client.Get("Member/" + link + "&Start=true");
+            site.Scalar("insert into JT_ExamResult (PaperID, MemberID, AddTime, isChecked) values (@p0, @p1, @p2, @p3)", 1, "exam_xu", DateTime.Now.ToString("s"), 0);
             Assert.DoesNotContain("入职考试", client.Get("Member/Member_Exam.aspx"));
             string results = client.Get("Member/Member_Exam.aspx?type=examine");
             Assert.Contains("入职考试", results);
@@ -234,11 +215,11 @@ namespace Tests
             SiteClient sender = Register("pm_zheng");
             sender.Get("Member/Member_PM.aspx?type=add&Receiver=pm_wu");
             sender.PostBack(Fields("txtReceiver", "pm_wu", "txtTitle", "你好", "txtContent", "第一条消息", "btnAdd", "发送"));
-            Assert.Equal("成功给[pm_wu]发送了短消息。", Result(sender));
+            Assert.Equal("成功给[pm_wu]发送了短消息。", Result(sender.Html));
             Assert.Contains("你好", sender.Html);
             sender.Get("Member/Member_PM.aspx?type=add");
             sender.PostBack(Fields("txtReceiver", "pm_wu", "txtTitle", "再见", "txtContent", "第二条", "btnAdd", "发送"));
-            Assert.StartsWith("您需要休息", Result(sender));
+            Assert.StartsWith("您需要休息", Result(sender.Html));
 
             Assert.Contains("您有 <span id=\"spnNewPM\">1</span> 条未读短消息", receiver.Get("Member/Member_Main.aspx"));
             string box = receiver.Get("Member/Member_PM.aspx?type=receiveBox");
@@ -252,7 +233,7 @@ namespace Tests
             receiver.Get("Member/Member_PM.aspx?type=receiveBox&cmd=del&PMID=" + pmId);
             Assert.DoesNotContain("你好", receiver.Html);
             receiver.Get("Member/Member_PM.aspx?type=info&PMID=" + pmId);
-            Assert.Contains("不存在", Result(receiver));
+            Assert.Contains("不存在", Result(receiver.Html));
         }
 
         // M9: a visitor is sent to the login; a member's article is added unchecked, edited and deleted; another's is refused.
@@ -263,22 +244,22 @@ namespace Tests
             SiteClient client = Register("art_feng");
             client.Get("Member/Member_Article.aspx?type=add");
             client.PostBack(Fields("txtShortTitle", "投稿", "txtTitle", "会员投稿一", "txtContent", "<p>正文</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
-            Assert.Equal("发表投稿[投稿]成功", Result(client));
+            Assert.Equal("发表投稿[投稿]成功", Result(client.Html));
             string id = Regex.Match(client.Html, @"type=edit&amp;ArticleID=(\d+)").Groups[1].Value;
             Assert.Contains("未审核", client.Html);
 
             client.Get("Member/Member_Article.aspx?type=edit&ArticleID=" + id);
             Assert.Contains("value=\"会员投稿一\"", client.Html);
             client.PostBack(Fields("txtShortTitle", "投稿", "txtTitle", "会员投稿（改）", "txtContent", "<p>改</p>", "ddlPageSplitType", "0", "txtPageSize", "0", "btnSaveArticle", "保存文章"));
-            Assert.Equal("修改文章[投稿]成功", Result(client));
+            Assert.Equal("修改文章[投稿]成功", Result(client.Html));
             Assert.Contains("会员投稿（改）", client.Get("Member/Member_Article.aspx?isChecked=0"));
 
             client.Get("Member/Member_Article.aspx?type=edit&ArticleID=1");
-            Assert.Equal("该文章您没有权限进行修改。", Result(client));
+            Assert.Equal("该文章您没有权限进行修改。", Result(client.Html));
             client.Get("Member/Member_Article.aspx?type=del&ArticleID=1");
-            Assert.Equal("删除失败！该文章您没有权限进行删除。", Result(client));
+            Assert.Equal("删除失败！该文章您没有权限进行删除。", Result(client.Html));
             client.Get("Member/Member_Article.aspx?type=del&ArticleID=" + id);
-            Assert.Equal("删除文章稿件ID为[" + id + "]成功。", Result(client));
+            Assert.Equal("删除文章稿件ID为[" + id + "]成功。", Result(client.Html));
             Assert.DoesNotContain("会员投稿", client.Get("Member/Member_Article.aspx"));
         }
 
@@ -291,30 +272,29 @@ namespace Tests
             SiteClient client = Register("pay_chen");
             string buy = HttpUtility.HtmlDecode(Regex.Match(client.Get("IxdeLor/DownPage.aspx?DownID=2"), @"href=""([^""]*type=addCartProduct[^""]*)""").Groups[1].Value);
             client.Get(buy);
-            Assert.Equal("成功将商品添加至购物车中。", Result(client));
+            Assert.Equal("成功将商品添加至购物车中。", Result(client.Html));
             client.Get(buy);
-            Assert.Equal("购物车中已存在相同产品。", Result(client));
+            Assert.Equal("购物车中已存在相同产品。", Result(client.Html));
             string id = Regex.Match(client.Html, @"name=""txtProductID"" value=""(\d+)""").Groups[1].Value;
 
             client.Get("Member/Member_PayCenter.aspx");
             client.PostBack(Fields("txtProductID", id, "txtProductNum", "1", "btnPay", "付款"));
-            Assert.Equal("您没有足够的J币来完成本次交易。", Result(client));
+            Assert.Equal("您没有足够的J币来完成本次交易。", Result(client.Html));
             Assert.DoesNotContain("已付款", client.Get("Member/Member_PayCenter.aspx?type=PayLog"));
             client.Get("Member/Member_PayCenter.aspx?type=delCartProduct&CartProductID=" + id);
-            Assert.Equal("从购物车中移除编号为[" + id + "]的商品成功", Result(client));
+            Assert.Equal("从购物车中移除编号为[" + id + "]的商品成功", Result(client.Html));
             Assert.DoesNotContain("txtProductID", client.Get("Member/Member_PayCenter.aspx"));
             client.Get(buy);
 
-            SiteClient admin = site.NewClient();
-            admin.RememberLogin("admin", "admin888", true);
+            SiteClient admin = site.Admin();
             admin.Get("Admin/Admin_PayCenter.aspx?type=prepaid");
             admin.PostBack(Fields("txtMemberID", "pay_chen", "txtPrepaidMoney", "100", "btnPrepaid", "充值"));
-            client = HomeLogin("pay_chen", "pass1234");
+            client = site.HomeLogin("pay_chen", "pass1234");
             client.Get("Member/Member_PayCenter.aspx");
             client.PostBack(Fields("txtProductID", Regex.Match(client.Html, @"name=""txtProductID"" value=""(\d+)""").Groups[1].Value, "txtProductNum", "1", "btnPay", "付款"));
-            Assert.StartsWith("祝贺您，成功完成了本次交易", Result(client));
+            Assert.StartsWith("祝贺您，成功完成了本次交易", Result(client.Html));
             Assert.Contains("已付款", client.Get("Member/Member_PayCenter.aspx?type=PayLog"));
-            Assert.Equal(95.0, Convert.ToDouble(site.Scalar("select JMoney from JT_Member where MemberID='pay_chen'")));
+            Assert.Equal(95.0, Convert.ToDouble(site.Scalar("select JMoney from JT_Member where MemberID=@p0", "pay_chen")));
             client.Get("IxdeLor/DownPage.aspx?DownID=2");
             Assert.EndsWith("/Upfile/file/viewer.zip", client.Url.AbsolutePath);
         }

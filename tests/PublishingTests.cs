@@ -22,8 +22,7 @@ namespace Tests
         public PublishingTests(SiteFixture site)
         {
             this.site = site;
-            admin = site.NewClient();
-            admin.RememberLogin("admin", "admin888", true);
+            admin = site.Admin();
         }
 
         string StaticFile(string catalog, string id)
@@ -42,7 +41,7 @@ namespace Tests
             admin.PostBack(Fields("ddlArticleClass", "1", "txtShortTitle", "静态甲", "txtTitle", "静态页面的文章甲",
                 "txtContent", "<p>甲的正文</p>", "ckbIsChecked", "on", "ckbIsMakeHtml", "on", "ckbIsMakeListHtml", "on", "ckbIsMakeChannelIndex", "on", "btnSaveArticle", "保存"));
             Assert.Contains("添加文章", admin.Html);
-            string id = site.Scalar("select ID from JT_Article where Title='静态页面的文章甲'").ToString();
+            string id = site.Scalar("select ID from JT_Article where Title=@p0", "静态页面的文章甲").ToString();
             Assert.Contains("<p>甲的正文</p>", StaticFile("Article", id));
             Assert.Contains("静态页面的文章甲", File.ReadAllText(Path.Combine(site.SiteDir, "Article/html/List_1.html"), SiteFixture.Encoding));
             Assert.True(File.Exists(Path.Combine(site.SiteDir, "Article/Index.html")));
@@ -54,7 +53,7 @@ namespace Tests
             admin.Get("Admin/Admin_Article.aspx?ChannelID=1&type=add");
             admin.PostBack(Fields("ddlArticleClass", "1", "txtShortTitle", "", "txtTitle", "", "txtContent", "无标题的正文", "btnSaveArticle", "保存"));
             Assert.Contains("请输入完整标题", admin.Html);
-            Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Article where Content='无标题的正文'")));
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Article where Content=@p0", "无标题的正文")));
         }
 
         // Software keeps its download links in JT_ExtentUrl; its page links them through DownPage.
@@ -64,8 +63,8 @@ namespace Tests
             admin.Get("Admin/Admin_Soft.aspx?ChannelID=2&type=add");
             admin.PostBack(Fields("ddlSoftClass", "2", "txtTitle", "下载测试软件", "txtSoftContent", "<p>软件的介绍</p>",
                 "txtNewDownTitle", "本地下载", "txtNewDownUrl", "/Upfile/file/tool.zip", "ckbIsMakeHtml", "on", "btnSaveSoft", "保存"));
-            string id = site.Scalar("select ID from JT_Soft where Title='下载测试软件'").ToString();
-            string downId = site.Scalar("select ID from JT_ExtentUrl where ModuleID=2 and RecordID=" + id + " and UrlPath='/Upfile/file/tool.zip'").ToString();
+            string id = site.Scalar("select ID from JT_Soft where Title=@p0", "下载测试软件").ToString();
+            string downId = site.Scalar("select ID from JT_ExtentUrl where ModuleID=@p0 and RecordID=@p1 and UrlPath=@p2", 2, id, "/Upfile/file/tool.zip").ToString();
             string html = StaticFile("Soft", id);
             Assert.Contains("<p>软件的介绍</p>", html);
             Assert.Contains("DownPage.aspx?DownID=" + downId, html);
@@ -78,12 +77,12 @@ namespace Tests
             admin.Get("Admin/Admin_Picture.aspx?ChannelID=3&type=add");
             admin.PostBack(Fields("ddlPictureClass", "3", "txtTitle", "风景测试图片", "txtNewPicUrl", "/Upfile/image/view.jpg",
                 "ckbIsMakeHtml", "on", "btnSavePicture", "保存"));
-            string id = site.Scalar("select ID from JT_Picture where Title='风景测试图片'").ToString();
+            string id = site.Scalar("select ID from JT_Picture where Title=@p0", "风景测试图片").ToString();
             Assert.Contains("<img src=\"/Upfile/image/view.jpg\"", StaticFile("Picture", id));
 
             admin.Get("Admin/Admin_Picture.aspx?ChannelID=3");
             admin.PostBack(Fields("Checked", "rdoAll", "IDList", id, "ddlBatchType", "设为热门", "btnBatchManage", "执行"));
-            Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsHot from JT_Picture where ID=" + id)));
+            Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsHot from JT_Picture where ID=@p0", id)));
         }
 
         // The list's 审核 link calls Admin_Article.CheckArticle through the Ajax proxy, which also sends
@@ -94,17 +93,17 @@ namespace Tests
         {
             admin.Get("Admin/Admin_MemberGroup.aspx?type=add");
             admin.PostBack(Fields("txtGroupName", "文章审核组", "txtDescription", "审核", "txtPowerLevel", "5", "ckbIsAdminGroup", "on", "AdminPower", "所有文章管理", "btnSaveInfo", "保存"));
-            string group = site.Scalar("select ID from JT_MemberGroup where GroupName='文章审核组'").ToString();
-            site.Scalar("insert into JT_Member (MemberID, MemberPass, AdminPass, MemberGroup, LastLoginTime) select 'checker11', AdminPass, AdminPass, " + group + ", LastLoginTime from JT_Member where MemberID='admin'");
-            site.Scalar("insert into JT_ChannelPower (MemberGroupID, ChannelID, ChannelAdminPower) values (" + group + ", 1, 3)");
-            site.Scalar("insert into JT_Article (ChannelID, ClassID, Title, Content, IsChecked, Adder, AddTime) values (1, 1, '待审核的文章', '正文', 0, 'admin', '2010-03-11 10:00:00')");
-            string id = site.Scalar("select ID from JT_Article where Title='待审核的文章'").ToString();
-            SiteClient editor = site.NewClient();
-            editor.RememberLogin("checker11", "admin888", true);
+            string group = site.Scalar("select ID from JT_MemberGroup where GroupName=@p0", "文章审核组").ToString();
+            site.Scalar("insert into JT_Member (MemberID, MemberPass, AdminPass, MemberGroup, LastLoginTime) select @p0, AdminPass, AdminPass, @p1, LastLoginTime from JT_Member where MemberID=@p2", "checker11", group, "admin");
+            site.Scalar("insert into JT_ChannelPower (MemberGroupID, ChannelID, ChannelAdminPower) values (@p0, @p1, @p2)", group, 1, 3);
+            site.Scalar("insert into JT_Article (ChannelID, ClassID, Title, Content, IsChecked, Adder, AddTime) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
+                1, 1, "待审核的文章", "正文", 0, "admin", "2010-03-11 10:00:00");
+            string id = site.Scalar("select ID from JT_Article where Title=@p0", "待审核的文章").ToString();
+            SiteClient editor = site.Admin("checker11", "admin888");
             editor.Get("Admin/Admin_Article.aspx?type=manage&ChannelID=1");
             Assert.Contains("Admin_Article.CheckArticle(" + id + ",1,", editor.Html);
             editor.Post("ajax/RalviRio.Admin.Admin_Article,RalviRio.ashx?method=CheckArticle&type=manage&ChannelID=1", Fields("iID", id, "iStatus", "1"));
-            Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsChecked from JT_Article where ID=" + id)));
+            Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsChecked from JT_Article where ID=@p0", id)));
         }
 
         // A special of the soft module is added, found by its title and deleted.
@@ -113,11 +112,11 @@ namespace Tests
         {
             admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=add");
             admin.PostBack(Fields("txtTitle", "软件专题测试", "txtSpaceName", "softsp", "jdsBeginTime", "2010-01-01", "btnSaveSpecial", "保存"));
-            string id = site.Scalar("select ID from JT_Special where ModuleID=1 and Title='软件专题测试'").ToString();
+            string id = site.Scalar("select ID from JT_Special where ModuleID=@p0 and Title=@p1", 1, "软件专题测试").ToString();
             admin.PostBack(Fields("txtSearchKeyword", "软件专题", "btnSearch", "搜索"));
             Assert.Contains("SpecialID=" + id + "\"", admin.Html);
             admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=del&SpecialID=" + id);
-            Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Special where ID=" + id)));
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Special where ID=@p0", id)));
         }
 
         // The ticked comments of a record are deleted; posting none is reported as a failure; an
@@ -125,16 +124,17 @@ namespace Tests
         [Fact]
         public void CommentsAreDeleted()
         {
-            site.Scalar("insert into JT_Comment (ModuleID, RecordID, Content, Adder, AddTime) values (2, 901, '图片评论一', 'guest', '2010-03-10 10:00:00'), (2, 901, '图片评论二', 'guest', '2010-03-10 11:00:00')");
-            string first = site.Scalar("select min(ID) from JT_Comment where RecordID=901").ToString();
+            site.Scalar("insert into JT_Comment (ModuleID, RecordID, Content, Adder, AddTime) values (@p0, @p1, @p2, @p4, @p5), (@p0, @p1, @p3, @p4, @p6)",
+                2, 901, "图片评论一", "图片评论二", "guest", "2010-03-10 10:00:00", "2010-03-10 11:00:00");
+            string first = site.Scalar("select min(ID) from JT_Comment where RecordID=@p0", 901).ToString();
             admin.Get("Admin/Admin_Comment.aspx?ModuleID=2&RecordID=901");
             Assert.Contains("图片评论二", admin.Html);
             admin.PostBack(Fields("IDList", first, "btnDelete", "删除所选"));
-            Assert.Equal("图片评论二", site.Scalar("select Content from JT_Comment where RecordID=901"));
+            Assert.Equal("图片评论二", site.Scalar("select Content from JT_Comment where RecordID=@p0", 901));
             admin.PostBack(Fields("btnDelete", "删除所选"));
             Assert.Contains("出现异常", admin.Html);
             // module 0 is the article module: its list holds no picture comment on the same record
-            site.Scalar("insert into JT_Comment (ModuleID, RecordID, Content, Adder, AddTime) values (0, 901, '文章评论', 'guest', '2010-03-10 12:00:00')");
+            site.Scalar("insert into JT_Comment (ModuleID, RecordID, Content, Adder, AddTime) values (@p0, @p1, @p2, @p3, @p4)", 0, 901, "文章评论", "guest", "2010-03-10 12:00:00");
             admin.Get("Admin/Admin_Comment.aspx?ModuleID=0&RecordID=901");
             Assert.Contains("文章评论", admin.Html);
             Assert.DoesNotContain("图片评论二", admin.Html);
@@ -148,8 +148,8 @@ namespace Tests
             admin.PostBack(Fields("txtTitle", "测试公告", "ddlTitleColor", "red", "txtContent", "<p>公告的内容</p>", "btnSave", "保存"));
             admin.Get("Admin/Admin_UnitPage.aspx?type=add");
             admin.PostBack(Fields("txtTitle", "测试单页", "txtContent", "<p>单页的内容</p>", "btnSave", "保存"));
-            Assert.Equal(0, Convert.ToInt32(site.Scalar("select ClassID from JT_Announce where Title='测试公告' and TitleColor='red'")));
-            Assert.Equal(1, Convert.ToInt32(site.Scalar("select ClassID from JT_Announce where Title='测试单页'")));
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select ClassID from JT_Announce where Title=@p0 and TitleColor=@p1", "测试公告", "red")));
+            Assert.Equal(1, Convert.ToInt32(site.Scalar("select ClassID from JT_Announce where Title=@p0", "测试单页")));
             Assert.Contains("测试单页", admin.Html);
             Assert.DoesNotContain("测试公告", admin.Html);
         }
@@ -159,25 +159,27 @@ namespace Tests
         [Fact]
         public void GuestBookIsRepliedAndOrdersAreDeleted()
         {
-            site.Scalar("insert into JT_GuestBook (BookType, Title, PosterName, Content, AddTime) values (0, '测试留言', '访客', '请问', '2030-03-10 10:00:00'), (1, '测试订单', '买家', '订购', '2030-03-10 10:00:00')");
-            site.Scalar("insert into JT_CustomOrder (OrderType, RecordID, OrderUser, CustomFieldKeys, CustomFieldValues, AddTime) values ('ticketorder', 1, '测试旅客', 'FromCity###JUST###', '北京###JUST###', '2030-03-10 10:00:00')");
-            string message = site.Scalar("select ID from JT_GuestBook where Title='测试留言'").ToString();
+            site.Scalar("insert into JT_GuestBook (BookType, Title, PosterName, Content, AddTime) values (@p0, @p1, @p2, @p3, @p8), (@p4, @p5, @p6, @p7, @p8)",
+                0, "测试留言", "访客", "请问", 1, "测试订单", "买家", "订购", "2030-03-10 10:00:00");
+            site.Scalar("insert into JT_CustomOrder (OrderType, RecordID, OrderUser, CustomFieldKeys, CustomFieldValues, AddTime) values (@p0, @p1, @p2, @p3, @p4, @p5)",
+                "ticketorder", 1, "测试旅客", "FromCity###JUST###", "北京###JUST###", "2030-03-10 10:00:00");
+            string message = site.Scalar("select ID from JT_GuestBook where Title=@p0", "测试留言").ToString();
             admin.Get("Admin/Admin_GuestBook.aspx?type=reply&GuestBookID=" + message);
             admin.PostBack(Fields("txtReply", "已经回复", "btnReply", "回复"));
-            Assert.Equal("admin", site.Scalar("select Replyer from JT_GuestBook where ReplyContent='已经回复'"));
+            Assert.Equal("admin", site.Scalar("select Replyer from JT_GuestBook where ReplyContent=@p0", "已经回复"));
 
-            string order = site.Scalar("select ID from JT_GuestBook where Title='测试订单'").ToString();
+            string order = site.Scalar("select ID from JT_GuestBook where Title=@p0", "测试订单").ToString();
             admin.Get("Admin/Admin_Order.aspx");
             Assert.DoesNotContain("测试留言", admin.Html);
             admin.PostBack(Fields("IDList", order, "ddlBatchType", "批量删除", "btnBatchManage", "执行"));
             Assert.DoesNotContain("测试订单", admin.Html);
 
-            string booking = site.Scalar("select ID from JT_CustomOrder where OrderUser='测试旅客'").ToString();
+            string booking = site.Scalar("select ID from JT_CustomOrder where OrderUser=@p0", "测试旅客").ToString();
             admin.Get("Admin/CustomOrder.aspx?type=ticketorder");
             Assert.Contains("测试旅客", admin.Html);
             admin.PostBack(Fields("IDList", booking, "ddlBatchType", "批量删除", "btnBatchManage", "执行"));
             Assert.DoesNotContain("测试旅客", admin.Html);
-            Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_CustomOrder where ID=" + booking)));
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_CustomOrder where ID=@p0", booking)));
         }
 
         // A poll is added with its options, made the current one, and its options are edited.
@@ -187,16 +189,16 @@ namespace Tests
             admin.Get("Admin/Admin_Vote.aspx?type=add");
             admin.PostBack(Fields("txtVoteTheme", "测试投票", "ddlVoteType", "0", "ddlLimitType", "0", "jdsEndTime", "2030-01-01",
                 "newOption", "选项甲,选项乙", "btnSave", "保存"));
-            string theme = site.Scalar("select ID from JT_VoteTheme where Title='测试投票'").ToString();
-            Assert.Equal(2, Convert.ToInt32(site.Scalar("select count(*) from JT_VoteOption where ThemeID=" + theme)));
+            string theme = site.Scalar("select ID from JT_VoteTheme where Title=@p0", "测试投票").ToString();
+            Assert.Equal(2, Convert.ToInt32(site.Scalar("select count(*) from JT_VoteOption where ThemeID=@p0", theme)));
 
             admin.Get("Admin/Admin_Vote.aspx?type=set&ThemeID=" + theme);
-            Assert.Equal(theme, site.Scalar("select ID from JT_VoteTheme where IsCurrent=1").ToString());
+            Assert.Equal(theme, site.Scalar("select ID from JT_VoteTheme where IsCurrent=@p0", 1).ToString());
 
-            string option = site.Scalar("select min(ID) from JT_VoteOption where ThemeID=" + theme).ToString();
+            string option = site.Scalar("select min(ID) from JT_VoteOption where ThemeID=@p0", theme).ToString();
             admin.Get("Admin/Admin_Vote.aspx?type=edit&ThemeID=" + theme);
             admin.PostBack(Fields("editOptionID", option, "editOption" + option, "选项丙", "newOption", "", "btnSave", "保存"));
-            Assert.Equal("选项丙", site.Scalar("select Title from JT_VoteOption where ThemeID=" + theme));
+            Assert.Equal("选项丙", site.Scalar("select Title from JT_VoteOption where ThemeID=@p0", theme));
         }
 
         // A friend link is added (a sort number that is not a number is refused) and checked through
@@ -208,12 +210,12 @@ namespace Tests
             admin.PostBack(Fields("txtSiteName", "测试友站", "txtSiteUrl", "http://friend.example/", "txtSortNum", "abc", "btnSave", "保存"));
             Assert.Contains("排序须为数字", admin.Html);
             admin.PostBack(Fields("txtSiteName", "测试友站", "txtSiteUrl", "http://friend.example/", "txtSortNum", "5", "btnSave", "保存"));
-            string id = site.Scalar("select ID from JT_SiteLink where SiteName='测试友站'").ToString();
-            Assert.Equal(0, Convert.ToInt32(site.Scalar("select IsChecked from JT_SiteLink where ID=" + id)));
+            string id = site.Scalar("select ID from JT_SiteLink where SiteName=@p0", "测试友站").ToString();
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select IsChecked from JT_SiteLink where ID=@p0", id)));
 
             admin.Post("ajax/Just.CmsKenel.DAL.SiteLink.JcSiteLinkRecord,JalbeDexKenel.ashx?method=CheckSiteLink", Fields("iID", id, "iStatus", "1"));
             Assert.Contains("\"value\":1", admin.Html);
-            Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsChecked from JT_SiteLink where ID=" + id)));
+            Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsChecked from JT_SiteLink where ID=@p0", id)));
         }
 
         string Upload(string url, Dictionary<string, string> fields, string fileField, string fileName)

@@ -78,6 +78,26 @@ namespace Tests
             return new SiteClient(BaseUrl);
         }
 
+        /// <summary>A browser that keeps a login cookie of the admin pages (RememberLogin).</summary>
+        public SiteClient Admin(string memberId = "admin", string password = "admin888")
+        {
+            SiteClient client = NewClient();
+            client.RememberLogin(memberId, password, true);
+            return client;
+        }
+
+        /// <summary>
+        /// A visitor who logs in with the home page's login box (JcLoginForm without the image: it
+        /// leaves "LoginByCookies" as the session's code, which its form posts).
+        /// </summary>
+        public SiteClient HomeLogin(string memberId, string password)
+        {
+            SiteClient client = NewClient();
+            Match form = Regex.Match(client.Get("index.aspx"), "<form method=\"post\" action=\"([^\"]*)\"><input type=\"hidden\" name=\"verifycode\"");
+            client.Post(HttpUtility.HtmlDecode(form.Groups[1].Value), SiteClient.Fields("verifycode", "LoginByCookies", "userid", memberId, "userpass", password));
+            return client;
+        }
+
         /// <summary>The first value a query gives from the started site's database (the stand-in); values are @p0, @p1...</summary>
         public object Scalar(string sql, params object[] values)
         {
@@ -190,6 +210,12 @@ namespace Tests
             Dictionary<string, string> fields = new Dictionary<string, string>();
             for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
             return fields;
+        }
+
+        /// <summary>The message JcPage.ShowResult put in a page's JustResultBox, without tags ("" when none).</summary>
+        public static string Result(string html)
+        {
+            return Regex.Replace(Regex.Match(html, "<div id=\"JustResultBox\">.*?<div class=\"Content\">(.*?)</div>", RegexOptions.Singleline).Groups[1].Value, "<[^>]+>", "");
         }
 
         /// <summary>GETs a page; path is relative to the site's address or to the last page ("?a=1").</summary>

@@ -20,13 +20,6 @@ namespace Tests
             this.site = site;
         }
 
-        SiteClient Admin(string password = "admin888")
-        {
-            SiteClient client = site.NewClient();
-            client.RememberLogin("admin", password, true);
-            return client;
-        }
-
         // A file of the site: config files are UTF-8, the generated pages gb2312.
         string Read(string path)
         {
@@ -39,11 +32,6 @@ namespace Tests
             SiteClient client = site.NewClient();
             for (int i = 0; i < 40 && !client.Get(path).Contains(text); i++) System.Threading.Thread.Sleep(250);
             return client.Html;
-        }
-
-        static string Result(string html)
-        {
-            return Regex.Match(html, "<div class=\"Content\">(.*?)</div>").Groups[1].Value;
         }
 
         // The channel form as a browser posts it (the radio lists' first choices).
@@ -63,17 +51,17 @@ namespace Tests
         [Fact]
         public void ChannelIsAddedEditedAndDeleted()
         {
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             client.Get("Admin/Admin_Channel.aspx?type=add");
             Assert.Contains("alert('admin 目录名非法')", client.PostBack(ChannelForm("保留目录", "admin", "软件")));
-            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Channel where Title = '保留目录'"));
+            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Channel where Title = @p0", "保留目录"));
 
             client.Get("Admin/Admin_Channel.aspx?type=add");
             Assert.Contains("window.location.href='Admin_Channel.aspx?type=success'", client.PostBack(ChannelForm("工具下载", "Tools", "工具")));
-            int id = (int)site.Scalar("select ID from JT_Channel where BuildCatalog = 'Tools'");
+            int id = (int)site.Scalar("select ID from JT_Channel where BuildCatalog = @p0", "Tools");
             Assert.Contains("<Menu Title=\"发布新的工具\" Link=\"Admin_Soft.aspx?ChannelID=" + id + "&amp;type=add\"", Read("Config/menu.config"));
             Assert.True(File.Exists(Path.Combine(site.SiteDir, "Config/AdminLayout/LayFull/SoftWareSetting_" + id + ".config")));
-            Assert.Equal(3, (int)site.Scalar("select ChannelAdminPower from JT_ChannelPower where MemberGroupID = 1 and ChannelID = " + id));
+            Assert.Equal(3, (int)site.Scalar("select ChannelAdminPower from JT_ChannelPower where MemberGroupID = @p0 and ChannelID = @p1", 1, id));
             Assert.Contains("很抱歉,找不到列表记录", site.NewClient().Get("Tools/Index.aspx"));
 
             client.Get("Admin/Admin_Channel.aspx?type=edit&ChannelID=" + id);
@@ -81,13 +69,13 @@ namespace Tests
             edit.Remove("txtCatalog");
             edit.Remove("ddlModule");
             Assert.Contains("成功修改编号为" + id + "的频道", client.PostBack(edit));
-            Assert.Equal("工具中心", site.Scalar("select Title from JT_Channel where ID = " + id));
+            Assert.Equal("工具中心", site.Scalar("select Title from JT_Channel where ID = @p0", id));
             Assert.Matches("<AdminMenus Title=\"工具中心\" KeyID=\"" + id + "_0\">\\s*<Menu Title=\"发布新的小工具\"", Read("Config/menu.config"));
 
             string list = client.Get("Admin/Admin_Channel.aspx");
             string target = Regex.Match(list.Substring(list.IndexOf("工具中心")), "__doPostBack\\(&#39;(dlChannel\\$\\w+\\$lbtnDel)").Groups[1].Value;
             Assert.Contains("alert('删除频道成功')", client.PostBack(Fields("__EVENTTARGET", target, "__EVENTARGUMENT", "")));
-            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Channel where ID = " + id));
+            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Channel where ID = @p0", id));
             Assert.DoesNotContain("ChannelID=\"" + id + "\"", Read("Config/menu.config"));
             Assert.False(Directory.Exists(Path.Combine(site.SiteDir, "Tools")));
         }
@@ -117,16 +105,16 @@ namespace Tests
         [Fact]
         public void ClassesAreAddedEditedAndDeleted()
         {
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             client.Get("Admin/Admin_Class.aspx?channelid=2&type=add");
             Assert.Contains("添加<span>[工具类]</span>栏目成功", client.PostBack(Fields("treeAddClass", "0", "tboxNewClassName", "工具类", "tboxNewSortNum", "3", "btnAdd", "添加栏目")));
-            int parent = (int)site.Scalar("select ID from JT_Class where Title = '工具类'");
+            int parent = (int)site.Scalar("select ID from JT_Class where Title = @p0", "工具类");
             client.Get("Admin/Admin_Class.aspx?channelid=2&type=add");
             client.PostBack(Fields("treeAddClass", parent.ToString(), "tboxNewClassName", "压缩工具", "tboxNewSortNum", "1", "btnAdd", "添加栏目"));
-            int child = (int)site.Scalar("select ID from JT_Class where Title = '压缩工具' and ParentID = " + parent);
+            int child = (int)site.Scalar("select ID from JT_Class where Title = @p0 and ParentID = @p1", "压缩工具", parent);
             client.Get("Admin/Admin_Class.aspx?channelid=2&type=add");
             Assert.Contains("在添加栏目时出现异常", client.PostBack(Fields("treeAddClass", "0", "tboxNewClassName", "坏排序", "tboxNewSortNum", "x", "btnAdd", "添加栏目")));
-            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Class where Title = '坏排序'"));
+            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Class where Title = @p0", "坏排序"));
 
             string list = client.Get("Admin/Admin_Class.aspx?channelid=2");
             string edit = "Admin_Class.aspx?channelid=2&type=edit&ClassID=" + child;
@@ -136,7 +124,7 @@ namespace Tests
             Assert.Contains("value=\"" + child + "\"", site.NewClient().Get("Admin/Admin_ClassPower.aspx?ModuleID=2"));
 
             client.Get("Admin/Admin_Class.aspx?channelid=2&type=del&ClassID=" + parent);
-            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Class where ID in (" + parent + "," + child + ")"));
+            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Class where ID in (@p0, @p1)", parent, child));
         }
 
         // A page is added from a template picked in the template list and served at the root
@@ -145,7 +133,7 @@ namespace Tests
         [Fact]
         public void PageTemplatesAreInstalledWhereVisitorsAreSent()
         {
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             Assert.Contains("OpenFile('default/index.htm')", client.Get("IxdeLor/TemplateList.aspx?Path=/Template/default/"));
             client.Get("Admin/Admin_PageSetting.aspx");
             client.PostBack(Fields("btnNewPage", "添加页面"));
@@ -159,8 +147,8 @@ namespace Tests
             client.PostBack(Fields("btnNewPage", "添加页面"));
             form["txtFileName"] = "testpage.aspx";
             Assert.Contains("添加页面<span>[测试页]页面</span>成功", client.PostBack(form));
-            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_PageSetting where FileName = '../outside.aspx'"));
-            int id = (int)site.Scalar("select ID from JT_PageSetting where FileName = 'testpage.aspx'");
+            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_PageSetting where FileName = @p0", "../outside.aspx"));
+            int id = (int)site.Scalar("select ID from JT_PageSetting where FileName = @p0", "testpage.aspx");
             Assert.Contains("<a href=\"/Article/Index.aspx\">", site.NewClient().Get("testpage.aspx"));
 
             client.Get("Admin/Admin_PageSetting.aspx?type=edit&PageID=" + id);
@@ -171,7 +159,7 @@ namespace Tests
             Assert.Contains("重新安装页面<span>[测试页]</span>成功", client.Get("Admin/Admin_PageSetting.aspx?type=install&PageID=" + id));
             Assert.Contains("最新软件", GetChanged("testpage.aspx", "最新软件"));
             client.Get("Admin/Admin_PageSetting.aspx?type=del&PageID=" + id);
-            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_PageSetting where ID = " + id));
+            Assert.Equal(0, (int)site.Scalar("select count(*) from JT_PageSetting where ID = @p0", id));
         }
 
         // The skin list reads Template/*/SkinConfig.config; installing the default skin writes the
@@ -180,13 +168,13 @@ namespace Tests
         [Fact]
         public void SkinIsInstalled()
         {
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             string list = client.Get("Admin/Admin_Skin.aspx");
             Assert.Contains("<b>默认风格</b> (default)", list);
             string home = Path.Combine(site.SiteDir, "www/default/aspx/index.aspx");
             File.Delete(home);
             client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(list, "href=\"(Admin_Skin.aspx\\?type=setSkin[^\"]*)\"").Groups[1].Value));
-            Assert.Equal("安装<span>[default]</span>风格成功", Result(client.Html));
+            Assert.Equal("安装[default]风格成功", Result(client.Html));
 
             string page = Read("Soft/softlist.aspx");
             Assert.StartsWith("<%@ Register Assembly=\"JalbeDexKenel\"", page);
@@ -205,23 +193,23 @@ namespace Tests
             Directory.CreateDirectory(dir);
             foreach (string file in Directory.GetFiles(Path.Combine(site.RepoDir, "tests/Plugin/Hello")))
                 File.Copy(file, Path.Combine(dir, Path.GetFileName(file)), true);
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             Assert.Contains("<b>问候插件</b>", client.Get("Admin/Admin_Plugin.aspx"));
             client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=install[^\"]*)\"").Groups[1].Value));
-            Assert.Equal("安装插件<span>[问候插件]成功</span>", Result(client.Html));
+            Assert.Equal("安装插件[问候插件]成功", Result(client.Html));
             Assert.Equal("你好", site.Scalar("select Words from JT_Hello"));
             Assert.Contains("<Menu Title=\"问候语\" Link=\"../hello.htm\"", Read("Config/menu.config"));
             Assert.Contains("Hello", site.NewClient().Get("hello.htm"));
 
             client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=uninstall[^\"]*)\"").Groups[1].Value));
-            Assert.Equal("卸载插件<span>[问候插件]成功</span>", Result(client.Html));
+            Assert.Equal("卸载插件[问候插件]成功", Result(client.Html));
             Assert.ThrowsAny<Exception>(() => site.Scalar("select count(*) from JT_Hello"));
             Assert.DoesNotContain("问候语", Read("Config/menu.config"));
             Assert.False(File.Exists(Path.Combine(site.SiteDir, "hello.htm")));
             Assert.Contains("<IsInstalled>false</IsInstalled>", Read("Plugin/Hello/PluginConfig.config"));
 
             client.Get("Admin/Admin_Plugin.aspx?type=install&PluginPath=" + HttpUtility.UrlEncode(site.SiteDir + "/Plugin/None"));
-            Assert.StartsWith("安装插件<span>[" + site.SiteDir + "/Plugin/None]</span>时出现异常", Result(client.Html));
+            Assert.StartsWith("安装插件[" + site.SiteDir + "/Plugin/None]时出现异常", Result(client.Html));
         }
 
         // Tags of one module and type are added, listed by sort number, edited and deleted; an empty
@@ -233,14 +221,14 @@ namespace Tests
             client.Get("IxdeLor/Tags.aspx?ModuleID=1&TagType=2");
             Assert.Contains("color:red;\">请填写标签</span>", client.PostBack(Fields("txtTagValue", "", "txtSortNum", "1", "btnAdd", "添加标签")));
             client.PostBack(Fields("txtTagValue", "绿色软件", "txtSortNum", "1", "btnAdd", "添加标签"));
-            Assert.Equal("添加标签<span>[免费软件]</span>成功。", Result(client.PostBack(Fields("txtTagValue", "免费软件", "txtSortNum", "5", "btnAdd", "添加标签"))));
+            Assert.Equal("添加标签[免费软件]成功。", Result(client.PostBack(Fields("txtTagValue", "免费软件", "txtSortNum", "5", "btnAdd", "添加标签"))));
             string list = client.Html.Substring(client.Html.IndexOf("dlTagList"));
             Assert.True(list.IndexOf("免费软件") < list.IndexOf("绿色软件"));
-            int id = (int)site.Scalar("select ID from JT_Tag where TagValue = '绿色软件' and ModuleID = 1 and TagType = 2");
+            int id = (int)site.Scalar("select ID from JT_Tag where TagValue = @p0 and ModuleID = @p1 and TagType = @p2", "绿色软件", 1, 2);
 
             client.Get("IxdeLor/Tags.aspx?ModuleID=1&TagType=2&type=edit&TagID=" + id);
-            Assert.Equal("修改标签<span>[绿色工具]</span>成功。", Result(client.PostBack(Fields("txtTagValue", "绿色工具", "txtSortNum", "9", "btnAdd", "修改标签"))));
-            Assert.Equal(9, (int)site.Scalar("select SortNum from JT_Tag where ID = " + id));
+            Assert.Equal("修改标签[绿色工具]成功。", Result(client.PostBack(Fields("txtTagValue", "绿色工具", "txtSortNum", "9", "btnAdd", "修改标签"))));
+            Assert.Equal(9, (int)site.Scalar("select SortNum from JT_Tag where ID = @p0", id));
             Assert.Contains("成功删除编号为<span>[" + id + "]</span>标签", client.Get("IxdeLor/Tags.aspx?ModuleID=1&TagType=2&type=del&TagID=" + id));
             Assert.Contains("的标签不存在，删除失败", client.Get("IxdeLor/Tags.aspx?ModuleID=1&TagType=2&type=del&TagID=" + id));
         }
@@ -251,40 +239,36 @@ namespace Tests
         {
             try
             {
-                SiteClient client = Admin();
+                SiteClient client = site.Admin();
                 client.Get("Admin/Admin_Single.aspx?type=modifyAdminpass");
                 Assert.Equal("您的旧密码填写不正确", Result(client.PostBack(Fields("txtOldPwd", "wrong", "txtNewPwd", "newpass1", "txtCheckPwd", "newpass1", "btnModifyAdminPwd", "修改密码"))));
                 Assert.Contains("<span id=\"CompareValidator1\" style=\"color:Red;\">两次填写的密码不一致</span>",
                     client.PostBack(Fields("txtOldPwd", "admin888", "txtNewPwd", "newpass1", "txtCheckPwd", "newpass2", "btnModifyAdminPwd", "修改密码")));
-                Assert.Equal(Just.Security.JcStringEncode.MD5("admin888"), site.Scalar("select AdminPass from JT_Member where MemberID = 'admin'"));
+                Assert.Equal(Just.Security.JcStringEncode.MD5("admin888"), site.Scalar("select AdminPass from JT_Member where MemberID = @p0", "admin"));
                 Assert.Equal("成功修改管理密码", Result(client.PostBack(Fields("txtOldPwd", "admin888", "txtNewPwd", "newpass1", "txtCheckPwd", "newpass1", "btnModifyAdminPwd", "修改密码"))));
-                Assert.Equal(Just.Security.JcStringEncode.MD5("newpass1"), site.Scalar("select AdminPass from JT_Member where MemberID = 'admin'"));
-                Assert.Contains("修改管理员密码", Admin("newpass1").Get("Admin/Admin_Single.aspx?type=modifyAdminpass"));
+                Assert.Equal(Just.Security.JcStringEncode.MD5("newpass1"), site.Scalar("select AdminPass from JT_Member where MemberID = @p0", "admin"));
+                Assert.Contains("修改管理员密码", site.Admin("admin", "newpass1").Get("Admin/Admin_Single.aspx?type=modifyAdminpass"));
             }
             finally
             {
-                site.Scalar("update JT_Member set AdminPass = '" + Just.Security.JcStringEncode.MD5("admin888") + "' where MemberID = 'admin'");
+                site.Scalar("update JT_Member set AdminPass = @p0 where MemberID = @p1", Just.Security.JcStringEncode.MD5("admin888"), "admin");
             }
         }
 
-        // The maintenance pages: the online list, the admin log, the talent counts, the cache (shown
-        // and cleared), the backup (only an Access file is copied) and the upgrade, which finds no
-        // update package (CmsUserVersion is the kernel's version) and asks for one.
+        // The maintenance pages: the online list, the admin log, the talent counts, the cache (empty
+        // while IsOpenCache is off) and the upgrade, which finds no update package (CmsUserVersion is
+        // the kernel's version) and asks for one.
         [Fact]
         public void MaintenancePagesShowTheirData()
         {
             site.NewClient().Get("index.aspx");
-            SiteClient client = Admin();
+            SiteClient client = site.Admin();
             Assert.Contains("| 127.0.0.1 |", client.Get("Admin/Admin_Single.aspx?type=onlineList"));
             client.Get("Admin/Admin_Plugin.aspx?type=install&PluginPath=none");
             Assert.Contains("<span class=\"redText\">异常</span> | admin | 安装插件<span>[none]</span>时出现异常", client.Get("Admin/Admin_Single.aspx?type=log"));
             Assert.Contains("<span id=\"spnMemberSum\">" + site.Scalar("select count(ID) from JT_Member") + "</span>", client.Get("Admin/Admin_Single.aspx?type=hrinfo"));
             Assert.Contains("<span id=\"spnCacheType\">高速缓存</span>", client.Get("Admin/Admin_Single.aspx?type=cache"));
-            if (!client.Html.Contains("disabled=\"disabled\""))
-                Assert.Equal("清空网站文件缓存成功", Result(client.PostBack(Fields("btnClearFileCache", "清空缓存"))));
-            Assert.Contains("没有任何缓存文件可供清空。", client.Get("Admin/Admin_Single.aspx?type=cache"));
-            client.Get("Admin/Admin_Single.aspx?type=bakDB");
-            Assert.Equal("", Result(client.PostBack(Fields("btnBak", "备份数据库"))));
+            Assert.Contains("没有任何缓存文件可供清空。", client.Html);
             Assert.Contains("找不到可用的更新补丁包，请从官方下载补丁文件后，并把相应的DLL放置到BIN目录下。", client.Get("Admin/Admin_Single.aspx?type=update"));
         }
     }

@@ -40,17 +40,6 @@ namespace Tests
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
-        /// <summary>Logs in through the home page's login form (JcLoginForm), as a visitor does.</summary>
-        SiteClient LogIn(string memberId, string password)
-        {
-            SiteClient client = site.NewClient();
-            string home = client.Get("index.aspx");
-            client.Post(Link(home, "<form method=\"post\" action=\"([^\"]*)\"><input type=\"hidden\" name=\"verifycode\""),
-                Fields("verifycode", "LoginByCookies", "userid", memberId, "userpass", password));
-            Assert.Contains("欢迎您，" + memberId, client.Html);
-            return client;
-        }
-
         /// <summary>Registers a new member through register.aspx (JcRegisterPost); the session is logged in.</summary>
         SiteClient Register(string memberId)
         {
@@ -175,8 +164,7 @@ namespace Tests
                 "PersonNum", "2", "OrderUser", person, "LinkPhone", "010-5678", "Remark", "靠窗"));
             Assert.Contains("alert('发送订单成功');window.location.href='/Order.aspx';", booking.Html);
 
-            SiteClient admin = site.NewClient();
-            admin.RememberLogin("admin", "admin888", true);
+            SiteClient admin = site.Admin();
             Assert.Contains(company, admin.Get("Admin/Admin_Order.aspx"));
             Assert.Contains(person, admin.Get("Admin/CustomOrder.aspx?type=lineorder"));
         }
@@ -198,7 +186,7 @@ namespace Tests
         }
 
         // V7: registering on register.aspx logs the member in; a taken name is refused; the home page's
-        // login form logs in (and a wrong password does not).
+        // login form logs in.
         [Fact]
         public void VisitorRegistersAndLogsInFromTheFrontForms()
         {
@@ -206,12 +194,7 @@ namespace Tests
             Assert.Contains("欢迎您，" + name, Register(name).Get("index.aspx"));
             Assert.Equal("会员注册失败，该用户名已经被注册!", Alert(site.NewClient().Post("Register.aspx",
                 Fields("post", "true", "txtMemberID", name, "txtPassword", "x", "txtCheckPassword", "x"))));
-            LogIn(name, "pass123");
-
-            SiteClient wrong = site.NewClient();
-            wrong.Get("index.aspx");
-            wrong.Post("Member/Member_Login.aspx?BackUrl=/index.aspx", Fields("verifycode", "LoginByCookies", "userid", name, "userpass", "bad"));
-            Assert.Contains("您的帐号密码有误", wrong.Html);
+            Assert.Contains("欢迎您，" + name, site.HomeLogin(name, "pass123").Html);
         }
 
         // V8: the job pages (JcJobList, JcJobInfo) and applying through AddMyJob ->
@@ -231,11 +214,11 @@ namespace Tests
 
             Assert.Equal("{\"value\":-1,\"error\":null}", apply(guest, editor));
             Assert.Equal("{\"value\":3,\"error\":null}", apply(Register(Unique("job")), editor));
-            SiteClient member = LogIn("zhangsan", "member888");
+            SiteClient member = site.HomeLogin("zhangsan", "member888");
             Assert.Equal("{\"value\":1,\"error\":null}", apply(member, editor));
             Assert.Equal("{\"value\":2,\"error\":null}", apply(member, editor));
             Assert.Contains("应聘人数：" + (applied + 1), member.Get("JobInfo.aspx?JobID=" + editor));
-            SiteClient full = LogIn("lisi", "member888");
+            SiteClient full = site.HomeLogin("lisi", "member888");
             Assert.Equal("{\"value\":1,\"error\":null}", apply(full, designer));
             Assert.Equal("{\"value\":0,\"error\":null}", apply(full, editor));
         }
@@ -279,11 +262,11 @@ namespace Tests
             string down = Link(client.Get(paid), "<li><a href=\"([^\"]*)\">本地下载</a>");
             Assert.Contains("需要金钱：5", client.Html);
             Assert.Contains("您还未<a href=\"/Member/Member_Login.aspx", client.Get(down));
-            string buy = LogIn("lisi", "member888").Get(down);
+            string buy = site.HomeLogin("lisi", "member888").Get(down);
             Assert.Contains("<a href=\"/Member/Member_PayCenter.aspx?type=addCartProduct&ProductParam=", buy);
             Assert.Contains("下载次数：0", client.Get(paid));
             // zhangsan bought it (JT_PayLog, module 1)
-            SiteClient buyer = LogIn("zhangsan", "member888");
+            SiteClient buyer = site.HomeLogin("zhangsan", "member888");
             buyer.Get(down);
             Assert.Equal("/Upfile/file/viewer.zip", buyer.Url.AbsolutePath);
             Assert.Contains("下载次数：1", client.Get(paid));
@@ -316,8 +299,7 @@ namespace Tests
             Assert.Contains(">网站开通</span></a>", client.Html);
             Assert.DoesNotContain("SelectMember('zhangsan')", client.Get("IxdeLor/MiniMemberList.aspx"));
             Assert.Contains("您还未登录", client.Html);
-            SiteClient admin = site.NewClient();
-            admin.RememberLogin("admin", "admin888", true);
+            SiteClient admin = site.Admin();
             Assert.Contains("<a href=\"javascript:SelectMember('zhangsan');\">zhangsan</a>", admin.Get("IxdeLor/MiniMemberList.aspx?selectMode=multi"));
 
         }
