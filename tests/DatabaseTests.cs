@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     // The code's SQL Server path (JcDbFactory, JcSqlDb, JcRSet, JcRecord) against the stand-in
-    // holding the site's schema and seed rows.
+    // holding the site's schema and the rows it ships with.
     [Collection("db")]
     public class DatabaseTests
     {

@@ -16,7 +16,7 @@ namespace Tests
 
         // The home page the installer generated from Template/default/index.htm, reached at
         // /index.aspx through JcHttpModule: the site's title, the channel menu from JT_Channel and
-        // the seed articles, newest first.
+        // the tests' own articles, newest first.
         [Fact]
         public void HomePageShowsTheSiteTitleTheChannelMenuAndTheLatestArticles()
         {

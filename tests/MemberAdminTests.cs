@@ -13,7 +13,7 @@ using static Tests.SiteClient;
 namespace Tests
 {
     // The administrator's jobs on members, groups, jobs, exams and payments, through the started
-    // site's pages (the seed's admin, jobs, applications, exam answers and orders).
+    // site's pages (the admin, and the tests' own jobs, applications, exam answers and orders).
     [Collection("site")]
     public class MemberAdminTests
     {

@@ -16,9 +16,10 @@ namespace Tests
 {
     /// <summary>
     /// The site as ./site.sh starts it (SQL Server stand-in, fastcgi-mono-server4, nginx, the install on
-    /// the first start), from a copy of the built site folder in a temp folder, on free ports; stopped
-    /// and deleted after the tests. Test classes of the site's jobs join [Collection("site")] and take
-    /// the fixture in their constructor.
+    /// the first start), from a copy of the built site folder in a temp folder, on free ports, with the
+    /// tests' own content (tests/SampleData.sql) put in after the install; stopped and deleted after
+    /// the tests. Test classes of the site's jobs join [Collection("site")] and take the fixture in
+    /// their constructor.
     /// </summary>
     public sealed class SiteFixture : IDisposable
     {
@@ -63,7 +64,8 @@ namespace Tests
             try
             {
                 Run("start");
-                if (!install) File.Move(installer + ".held", installer);
+                if (install) Scalar(File.ReadAllText(Path.Combine(RepoDir, "tests/SampleData.sql")));
+                else File.Move(installer + ".held", installer);
             }
             catch
             {
