@@ -250,6 +250,10 @@ namespace Tests
                 "txtQuestions", "1,2", "ddlMemberGroup", "38", "btnSavePaper", "保存"));
             Assert.Contains("成功添加试卷<span>[t19期中考试]</span>", admin.Html);
             Assert.Equal("1,2", Scalar("select Questions from JT_ExamPaper where Title=@p0", "t19期中考试"));
+            admin.Get("Admin/Admin_ExamPaper.aspx");
+            admin.PostBack(Fields("tboxKeyword", "期中", "btnSearch", "搜索"));
+            Assert.Contains("t19期中考试", admin.Html);
+            Assert.DoesNotContain("入职考试", admin.Html);
 
             // zhangsan's choice is marked by the page (10), the essay by the admin (15); 25 passes 18
             admin.Get("Admin/Admin_ExamResult.aspx?type=correct&MemberID=zhangsan&PaperID=1");

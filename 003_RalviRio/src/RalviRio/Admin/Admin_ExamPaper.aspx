@@ -27,7 +27,7 @@
 <p><jus:JcButton ID="btnSavePaper" runat="server" Text="保存" OnClick="btnSavePaper_Click" /></p>
 </jus:JcDiv>
 <jus:JcDiv ID="divList" runat="server">
-<p>关键字：<asp:TextBox ID="tboxKeyword" runat="server" /> <asp:Button ID="btnSearch" runat="server" Text="搜索" /></p>
+<p>关键字：<asp:TextBox ID="tboxKeyword" runat="server" /> <asp:Button ID="btnSearch" runat="server" Text="搜索" OnClick="btnSearch_Click" /></p>
 <asp:DataList ID="dlPaperList" runat="server">
 <HeaderTemplate>选择 | 编号 | 试卷 | 满分 | 及格分 | 考试人数 | 添加时间 | 操作</HeaderTemplate>
 <ItemTemplate><input type="checkbox" name="IDList" value="<%# Eval("ID") %>" /> | <%# Eval("ID") %> | <%# Eval("Title") %> | <%# Eval("FullCent") %> | <%# Eval("BaseCent") %> | <%# Eval("MemberCount") %> | <%# Eval("AddTime") %> |

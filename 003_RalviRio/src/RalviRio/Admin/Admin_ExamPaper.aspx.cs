@@ -234,6 +234,10 @@ namespace RalviRio.Admin
                 base.WriteLog("在试卷添加修改中出现异常：<span>" + ex.Message + "</span>", JcCmsEnum.ErrorType.Error);
             }
         }
+        protected void btnSearch_Click(object sender, EventArgs e)
+        {
+            LoadPaperList(tboxKeyword.Text);
+        }
         #region 批量处理试卷
         protected void btnBatchManage_Click(object sender, EventArgs e)
         {
