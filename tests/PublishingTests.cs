@@ -107,15 +107,17 @@ namespace Tests
             Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsChecked from JT_Article where ID=" + id)));
         }
 
-        // A special of the soft module is added, found by its title and deleted.
+        // A special of the soft module is added with its content IDs (shown on edit), found by its title and deleted.
         [Fact]
         public void SpecialIsAddedSearchedAndDeleted()
         {
             admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=add");
-            admin.PostBack(Fields("txtTitle", "软件专题测试", "txtSpaceName", "softsp", "jdsBeginTime", "2010-01-01", "btnSaveSpecial", "保存"));
+            admin.PostBack(Fields("txtTitle", "软件专题测试", "txtSpaceName", "softsp", "txtCollectionList", "5", "jdsBeginTime", "2010-01-01", "btnSaveSpecial", "保存"));
             string id = site.Scalar("select ID from JT_Special where ModuleID=1 and Title='软件专题测试'").ToString();
+            Assert.Equal("5", site.Scalar("select CollectionList from JT_Special where Title=@p0", "软件专题测试"));
             admin.PostBack(Fields("txtSearchKeyword", "软件专题", "btnSearch", "搜索"));
             Assert.Contains("SpecialID=" + id + "\"", admin.Html);
+            Assert.Contains("value=\"5\" name=\"txtCollectionList\"", admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=edit&SpecialID=" + id));
             admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=del&SpecialID=" + id);
             Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Special where ID=" + id)));
         }

@@ -152,6 +152,7 @@ namespace RalviRio.Admin
                     record.FillTable();
                     txtContent.Value = Convert.ToString(record["Description"]);
                     txtLogoPath.Text = Convert.ToString(record["LogoPath"]);
+                    txtCollectionList.Text = Convert.ToString(record["CollectionList"]);
                     txtSpaceName.Text = Convert.ToString(record["SpaceName"]);
                     txtTitle.Text = Convert.ToString(record["Title"]);
                     jdsBeginTime.Value = Convert.ToString(record["BeginTime"]);
@@ -183,6 +184,7 @@ namespace RalviRio.Admin
                 record["BeginTime"] = jdsBeginTime.Value;
                 record["EndTime"] = jdsEndTime.Value;
                 record["LogoPath"] = txtLogoPath.Text;
+                record["CollectionList"] = txtCollectionList.Text;
                 if (iSpecialID != 0)
                 {
                     record.Update();
