@@ -197,6 +197,8 @@ namespace Tests
 
             string option = site.Scalar("select min(ID) from JT_VoteOption where ThemeID=" + theme).ToString();
             admin.Get("Admin/Admin_Vote.aspx?type=edit&ThemeID=" + theme);
+            // 增加选项 clones the first row of its container (AddOption): the new-option row, not a saved option
+            Assert.Contains("<div><div class=\"SingleModule\"><input type=\"text\" name=\"newOption\" />", admin.Html);
             admin.PostBack(Fields("editOptionID", option, "editOption" + option, "选项丙", "newOption", "", "btnSave", "保存"));
             Assert.Equal("选项丙", site.Scalar("select Title from JT_VoteOption where ThemeID=" + theme));
         }

@@ -29,7 +29,7 @@
     <p>投票方式 <asp:DropDownList ID="ddlVoteType" runat="server"><asp:ListItem Value="0">单选</asp:ListItem><asp:ListItem Value="1">多选</asp:ListItem></asp:DropDownList>
         限制 <asp:DropDownList ID="ddlLimitType" runat="server"><asp:ListItem Value="0">不限制</asp:ListItem><asp:ListItem Value="1">每人只能投一次</asp:ListItem></asp:DropDownList>
         截止时间 <jus:JcDateSelector ID="jdsEndTime" runat="server" DateStyle="yyyy-MM-dd" /></p>
-    <div id="divOptions" runat="server"><%=m_sOptionList %><div class="SingleModule"><input type="text" name="newOption" /> <input type="button" value="增加选项" onclick="AddOption(this.parentNode.parentNode)" /></div></div>
+    <div id="divOptions" runat="server"><%=m_sOptionList %><div><div class="SingleModule"><input type="text" name="newOption" /> <input type="button" value="增加选项" onclick="AddOption(this.parentNode.parentNode)" /></div></div></div>
     <p><jus:JcButton ID="btnSave" runat="server" Text="保存" OnClick="btnSave_Click" /></p>
 </asp:Panel>
 </form>
