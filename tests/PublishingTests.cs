@@ -231,8 +231,8 @@ namespace Tests
             }
         }
 
-        // The file manager keeps a picture and refuses a file its type does not allow; the editor's
-        // quick upload saves under Upfile/<Type>/.
+        // The file manager keeps files sent a moment apart under GUID names and refuses a file its type
+        // does not allow; the editor's quick upload saves under Upfile/<Type>/.
         [Fact]
         public void FilesAreUploaded()
         {
@@ -244,7 +244,10 @@ namespace Tests
             Assert.Contains("不允许上传的文件类型", Upload(url, fields, "FileUpload1", "movie.exe"));
             Assert.Empty(Directory.GetFiles(Path.Combine(site.SiteDir, "Upfile/flash")));
             Assert.Contains("文件上传成功", Upload(url, fields, "FileUpload1", "movie.swf"));
-            Assert.Single(Directory.GetFiles(Path.Combine(site.SiteDir, "Upfile/flash"), "*.swf"));
+            Assert.Contains("文件上传成功", Upload(url, fields, "FileUpload1", "movie.swf"));
+            string[] swf = Directory.GetFiles(Path.Combine(site.SiteDir, "Upfile/flash"), "*.swf");
+            Assert.Equal(2, swf.Length);
+            Assert.All(swf, f => Assert.True(Guid.TryParse(Path.GetFileNameWithoutExtension(f), out _)));
 
             string quick = Upload("WebControls/FCKeditor/editor/filemanager/upload/aspx/upload.aspx?Type=media", new Dictionary<string, string>(), "NewFile", "song.mp3");
             Assert.Contains("OnUploadCompleted(0,'/Upfile/media/song.mp3'", quick);

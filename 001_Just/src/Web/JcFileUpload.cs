@@ -15,7 +15,7 @@ namespace Just.Web
         private int _iMaxFileSize = 1024;
         private FileNamingOption _NamingType = FileNamingOption.DateTime;
         
-        public enum FileNamingOption { DateTime, Original, Designate, AutoGuid = DateTime };
+        public enum FileNamingOption { DateTime, Original, Designate, AutoGuid };
 
         public JcFileUpload(HttpPostedFile postedFile)
         {
@@ -86,6 +86,9 @@ namespace Just.Web
                 case FileNamingOption.DateTime:
                     DateTime now = System.DateTime.Now;
                     _sSaveFileName = _sSavePath + GetCoverName(now.Year.ToString() + now.Month.ToString() + now.Day.ToString() + now.Hour.ToString() + now.Minute.ToString() + now.Second.ToString() + Path.GetExtension(sOriginalPath));
+                    break;
+                case FileNamingOption.AutoGuid:
+                    _sSaveFileName = _sSavePath + Guid.NewGuid().ToString() + Path.GetExtension(sOriginalPath);
                     break;
             }
 
