@@ -121,11 +121,13 @@ namespace Tests
             Assert.Contains("alert('您必须选择一个栏目')", admin.Html);
             admin.Get("Admin/Admin_Job.aspx?type=add");
             admin.PostBack(Fields("treeJobClass", "41", "txtJobName", "t18销售经理", "txtWorkPlace", "广州", "txtEmolument", "8000",
-                "jdsBeginTime", "2010-04-01", "jdsEndTime", "2010-10-01", "btnSave", "保存"));
+                "txtJobRequire", "善于沟通", "jdsBeginTime", "2010-04-01", "jdsEndTime", "2010-10-01", "btnSave", "保存"));
             Assert.Contains("添加职位<span>[t18销售经理]</span>成功", admin.Html);
             int id = Convert.ToInt32(Scalar("select ID from JT_Job where JobName=@p0", "t18销售经理"));
 
             admin.Get("Admin/Admin_Job.aspx?type=edit&jobid=" + id);
+            // nothing but the line break stands before the text (a browser posts back what follows it)
+            Assert.Contains("id=\"txtJobRequire\">\r\n善于沟通</textarea>", admin.Html);
             Assert.Contains("<option value=\"41\" selected=\"selected\">市场部</option>", admin.Html);
             admin.PostBack(Fields("treeJobClass", "40", "txtJobName", "t18销售总监", "txtWorkPlace", "深圳", "btnSave", "保存"));
             Assert.Contains("修改职位<span>[t18销售总监]</span>成功", admin.Html);

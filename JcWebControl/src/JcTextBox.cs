@@ -127,7 +127,11 @@ namespace Just.WebControls
 
         protected override void Render(HtmlTextWriter writer)
         {
+            //多行文本框的内容前只有换行:缩进会写进<textarea>,随表单提交
+            int iIndent = writer.Indent;
+            if (TextMode == TextBoxMode.MultiLine) writer.Indent = 0;
             base.Render(writer);
+            writer.Indent = iIndent;
             if (!isValid)
                 writer.Write("<span class=\"JcErrMsg\" style=\"color:red;\">" + (ErrMsg.Length > 0 ? ErrMsg : "输入有误") + "</span>");
         }
