@@ -151,7 +151,7 @@ namespace Tests
         }
 
         // M6: the base résumé (its required name first) marks the member as having one; education rows
-        // are added, edited and deleted through the list's links.
+        // are added, edited and deleted through the list's links; the page's stylesheet is served.
         [Fact]
         public void ResumeBaseAndEducationRows()
         {
@@ -181,6 +181,8 @@ namespace Tests
             Assert.StartsWith("成功删除编号为", Result(client));
             Assert.Single(Regex.Matches(list, "editid="));
             Assert.Contains("第二中学", list);
+            client.Get(Regex.Match(list, @"href=""([^""]*defaultcss\.css)""").Groups[1].Value);
+            Assert.Equal(System.Net.HttpStatusCode.OK, client.Status);
         }
 
         // M7: a member with a résumé applies (the Ajax method the job pages call) and sees the
