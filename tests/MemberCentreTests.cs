@@ -132,7 +132,7 @@ namespace Tests
         }
 
         // M6: the base résumé (its required name first) marks the member as having one; education rows
-        // are added, edited and deleted through the list's links.
+        // are added, edited and deleted through the list's links; the page's stylesheet is served.
         [Fact]
         public void ResumeBaseAndEducationRows()
         {
@@ -163,6 +163,8 @@ namespace Tests
             Assert.StartsWith("成功删除编号为", Result(client.Html));
             Assert.Single(Regex.Matches(list, "editid="));
             Assert.Contains("第二中学", list);
+            client.Get(Regex.Match(list, @"href=""([^""]*defaultcss\.css)""").Groups[1].Value);
+            Assert.Equal(System.Net.HttpStatusCode.OK, client.Status);
         }
 
         // M7: a member with a résumé applies (the Ajax method the job pages call) and sees the
@@ -200,7 +202,7 @@ namespace Tests
             Assert.Contains("href=\"../Exam.aspx?PaperID=1\"", list);
             Assert.DoesNotContain("入职考试", client.Get("Member/Member_Exam.aspx?type=examine"));
 
-            site.Scalar("insert into JT_ExamResult (PaperID, MemberID, AddTime, isChecked) values (@p0, @p1, @p2, @p3)", 1, "exam_xu", DateTime.Now.ToString("s"), 0);
+            site.Scalar("insert into JT_ExamResult (PaperID, MemberID, AddTime, isChecked) values (@p0, @p1, @p2, @p3)", 1, "exam_xu", DateTime.Now, 0);
             Assert.DoesNotContain("入职考试", client.Get("Member/Member_Exam.aspx"));
             string results = client.Get("Member/Member_Exam.aspx?type=examine");
             Assert.Contains("入职考试", results);

@@ -19,11 +19,12 @@ namespace Tests
         [Fact]
         public void IdleVisitorsArePurgedAndTheRestCounted()
         {
-            string now = JcDbFactory.GetDBTime(DateTime.Now), idle = JcDbFactory.GetDBTime(DateTime.Now.AddMinutes(-21));
             JcDbFactory.ExecuteNonQuery("delete from JT_Online");
             JcDbFactory.ExecuteNonQuery("insert into JT_Member (MemberID, MemberGroup, isOnline) values ('idle14', 38, 1), ('busy14', 38, 1)");
-            JcDbFactory.ExecuteNonQuery("insert into JT_Online (MemberID, MemberGroup, IP, activeTime) values ('游客', 0, 'ip-g1', "
-                + idle + "), ('游客', 0, 'ip-g2', " + now + "), ('idle14', 38, 'ip-m1', " + idle + "), ('busy14', 38, 'ip-m2', " + now + ")");
+            using (JcDbFactory dbf = new JcDbFactory())
+                JcDbOperator.ExecuteNonQuery(dbf.GetConnStr(), "insert into JT_Online (MemberID, MemberGroup, IP, activeTime) values ('游客', 0, 'ip-g1', @p0), "
+                    + "('游客', 0, 'ip-g2', @p1), ('idle14', 38, 'ip-m1', @p0), ('busy14', 38, 'ip-m2', @p1)", System.Data.CommandType.Text,
+                    new[] { new System.Data.SqlClient.SqlParameter("@p0", DateTime.Now.AddMinutes(-21)), new System.Data.SqlClient.SqlParameter("@p1", DateTime.Now) });
 
             JcTaskControl.PerformTask();
 

@@ -106,15 +106,17 @@ namespace Tests
             Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsChecked from JT_Article where ID=@p0", id)));
         }
 
-        // A special of the soft module is added, found by its title and deleted.
+        // A special of the soft module is added with its content IDs (shown on edit), found by its title and deleted.
         [Fact]
         public void SpecialIsAddedSearchedAndDeleted()
         {
             admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=add");
-            admin.PostBack(Fields("txtTitle", "软件专题测试", "txtSpaceName", "softsp", "jdsBeginTime", "2010-01-01", "btnSaveSpecial", "保存"));
+            admin.PostBack(Fields("txtTitle", "软件专题测试", "txtSpaceName", "softsp", "txtCollectionList", "5", "jdsBeginTime", "2010-01-01", "btnSaveSpecial", "保存"));
             string id = site.Scalar("select ID from JT_Special where ModuleID=@p0 and Title=@p1", 1, "软件专题测试").ToString();
+            Assert.Equal("5", site.Scalar("select CollectionList from JT_Special where ID=@p0", int.Parse(id)));
             admin.PostBack(Fields("txtSearchKeyword", "软件专题", "btnSearch", "搜索"));
             Assert.Contains("SpecialID=" + id + "\"", admin.Html);
+            Assert.Contains("value=\"5\" name=\"txtCollectionList\"", admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=edit&SpecialID=" + id));
             admin.Get("Admin/Admin_Special.aspx?ModuleID=1&type=del&SpecialID=" + id);
             Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Special where ID=@p0", id)));
         }
@@ -197,6 +199,8 @@ namespace Tests
 
             string option = site.Scalar("select min(ID) from JT_VoteOption where ThemeID=@p0", theme).ToString();
             admin.Get("Admin/Admin_Vote.aspx?type=edit&ThemeID=" + theme);
+            // 增加选项 clones the first row of its container (AddOption): the new-option row, not a saved option
+            Assert.Contains("<div><div class=\"SingleModule\"><input type=\"text\" name=\"newOption\" />", admin.Html);
             admin.PostBack(Fields("editOptionID", option, "editOption" + option, "选项丙", "newOption", "", "btnSave", "保存"));
             Assert.Equal("选项丙", site.Scalar("select Title from JT_VoteOption where ThemeID=@p0", theme));
         }
@@ -229,8 +233,8 @@ namespace Tests
             }
         }
 
-        // The file manager keeps a picture and refuses a file its type does not allow; the editor's
-        // quick upload saves under Upfile/<Type>/.
+        // The file manager keeps files sent a moment apart under GUID names and refuses a file its type
+        // does not allow; the editor's quick upload saves under Upfile/<Type>/.
         [Fact]
         public void FilesAreUploaded()
         {
@@ -242,7 +246,10 @@ namespace Tests
             Assert.Contains("不允许上传的文件类型", Upload(url, fields, "FileUpload1", "movie.exe"));
             Assert.Empty(Directory.GetFiles(Path.Combine(site.SiteDir, "Upfile/flash")));
             Assert.Contains("文件上传成功", Upload(url, fields, "FileUpload1", "movie.swf"));
-            Assert.Single(Directory.GetFiles(Path.Combine(site.SiteDir, "Upfile/flash"), "*.swf"));
+            Assert.Contains("文件上传成功", Upload(url, fields, "FileUpload1", "movie.swf"));
+            string[] swf = Directory.GetFiles(Path.Combine(site.SiteDir, "Upfile/flash"), "*.swf");
+            Assert.Equal(2, swf.Length);
+            Assert.All(swf, f => Assert.True(Guid.TryParse(Path.GetFileNameWithoutExtension(f), out _)));
 
             string quick = Upload("WebControls/FCKeditor/editor/filemanager/upload/aspx/upload.aspx?Type=media", new Dictionary<string, string>(), "NewFile", "song.mp3");
             Assert.Contains("OnUploadCompleted(0,'/Upfile/media/song.mp3'", quick);
