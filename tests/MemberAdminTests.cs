@@ -113,6 +113,8 @@ namespace Tests
             Assert.Contains("本操作需要[会员查询]权限才能完成", member.Html);
             Assert.DoesNotContain("t17kefu", member.Html);
             Assert.Contains("本操作需要[职位查询]权限才能完成", member.Get("Admin/Admin_Job.aspx"));
+            // a member of a group without job powers is refused too (not shown a blank page)
+            Assert.Contains("您必须以管理员状态登录", site.HomeLogin("zhangsan", "member888").Get("Admin/Admin_Job.aspx"));
             member.Get("Admin/Admin_MemberGroup.aspx");
             Assert.Contains("t17客服部", member.Html);
             // nor does anything run past the failed check (here a delete)

@@ -21,7 +21,6 @@ public partial class Admin_Admin_Job : JcPage
             if (!IsPostBack)
             {
                 JcClassRSet objRSet = new JcClassRSet();
-                objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
 
                 switch (Request.QueryString["type"])
                 {
@@ -35,6 +34,7 @@ public partial class Admin_Admin_Job : JcPage
                         //添加模式
                     case "add":
                         CheckAdminPage("职位添加");
+                        objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
                         treeJobClass.TreeMode = Just.WebControls.Tree.JcTree.emTreeMode.Select;
                         treeJobClass.DataSource = objRSet.DataTable.DataSet;
                         spnCurrMenu.Text = "添加新职位信息";
@@ -45,6 +45,7 @@ public partial class Admin_Admin_Job : JcPage
                         try
                         {
                             CheckAdminPage("职位删除");
+                            objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
                             string sqlStr = "delete from JT_Job where ID=" + Convert.ToInt32(Request.QueryString["JobID"]);
                             JcDbFactory.ExecuteNonQuery(sqlStr);
                             ShowResult("已成功删除编号为<span>[" + Request.QueryString["JobID"] + "]</span>的职位", emResultType.Warning);
@@ -61,6 +62,7 @@ public partial class Admin_Admin_Job : JcPage
                         //默认查询
                     default:
                         CheckAdminPage("职位查询");
+                        objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
 
                         string sClassID = "";
                         string sKeyword = "";
