@@ -7,7 +7,7 @@ using static Tests.SiteClient;
 
 namespace Tests
 {
-    /// <summary>The member centre's jobs (issue 13), each member registered through Member_Reg.aspx.</summary>
+    /// <summary>The member centre's jobs, each member registered through Member_Reg.aspx.</summary>
     [Collection("site")]
     public class MemberCentreTests
     {
