@@ -24,7 +24,7 @@ namespace Tests
             using (JcDbFactory dbf = new JcDbFactory())
                 JcDbOperator.ExecuteNonQuery(dbf.GetConnStr(), "insert into JT_Online (MemberID, MemberGroup, IP, activeTime) values ('游客', 0, 'ip-g1', @p0), "
                     + "('游客', 0, 'ip-g2', @p1), ('idle14', 38, 'ip-m1', @p0), ('busy14', 38, 'ip-m2', @p1)", System.Data.CommandType.Text,
-                    new[] { new System.Data.SqlClient.SqlParameter("@p0", DateTime.Now.AddMinutes(-21)), new System.Data.SqlClient.SqlParameter("@p1", DateTime.Now) });
+                    JcDbOperator.GetParams(DateTime.Now.AddMinutes(-21), DateTime.Now));
 
             JcTaskControl.PerformTask();
 

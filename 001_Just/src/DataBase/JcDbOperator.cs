@@ -520,6 +520,20 @@ namespace Just.DataBase
         }
 
         /// <summary>
+        /// 【静态】按顺序命名为@p0,@p1...的SQL参数,类型随DBType(与连接相同)
+        /// </summary>
+        public static DbParameter[] GetParams(params object[] values)
+        {
+            bool blnAccess = ConfigurationManager.AppSettings["DBType"].Equals("Access", StringComparison.CurrentCultureIgnoreCase);
+            DbParameter[] parameters = new DbParameter[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                parameters[i] = blnAccess ? (DbParameter)new OleDbParameter("@p" + i, values[i]) : new SqlParameter("@p" + i, values[i]);
+            }
+            return parameters;
+        }
+
+        /// <summary>
         /// 【静态】获取服务器格式化日期
         /// </summary>        
         public static string GetDBTime(object oTime)

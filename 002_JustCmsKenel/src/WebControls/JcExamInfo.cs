@@ -11,7 +11,6 @@ using Just.Utility;
 using System.Text;
 using System.Data;
 using Just.CmsKenel.DAL.Member;
-using Just.CmsKenel.DAL.Vote;
 #endregion
 
 namespace Just.CmsKenel.WebControls
@@ -191,14 +190,14 @@ namespace Just.CmsKenel.WebControls
                 string sConnStr = tDbFactory.GetConnStr();
                 string sMember = JcMemberRecord.GetLoginInfo().MemberID;
                 if (aRecord != null && aRecord.Rows.Count > 0 && GetRequestFormStr("FinishExam", "").Equals("true")
-                    && JcDbOperator.GetDataSet(sConnStr, "select ID from JT_ExamMemberQuestion where MemberID=@p0 and PaperID=@p1", CommandType.Text, JcVoteThemeRecord.GetParams(sMember, PaperID)).Tables[0].Rows.Count == 0)
+                    && JcDbOperator.GetDataSet(sConnStr, "select ID from JT_ExamMemberQuestion where MemberID=@p0 and PaperID=@p1", CommandType.Text, JcDbOperator.GetParams(sMember, PaperID)).Tables[0].Rows.Count == 0)
                 {
                     foreach (string sID in System.Text.RegularExpressions.Regex.Replace(sQuestions, "[^0-9,]", "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         JcDbOperator.ExecuteNonQuery(sConnStr, "insert into JT_ExamMemberQuestion (MemberID, PaperID, QuestionID, Answer, Cent, isRight) values (@p0, @p1, @p2, @p3, 0, 0)", CommandType.Text,
-                            JcVoteThemeRecord.GetParams(sMember, PaperID, Convert.ToInt32(sID), GetRequestFormStr("EQ_" + sID, "")));
+                            JcDbOperator.GetParams(sMember, PaperID, Convert.ToInt32(sID), GetRequestFormStr("EQ_" + sID, "")));
                     }
-                    JcDbOperator.ExecuteNonQuery(sConnStr, "update JT_ExamPaper set MemberCount=MemberCount+1 where ID=@p0", CommandType.Text, JcVoteThemeRecord.GetParams(PaperID));
+                    JcDbOperator.ExecuteNonQuery(sConnStr, "update JT_ExamPaper set MemberCount=MemberCount+1 where ID=@p0", CommandType.Text, JcDbOperator.GetParams(PaperID));
                 }
                 if (aRecord != null && aRecord.Rows.Count > 0)
                 {

@@ -1,8 +1,5 @@
 using System;
 using System.Data;
-using System.Data.Common;
-using System.Data.OleDb;
-using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using System.Web;
 using Just.DataBase;
@@ -25,7 +22,7 @@ namespace Just.CmsKenel.DAL.Vote
 		/// </summary>
 		public DataTable GetOptions()
 		{
-			return JcDbOperator.GetDataSet(GetConnStr(), "select * from JT_VoteOption where ThemeID=@p0 order by ID", CommandType.Text, GetParams(JKeyValue)).Tables[0];
+			return JcDbOperator.GetDataSet(GetConnStr(), "select * from JT_VoteOption where ThemeID=@p0 order by ID", CommandType.Text, JcDbOperator.GetParams(JKeyValue)).Tables[0];
 		}
 
 		/// <summary>
@@ -33,7 +30,7 @@ namespace Just.CmsKenel.DAL.Vote
 		/// </summary>
 		public void AddNewOption(string sTitle)
 		{
-			JcDbOperator.ExecuteNonQuery(GetConnStr(), "insert into JT_VoteOption (ThemeID, Title, VoteCount) values (@p0, @p1, 0)", CommandType.Text, GetParams(JKeyValue, sTitle));
+			JcDbOperator.ExecuteNonQuery(GetConnStr(), "insert into JT_VoteOption (ThemeID, Title, VoteCount) values (@p0, @p1, 0)", CommandType.Text, JcDbOperator.GetParams(JKeyValue, sTitle));
 		}
 
 		/// <summary>
@@ -41,7 +38,7 @@ namespace Just.CmsKenel.DAL.Vote
 		/// </summary>
 		public void UpdateOption(int iOptionID, string sTitle)
 		{
-			JcDbOperator.ExecuteNonQuery(GetConnStr(), "update JT_VoteOption set Title=@p0 where ID=@p1 and ThemeID=@p2", CommandType.Text, GetParams(sTitle, iOptionID, JKeyValue));
+			JcDbOperator.ExecuteNonQuery(GetConnStr(), "update JT_VoteOption set Title=@p0 where ID=@p1 and ThemeID=@p2", CommandType.Text, JcDbOperator.GetParams(sTitle, iOptionID, JKeyValue));
 		}
 
 		/// <summary>
@@ -72,7 +69,7 @@ namespace Just.CmsKenel.DAL.Vote
 		/// </summary>
 		public static void SetCurrentVote(int iThemeID)
 		{
-			JcDbOperator.ExecuteNonQuery(GetConnStr(), "update JT_VoteTheme set IsCurrent=case when ID=@p0 then 1 else 0 end", CommandType.Text, GetParams(iThemeID));
+			JcDbOperator.ExecuteNonQuery(GetConnStr(), "update JT_VoteTheme set IsCurrent=case when ID=@p0 then 1 else 0 end", CommandType.Text, JcDbOperator.GetParams(iThemeID));
 		}
 
 		/// <summary>
@@ -109,7 +106,7 @@ namespace Just.CmsKenel.DAL.Vote
 			int iCount = 0;
 			foreach (string sOptionID in arrOptions)
 			{
-				iCount += JcDbOperator.ExecuteNonQuery(GetConnStr(), "update JT_VoteOption set VoteCount=VoteCount+1 where ID=@p0 and ThemeID=@p1", CommandType.Text, GetParams(Convert.ToInt32(sOptionID), iThemeID));
+				iCount += JcDbOperator.ExecuteNonQuery(GetConnStr(), "update JT_VoteOption set VoteCount=VoteCount+1 where ID=@p0 and ThemeID=@p1", CommandType.Text, JcDbOperator.GetParams(Convert.ToInt32(sOptionID), iThemeID));
 			}
 			if (iCount == 0)
 			{
@@ -133,22 +130,6 @@ namespace Just.CmsKenel.DAL.Vote
 			{
 				return dbf.GetConnStr();
 			}
-		}
-
-		/// <summary>
-		/// 按顺序命名为@p0,@p1...的SQL参数,类型随当前数据库的连接
-		/// </summary>
-		internal static DbParameter[] GetParams(params object[] values)
-		{
-			DbParameter[] parameters = new DbParameter[values.Length];
-			using (JcDbFactory dbf = new JcDbFactory())
-			{
-				for (int i = 0; i < values.Length; i++)
-				{
-					parameters[i] = dbf.DBConn is JcOleDb ? (DbParameter)new OleDbParameter("@p" + i, values[i]) : new SqlParameter("@p" + i, values[i]);
-				}
-			}
-			return parameters;
 		}
 	}
 }
