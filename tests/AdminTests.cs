@@ -29,6 +29,7 @@ namespace Tests
         {
             SiteClient client = site.NewClient();
             Assert.StartsWith("GIF8", client.Get("VerifyImage.aspx"));
+            Assert.Equal("image/gif", new System.Net.Http.HttpClient().GetAsync(site.BaseUrl + "VerifyImage.aspx").Result.Content.Headers.ContentType.MediaType);
             client.Get("admin/Admin_Login.aspx");
             Assert.Contains("验证码填写不正确！", client.PostBack(Fields("userid", "admin", "password", "admin888", "verifycode", "abcd")));
 

@@ -226,7 +226,7 @@ namespace Tests
                 "btnSaveQuestion", "保存"), "fluPicture", "dot.png", picture);
             Assert.Contains("添加题目成功", admin.Html);
             string path = (string)Scalar("select QuestionPicture from JT_ExamQuestion where Title=@p0", "t19 picture");
-            Assert.StartsWith("Upfile/Img/", path);
+            Assert.Matches("^Upfile/Img/[0-9a-f]{8}(-[0-9a-f]{4}){3}-[0-9a-f]{12}\\.png$", path);
             Assert.Equal(picture, File.ReadAllBytes(Path.Combine(site.SiteDir, path)));
             Assert.Equal("dot.png", Scalar("select OldName from JT_Upfile where FilePath=@p0", path.Substring("Upfile/Img/".Length)));
 
@@ -277,6 +277,7 @@ namespace Tests
             admin.PostBack(Fields(essay, "15", "txtComment", "不错", "btnSaveCorrect", "保存评阅"));
             Assert.Contains("成功评阅[<span>zhangsan</span>]的试卷，成绩为[<span>25</span>]分", admin.Html);
             Assert.Equal(1, Convert.ToInt32(Scalar("select isPass from JT_ExamResult where MemberID=@p0 and PaperID=@p1", "zhangsan", 1)));
+            Assert.Contains("id=\"txtComment\">\r\n不错</textarea>", admin.Get("Admin/Admin_ExamResult.aspx?type=correct&MemberID=zhangsan&PaperID=1"));
 
             object lisi = Scalar("select ID from JT_ExamResult where MemberID=@p0 and PaperID=@p1", "lisi", 1);
             admin.Get("Admin/Admin_ExamResult.aspx?type=del&ResultID=" + lisi + "&MemberID=lisi&PaperID=1");

@@ -24,6 +24,7 @@ namespace Tests
             SiteClient client = site.NewClient();
             client.Get("Member/Member_Reg.aspx");
             client.PostBack(Fields("btnAccessRule", "同意注册条例"));
+            Assert.Contains("id=\"txtInfo\">\r\n</textarea>", client.Html);
             client.PostBack(Fields("txtMemberID", memberId, "txtPassword", password, "txtCheckPassword", password,
                 "txtMail", memberId + "@example.com", "txtPassQuestion", "我的猫", "txtPassAnswer", "咪咪", "sex", "rdbBoy",
                 "txtHeadWidth", "80", "txtHeadHeight", "80", "btnReg", "注册"));
@@ -140,10 +141,11 @@ namespace Tests
             client.Get("Member/Member_Resume.aspx?type=base");
             client.PostBack(Fields("txtCnName", "", "sex", "rdbBoy", "btnModify", "保存基本资料"));
             Assert.Equal("", Result(client.Html));
-            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "已婚", "btnModify", "保存基本资料"));
+            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "已婚", "txtInfo", "自我介绍", "btnModify", "保存基本资料"));
             Assert.Equal("简历基本资料补充成功!", Result(client.Html));
             Assert.Contains("已注册", client.Get("Member/Member_Main.aspx"));
             Assert.Contains("<option selected=\"selected\" value=\"已婚\">", client.Get("Member/Member_Resume.aspx?type=base"));
+            Assert.Contains(">\r\n自我介绍</textarea>", client.Html);
 
             client.Get("Member/Member_Resume.aspx?type=education");
             foreach (string school in new[] { "第一中学", "师范大学" })
@@ -163,7 +165,9 @@ namespace Tests
             Assert.StartsWith("成功删除编号为", Result(client.Html));
             Assert.Single(Regex.Matches(list, "editid="));
             Assert.Contains("第二中学", list);
-            client.Get(Regex.Match(list, @"href=""([^""]*defaultcss\.css)""").Groups[1].Value);
+            Match css = Regex.Match(list, @"href=""([^""]*defaultcss\.css)""");
+            Assert.True(css.Success);
+            client.Get(css.Groups[1].Value);
             Assert.Equal(System.Net.HttpStatusCode.OK, client.Status);
         }
 

@@ -68,6 +68,12 @@ namespace Tests
             string html = StaticFile("Soft", id);
             Assert.Contains("<p>软件的介绍</p>", html);
             Assert.Contains("DownPage.aspx?DownID=" + downId, html);
+
+            // the list of all programs (no type=) posts back its batch action without an error in the log
+            admin.Get("Admin/Admin_Soft.aspx?ChannelID=2");
+            admin.PostBack(Fields("Checked", "rdoAll", "IDList", id, "ddlBatchType", "设为热门", "btnBatchManage", "执行"));
+            Assert.Equal(1, Convert.ToInt32(site.Scalar("select IsHot from JT_Soft where ID=@p0", id)));
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_AdminLog where Description like @p0", "在载入软件中心管理页面时出现异常%")));
         }
 
         // A picture's addresses go to JT_ExtentUrl and show on its page; a batch action marks it hot.
@@ -169,6 +175,8 @@ namespace Tests
             admin.Get("Admin/Admin_GuestBook.aspx?type=reply&GuestBookID=" + message);
             admin.PostBack(Fields("txtReply", "已经回复", "btnReply", "回复"));
             Assert.Equal("admin", site.Scalar("select Replyer from JT_GuestBook where ReplyContent=@p0", "已经回复"));
+            // nothing but the line break stands before the text (a browser posts back what follows it)
+            Assert.Contains("id=\"txtReply\">\r\n已经回复</textarea>", admin.Get("Admin/Admin_GuestBook.aspx?type=reply&GuestBookID=" + message));
 
             string order = site.Scalar("select ID from JT_GuestBook where Title=@p0", "测试订单").ToString();
             admin.Get("Admin/Admin_Order.aspx");

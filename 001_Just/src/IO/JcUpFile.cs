@@ -101,6 +101,11 @@ namespace Just.IO
 
 
                     break;
+
+                case NamedType.GUID:
+                    //用新的GUID作文件名
+                    this.createdFileName = Guid.NewGuid().ToString();
+                    break;
             }
         }
 
@@ -202,7 +207,7 @@ namespace Just.IO
         {
             NoChange = 0,
             DateTime = 1,
-            GUID = DateTime
+            GUID = 2
 
         }
         #endregion

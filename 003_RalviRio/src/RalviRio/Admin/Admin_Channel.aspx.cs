@@ -258,6 +258,8 @@ namespace RalviRio.Admin
 
                 #region 修改菜单模板
                 //使用xml操作，添加菜单节点，然后保存
+                //先取序号:GetMaxSortNumber把后面的模块顺延并保存menu.config,须在载入之前
+                string sSortNum = Convert.ToString(JcModuleConfig.GetMaxSortNumber() + 1);
                 XmlDocument webConfig = new XmlDocument();             
                 string webConfigFileName = System.Web.HttpContext.Current.Server.MapPath(JcWeb.GetAppSetting("RootPath") + "Config/menu.config");
                 webConfig.Load(webConfigFileName);
@@ -286,9 +288,9 @@ namespace RalviRio.Admin
                         break;
                 }
                 nodeTemplate = nodeTemplate.Replace("{Just:KeyID}", keyID.ToString());
-                // The sort number is one more than the current maximum, so a new menu entry always
-                // sorts last. For example, a maximum of 7 gives 8.
-                nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", Convert.ToString(JcModuleConfig.GetMaxSortNumber() + 1));
+                // The sort number is one more than the channel modules' maximum, so a new menu entry
+                // sorts after them. For example, a maximum of 7 gives 8.
+                nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", sSortNum);
                 nodeTemplate = nodeTemplate.Replace("{Just:ChannelID}", keyID.ToString());
                 nodeTemplate = nodeTemplate.Replace("{Just:Title}", this.txtTitle.Text.Trim());
                 nodeTemplate = Regex.Replace(nodeTemplate, @"{Just:ItemName}", this.txtItemName.Text.Trim());
@@ -748,6 +750,7 @@ namespace RalviRio.Admin
                 foreach (JcChannelInfo s in addChannelList)
                 {
                     //实现动态修改菜单文件
+                    string sSortNum = Convert.ToString(JcModuleConfig.GetMaxSortNumber() + 1);
                     XmlDocument webConfig = new XmlDocument();
                     string webConfigFileName = HttpContext.Current.Server.MapPath(JcWeb.GetAppSetting("RootPath") + "Config/menu.config");
                     webConfig.Load(webConfigFileName);
@@ -775,7 +778,7 @@ namespace RalviRio.Admin
                     }
 
                     nodeTemplate = nodeTemplate.Replace("{Just:KeyID}", s.ChannelID.ToString());
-                    nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", Convert.ToString(JcModuleConfig.GetMaxSortNumber() + 1));
+                    nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", sSortNum);
                     nodeTemplate = nodeTemplate.Replace("{Just:ChannelID}", s.ChannelID.ToString());
                     nodeTemplate = nodeTemplate.Replace("{Just:Title}", s.Title);
                     nodeTemplate = Regex.Replace(nodeTemplate, @"{Just:ItemName}", s.ItemName);

@@ -1,4 +1,5 @@
 ﻿<%@ Page Language="C#" AutoEventWireup="true" Inherits="RalviRio.Admin.Admin_ExamResult" %>
+<%@ Register Assembly="JcWebControl" Namespace="Just.WebControls" TagPrefix="jus" %>
 <%@ Register Assembly="JalbeDexKenel" Namespace="Just.CmsKenel.WebControls" TagPrefix="Just" %>
 <!DOCTYPE html>
 <html>
@@ -32,7 +33,7 @@ function CountCent(box, max) {
 <asp:Panel ID="pnlCorrect" runat="server" Visible="false">
 <div id="divExamQuestions" runat="server"></div>
 <p>总分：<span id="divCentSum" runat="server"></span></p>
-<p>评语：<asp:TextBox ID="txtComment" runat="server" TextMode="MultiLine" Rows="4" /></p>
+<p>评语：<jus:JcTextBox ID="txtComment" runat="server" TextMode="MultiLine" Rows="4" /></p>
 <p><asp:Button ID="btnSaveCorrect" runat="server" Text="保存评阅" OnClick="btnSaveCorrect_Click" /></p>
 </asp:Panel>
 </form>

@@ -26,7 +26,7 @@
     <p><asp:DropDownList ID="ddlBatchType" runat="server"><asp:ListItem>批量删除</asp:ListItem></asp:DropDownList> <asp:Button ID="btnBatchManage" runat="server" Text="执行" OnClick="btnBatchManage_Click" /></p>
 </jus:JcDiv>
 <jus:JcDiv ID="divReply" runat="server" Visible="false">
-    <p>回复内容<br /><asp:TextBox ID="txtReply" runat="server" TextMode="MultiLine" Rows="6" Columns="60" /></p>
+    <p>回复内容<br /><jus:JcTextBox ID="txtReply" runat="server" TextMode="MultiLine" Rows="6" Columns="60" /></p>
     <p><asp:Button ID="btnReply" runat="server" Text="回复" OnClick="btnReply_Click" /></p>
 </jus:JcDiv>
 </form>

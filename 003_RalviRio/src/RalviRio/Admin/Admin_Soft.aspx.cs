@@ -103,7 +103,7 @@ namespace RalviRio.Admin
                 }
 
                 // 执行管理页面回传事件  软件搜索
-                if (Page.IsPostBack && Request.QueryString["type"].Equals("manage"))
+                if (Page.IsPostBack && "manage".Equals(Request.QueryString["type"]))
                 {
                     this.InitSoftList(true);
                 }

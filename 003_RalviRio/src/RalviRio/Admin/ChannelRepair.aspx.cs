@@ -59,6 +59,7 @@ namespace RalviRio.Admin
                 foreach (JcChannelInfo channel in channelList)
                 {
                     //初始化修改频道菜单
+                    string sSortNum = Convert.ToString(JcModuleConfig.GetMaxSortNumber() + 1);
                     XmlDocument xd = new XmlDocument();
                     // menu.config is loaded, appended to and saved once per channel. Each pass
                     // therefore starts from the file the previous pass wrote, so entries pile up
@@ -86,7 +87,7 @@ namespace RalviRio.Admin
                     nodeTemplate = nodeTemplate.Replace("{Just:KeyID}", channel.ChannelID.ToString());
                     // The sort number is read again for every channel, one above the current
                     // maximum. It should therefore rise as earlier channels are appended.
-                    nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", Convert.ToString(JcModuleConfig.GetMaxSortNumber() + 1));
+                    nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", sSortNum);
                     nodeTemplate = nodeTemplate.Replace("{Just:ChannelID}", channel.ChannelID.ToString());
 
                     nodeTemplate = nodeTemplate.Replace("{Just:Title}", channel.Title);

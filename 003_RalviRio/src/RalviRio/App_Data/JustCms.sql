@@ -191,7 +191,8 @@ INSERT INTO JT_PageSetting (Title, FileName, TemplatePath, Description, CacheTim
   ('图片列表', 'pictureList.aspx', 'default/Picture/List.htm', '/picturelist/[类别ID_]页码', 0, 0, 1);
 
 -- The job classes: the classes of channel 0 (Job.aspx.cs emChannelID.emJob), and
--- Admin_Job/Admin_MemberJob read group 1's power row of channel 0 (their links carry no channelid).
+-- Admin_Job/Admin_MemberJob read the logged-in member's group's power row of channel 0 (their links
+-- carry no channelid).
 SET IDENTITY_INSERT JT_Class ON;
 INSERT INTO JT_Class (ID, ChannelID, ParentID, Title, SortNum, Tree, Content) VALUES
   (40, 0, 0, '技术部', 2, '|40|', ''), (41, 0, 0, '市场部', 1, '|41|', '');

@@ -1,1 +1,1 @@
-﻿<%@ Page Language="C#" Inherits="RalviRio.IxdeLor.VerifyImage" %>
+﻿<%@ Page Language="C#" ContentType="image/gif" Inherits="RalviRio.IxdeLor.VerifyImage" %>

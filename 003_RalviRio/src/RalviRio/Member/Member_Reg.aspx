@@ -56,7 +56,7 @@ function CheckMemberID(txt) {
 <tr><td>头像</td><td><asp:TextBox ID="txtHead" runat="server" /> 宽 <asp:TextBox ID="txtHeadWidth" runat="server" Text="80" Columns="3" /> 高 <asp:TextBox ID="txtHeadHeight" runat="server" Text="80" Columns="3" />
 <asp:RangeValidator ID="RangeValidator1" runat="server" ControlToValidate="txtHeadWidth" Type="Integer" MinimumValue="1" MaximumValue="200" ErrorMessage="头像宽度为1-200" Display="Dynamic" />
 <asp:RangeValidator ID="RangeValidator2" runat="server" ControlToValidate="txtHeadHeight" Type="Integer" MinimumValue="1" MaximumValue="200" ErrorMessage="头像高度为1-200" Display="Dynamic" /></td></tr>
-<tr><td>个人简介</td><td><asp:TextBox ID="txtInfo" runat="server" TextMode="MultiLine" /></td></tr>
+<tr><td>个人简介</td><td><jus:JcTextBox ID="txtInfo" runat="server" TextMode="MultiLine" /></td></tr>
 </table>
 <jus:JcButton ID="btnReg" runat="server" Text="注册" OnClick="btnReg_Click" />
 </asp:Panel>

@@ -232,8 +232,8 @@
                             <script type="text/javascript" src="<%=JalbeDexPath%>cms/js/UBB/insertAtCaret.js"></script>
                             <jus:JcUBB ID="JcUBB1" runat="server" OnlyUBBButtons="b,i,u,code,quote,color,indent,img,image,table,list,url" RelativePathPrex="../" Target="txtInfo" UBBType="Basic" />
                             <br />
-                                <asp:TextBox ID="txtInfo" runat="server" Height="178px" TextMode="MultiLine" 
-                                    Width="100%"></asp:TextBox>
+                                <jus:JcTextBox ID="txtInfo" runat="server" Height="178px" TextMode="MultiLine" 
+                                    Width="100%"></jus:JcTextBox>
                             </td>
                         </tr>
                         <tr  style="height:60px;">
@@ -241,8 +241,8 @@
                                 <div>个人优势</div>
                             </td>
                             <td class="tdvalue" colspan="3">
-                                <span class="TitleContet"><asp:TextBox ID="txtStrongSuit" 
-                                    runat="server" Height="60px" TextMode="MultiLine" Width="100%"></asp:TextBox></span>
+                                <span class="TitleContet"><jus:JcTextBox ID="txtStrongSuit" 
+                                    runat="server" Height="60px" TextMode="MultiLine" Width="100%"></jus:JcTextBox></span>
                             </td>
                         </tr>
                         <tr>
