@@ -122,6 +122,20 @@ namespace Tests
             member.Get("Admin/Admin_Member.aspx?cmd=del&id=" + id);
             Assert.Contains("本操作需要[会员管理]权限才能完成", member.Html);
             Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from JT_Member where ID=@p0", id)));
+
+            // at 频道管理员 (level 3, no class ticked) a group's member works on every job class
+            admin.Get("Admin/Admin_MemberGroup.aspx?type=add");
+            admin.PostBack(Fields("txtGroupName", "t26招聘部", "txtDescription", "招聘", "txtPowerLevel", "5", "ckbIsAdminGroup", "on",
+                "AdminPower", "职位查询,职位添加,应聘记录查询", "rdoChannelAdminPower_0", "3", "btnSaveInfo", "保存"));
+            string hrGroup = Regex.Match(admin.Html, @"(\d+) \| t26招聘部").Groups[1].Value;
+            admin.Get("Admin/Admin_Member.aspx?type=add");
+            admin.PostBack(Fields("ddlMemberGroup", hrGroup, "txtMemberID", "t26hr", "txtPassword", "hr26", "txtCent", "0", "txtMoney", "0",
+                "sex", "rdbBoy", "btnMemberInfo", "保存"));
+            SiteClient recruiter = site.Admin("t26hr", "hr26");
+            Assert.Contains("市场专员 | 市场部", recruiter.Get("Admin/Admin_Job.aspx"));
+            Assert.Contains("t17客服主管 | 技术部", recruiter.Html);
+            Assert.Contains("t17后勤部", recruiter.Get("Admin/Admin_Job.aspx?type=add"));
+            Assert.Contains("zhangsan | 程序员", recruiter.Get("Admin/Admin_MemberJob.aspx"));
         }
 
         [Fact]

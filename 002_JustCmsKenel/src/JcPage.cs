@@ -519,5 +519,24 @@ namespace Just.CmsKenel
         {
             get { return JcMemberRecord.GetLoginInfo().MemberGroupInfo.GetPowerInfo(ChannelID); }
         }
+
+        /// <summary>
+        /// 当前登录用户可管理的类别ID列表:频道管理员、栏目总编为频道的全部类别,否则为权限内的类别
+        /// </summary>
+        public string AdminClassList
+        {
+            get
+            {
+                JcChannelPowerInfo powerInfo = ChannelClassAdminPower;
+                if (powerInfo.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.SuperPower && powerInfo.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.ManagePower)
+                    return powerInfo.AdminClassAdd;
+                JcClassRSet rsetClass = new JcClassRSet();
+                rsetClass.LoadByChannelID(ChannelID);
+                string sIDList = "";
+                foreach (System.Data.DataRow row in rsetClass.DataTable.Rows)
+                    sIDList += (sIDList.Length > 0 ? "," : "") + row["ID"];
+                return sIDList;
+            }
+        }
 	}
 }

@@ -90,7 +90,7 @@ public partial class Admin_MemberJob : JcPage
         try
         {
             string sSubWhere = "";//连接部分,用来连接JT_Member 和JT_MemberResume两张表
-            string sWhere="ClassID in (" + this.ChannelClassAdminPower.AdminClassAdd + ")";//总的条件
+            string sWhere="ClassID in (" + AdminClassList + ")";//总的条件
             string pageText = "Admin_MemberJob.aspx?type=manage";//,分页的条件
 
             #region 获取查询参数

@@ -34,7 +34,7 @@ public partial class Admin_Admin_Job : JcPage
                         //添加模式
                     case "add":
                         CheckAdminPage("职位添加");
-                        objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
+                        objRSet.LoadByChannelID(emChannelID.emJob, AdminClassList);
                         treeJobClass.TreeMode = Just.WebControls.Tree.JcTree.emTreeMode.Select;
                         treeJobClass.DataSource = objRSet.DataTable.DataSet;
                         spnCurrMenu.Text = "添加新职位信息";
@@ -45,7 +45,7 @@ public partial class Admin_Admin_Job : JcPage
                         try
                         {
                             CheckAdminPage("职位删除");
-                            objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
+                            objRSet.LoadByChannelID(emChannelID.emJob, AdminClassList);
                             string sqlStr = "delete from JT_Job where ID=" + Convert.ToInt32(Request.QueryString["JobID"]);
                             JcDbFactory.ExecuteNonQuery(sqlStr);
                             ShowResult("已成功删除编号为<span>[" + Request.QueryString["JobID"] + "]</span>的职位", emResultType.Warning);
@@ -62,7 +62,7 @@ public partial class Admin_Admin_Job : JcPage
                         //默认查询
                     default:
                         CheckAdminPage("职位查询");
-                        objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
+                        objRSet.LoadByChannelID(emChannelID.emJob, AdminClassList);
 
                         string sClassID = "";
                         string sKeyword = "";
@@ -109,7 +109,7 @@ public partial class Admin_Admin_Job : JcPage
     {
         try
         {
-            string sSqlWhere = "ClassID in (" + ChannelClassAdminPower.AdminClassAdd + ")";
+            string sSqlWhere = "ClassID in (" + AdminClassList + ")";
             int iPage = 1;
             if (Request.QueryString["page"] != null)
             {
@@ -168,7 +168,7 @@ public partial class Admin_Admin_Job : JcPage
                     jdsBeginTime.Value = objRecord["BeginTime"].ToString();
                     jdsEndTime.Value = objRecord["EndTime"].ToString();
                     JcClassRSet objRSet = new JcClassRSet();
-                    objRSet.LoadByChannelID(emChannelID.emJob, ChannelClassAdminPower.AdminClassAdd);
+                    objRSet.LoadByChannelID(emChannelID.emJob, AdminClassList);
                     treeJobClass.Expanded = true;
                     treeJobClass.TreeMode = Just.WebControls.Tree.JcTree.emTreeMode.Select;
                     treeJobClass.DataSource = objRSet.DataTable.DataSet;
