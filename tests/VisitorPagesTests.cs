@@ -334,6 +334,14 @@ namespace Tests
             Assert.Contains("会员注册说明", client.Get("articlelist/1"));
             Assert.DoesNotContain(oldest, client.Html);
             Assert.Contains(oldest, client.Get("articlelist/2"));
+
+            // the pager's and the class box's links (?ClassID=..&page=..) stand over the path's class and page
+            Assert.Contains(oldest, client.Get(Regex.Match(client.Get("articlelist/" + classId + "_1"), "<a href=\"([^\"]*)\" title=\"下一页\"").Groups[1].Value));
+            Assert.Contains(oldest, client.Get(Regex.Match(client.Get("articlelist/1"), "<a href=\"([^\"]*)\" title=\"下一页\"").Groups[1].Value));
+            Assert.Contains("<a href=\"?ClassID=1\">网站新闻</a>", client.Get("articlelist/" + classId + "_1"));
+            Assert.Contains("会员注册说明", client.Get("?ClassID=1"));
+            Assert.Contains("<a href=\"?ClassID=2\">常用软件</a>", client.Get("softlist/2_1"));
+            Assert.Contains("<a href=\"?ClassID=3\">风景图片</a>", client.Get("picturelist/3_1"));
         }
 
         // H2 and H4: the sub-class lookup, the avatar and member pickers and the announcement feed.

@@ -109,6 +109,9 @@ namespace Just.CmsKenel
                                     {
                                         sPageIndex = MatchClass.Groups["PageIndex"].Value;
                                     }
+                                    //请求自带的类别和页码(分页按钮、类别链接)优先于路径中的
+                                    sClassID = context.Request.QueryString["ClassID"] ?? sClassID;
+                                    sPageIndex = context.Request.QueryString["page"] ?? sPageIndex;
                                     if (sPulisherExtension.Equals("aspx"))
                                     {
                                         context.RewritePath(string.Format("{0}{1}List.aspx?{2}{3}",

@@ -316,6 +316,13 @@ namespace Just.CmsKenel.WebControls
 					if ( sPath.StartsWith( JcGlobalMessage.GetMessage().RootPath + itmChannel.Catalog + "/", StringComparison.CurrentCultureIgnoreCase ) )
 						return itmChannel.ChannelID;
 				}
+				//不在频道目录下(如短地址的列表页)时,取请求中类别所属的频道
+				if ( GetRequestInt( "ClassID", 0 ) > 0 )
+				{
+					JcClassRecord recClass = new JcClassRecord( GetRequestInt( "ClassID", 0 ) );
+					recClass.FillTable();
+					if ( !recClass.EOF ) return Convert.ToInt32( recClass[ "ChannelID" ] );
+				}
 				return iChannelID;
 			}
 			set
