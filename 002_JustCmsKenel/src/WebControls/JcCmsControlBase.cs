@@ -317,9 +317,10 @@ namespace Just.CmsKenel.WebControls
 						return itmChannel.ChannelID;
 				}
 				//不在频道目录下(如短地址的列表页)时,取请求中类别所属的频道
-				if ( GetRequestInt( "ClassID", 0 ) > 0 )
+				int iClassID = GetRequestInt( "ClassID", 0 );
+				if ( iClassID > 0 )
 				{
-					JcClassRecord recClass = new JcClassRecord( GetRequestInt( "ClassID", 0 ) );
+					JcClassRecord recClass = new JcClassRecord( iClassID );
 					recClass.FillTable();
 					if ( !recClass.EOF ) return Convert.ToInt32( recClass[ "ChannelID" ] );
 				}
