@@ -141,9 +141,12 @@ namespace Tests
             client.Get("Member/Member_Resume.aspx?type=base");
             client.PostBack(Fields("txtCnName", "", "sex", "rdbBoy", "btnModify", "保存基本资料"));
             Assert.Equal("", Result(client.Html));
-            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "已婚", "txtInfo", "自我介绍", "btnModify", "保存基本资料"));
+            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "jdsBirthday", "", "ddlMarriage", "已婚", "btnModify", "保存基本资料"));
             Assert.Equal("简历基本资料补充成功!", Result(client.Html));
             Assert.Contains("已注册", client.Get("Member/Member_Main.aspx"));
+            Assert.Contains("<option selected=\"selected\" value=\"已婚\">", client.Get("Member/Member_Resume.aspx?type=base"));
+            client.PostBack(Fields("txtCnName", "周一", "sex", "rdbBoy", "txtAge", "30", "jdsBirthday", "1990-01-02", "ddlMarriage", "已婚", "txtInfo", "自我介绍", "btnModify", "保存基本资料"));
+            Assert.Equal("简历基本资料修改成功!", Result(client.Html));
             Assert.Contains("<option selected=\"selected\" value=\"已婚\">", client.Get("Member/Member_Resume.aspx?type=base"));
             Assert.Contains(">\r\n自我介绍</textarea>", client.Html);
 

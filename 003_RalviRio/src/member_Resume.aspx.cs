@@ -193,7 +193,7 @@ public class member_Member_Resume : JcPage
                 {
                     rdbGirl.Checked = true;
                 }
-                jdsBirthday.Value = Convert.ToDateTime(resume["Birthday"]).ToShortDateString();
+                jdsBirthday.Value = Convert.IsDBNull(resume["Birthday"]) ? "" : Convert.ToDateTime(resume["Birthday"]).ToShortDateString();
                 jdsFinishStudyTime.Value = Convert.ToString(resume["FinishStudyTime"]);
                 ddlMarriage.ClearSelection();
                 foreach (ListItem item in ddlMarriage.Items)
