@@ -18,7 +18,7 @@ namespace Just.DataBase
 		{
 			try
 			{
-				this.sDBType = ConfigurationManager.AppSettings["DBType"];
+				this.sDBType = ConfigurationManager.AppSettings["DBType"] ?? "Access";
 				this.InitDBConn();
 			}
 			catch(Exception ex)
@@ -138,7 +138,7 @@ namespace Just.DataBase
 		{
 			try
 			{
-				if(System.Configuration.ConfigurationManager.AppSettings["DBType"].Equals("Access"))
+				if((System.Configuration.ConfigurationManager.AppSettings["DBType"] ?? "Access").Equals("Access"))
 				{
 					return JcOleDb.ExecuteNonQuery(sQuery);
 				}
@@ -162,7 +162,7 @@ namespace Just.DataBase
 		{
 			try
 			{
-				if(System.Configuration.ConfigurationManager.AppSettings["DBType"].Equals("Access"))
+				if((System.Configuration.ConfigurationManager.AppSettings["DBType"] ?? "Access").Equals("Access"))
 				{					
 					return JcOleDb.ExecuteScalar(sQuery);
 				}
@@ -192,7 +192,7 @@ namespace Just.DataBase
                 dtTime = System.DateTime.Now;
             }
 
-            if (ConfigurationManager.AppSettings["DBType"].Equals("Access"))
+            if ((ConfigurationManager.AppSettings["DBType"] ?? "Access").Equals("Access"))
             {
                 return "#" + dtTime.ToString() + "#";
             }

@@ -48,7 +48,7 @@ namespace Just.DataBase
                         try
             {
                 _sConnStr = sConnStr;
-                _sDBType = ConfigurationManager.AppSettings["DBType"];
+                _sDBType = ConfigurationManager.AppSettings["DBType"] ?? "Access";
             }
             catch (ConfigurationException)
             {
@@ -264,10 +264,7 @@ namespace Just.DataBase
         /// <param name="sSql">执行的 SQL 语句</param>
         public DbDataReader ExecuteReader(string sConnStr, string sSql)
         {
-            using (JcDbOperator db = new JcDbOperator(sConnStr))
-            {
-                return db.ExecuteReader(sSql);
-            }
+            return ExecuteClosingReader(sConnStr, sSql, CommandType.Text, null);
         }
 
         /// <summary>
@@ -279,9 +276,27 @@ namespace Just.DataBase
         /// <param name="parameters">执行语句中的参数</param>
         public static DbDataReader ExecuteReader(string sConnStr, string sSql, CommandType commandType, DbParameter[] parameters)
         {
-            using (JcDbOperator db = new JcDbOperator(sConnStr))
+            return ExecuteClosingReader(sConnStr, sSql, commandType, parameters);
+        }
+
+        /// <summary>
+        /// 执行查询，关闭 DbDataReader 时同时关闭连接。
+        /// </summary>
+        private static DbDataReader ExecuteClosingReader(string sConnStr, string sSql, CommandType commandType, DbParameter[] parameters)
+        {
+            JcDbOperator db = new JcDbOperator(sConnStr);
+            try
             {
-                return db.ExecuteReader(sSql, commandType, parameters);
+                db._Command.Connection = db._Connection;
+                db._Command.CommandText = sSql;
+                db._Command.CommandType = commandType;
+                AttachParameters(db._Command, parameters);
+                return db._Command.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                db.Dispose();
+                throw;
             }
         }
         #endregion
@@ -425,6 +440,10 @@ namespace Just.DataBase
                 throw new Exception("[ALDbOperator -> Commit]还未开启事务。");
             }
             _transaction.Commit();
+            _transaction.Dispose();
+            _transaction = null;
+            if (_Command != null)
+                _Command.Transaction = null;
         }
 
         /// <summary>
@@ -437,6 +456,10 @@ namespace Just.DataBase
                 throw new Exception("[ALDbOperator -> Rollback]事务回滚。");
             }
             _transaction.Rollback();
+            _transaction.Dispose();
+            _transaction = null;
+            if (_Command != null)
+                _Command.Transaction = null;
         }
         #endregion
 
@@ -524,7 +547,7 @@ namespace Just.DataBase
         /// </summary>
         public static DbParameter[] GetParams(params object[] values)
         {
-            bool blnAccess = ConfigurationManager.AppSettings["DBType"].Equals("Access", StringComparison.CurrentCultureIgnoreCase);
+            bool blnAccess = (ConfigurationManager.AppSettings["DBType"] ?? "Access").Equals("Access", StringComparison.CurrentCultureIgnoreCase);
             DbParameter[] parameters = new DbParameter[values.Length];
             for (int i = 0; i < values.Length; i++)
             {
@@ -548,7 +571,7 @@ namespace Just.DataBase
                 dtTime = System.DateTime.Now;
             }
 
-            if (ConfigurationManager.AppSettings["DBType"].Equals("Access", StringComparison.CurrentCultureIgnoreCase))
+            if ((ConfigurationManager.AppSettings["DBType"] ?? "Access").Equals("Access", StringComparison.CurrentCultureIgnoreCase))
             {
                 return "#" + dtTime.ToString() + "#";
             }

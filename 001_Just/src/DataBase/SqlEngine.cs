@@ -325,7 +325,7 @@ namespace Just.DataBase
 					(page * pageSize),
 					JTableName + sCondition + sOrderString,
 					((page - 1) * pageSize),
-					(System.Configuration.ConfigurationManager.AppSettings["DBType"].Equals("Access", StringComparison.CurrentCultureIgnoreCase)) ? "isnull(a.id) " : "isnull(a.id, -1) = -1 ",
+					((System.Configuration.ConfigurationManager.AppSettings["DBType"] ?? "Access").Equals("Access", StringComparison.CurrentCultureIgnoreCase)) ? "isnull(a.id) " : "isnull(a.id, -1) = -1 ",
 					sOrderString.ToLower().Replace("id", "a.id")
 				);
 			}
