@@ -88,6 +88,7 @@ namespace Just.DataBase
         /// <returns></returns>
         public override int Reload(){
             JDbCommand.CommandText = JQuery;
+            JDataSet.Tables.Clear();
             return JDataAdapter.Fill(JDataSet);
         }
         #endregion

@@ -72,6 +72,7 @@ namespace Just.DataBase
         /// </summary>
         public override int Reload(){
             JDbCommand.CommandText = JQuery;
+            JDataSet.Tables.Clear();
             return JDataAdapter.Fill(JDataSet);
         }
 
