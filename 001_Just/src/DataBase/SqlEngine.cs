@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Configuration;
+using System.Text.RegularExpressions;
 
 namespace Just.DataBase
 {
@@ -45,6 +46,11 @@ namespace Just.DataBase
 		/// 内部使用的数据库访问对象
 		/// </summary>
 		private JcDbBase JInnerDb;
+
+		/// <summary>
+		/// 内部数据库访问对象是否已关闭
+		/// </summary>
+		private bool innerDbDisposed = false;
 
 		/// <summary>
 		/// 获取数据缓存
@@ -130,11 +136,17 @@ namespace Just.DataBase
 			}
 
 			//获取数据集缓存
+			if (innerDbDisposed)
+			{
+				InitDbConn();
+				innerDbDisposed = false;
+			}
 			JInnerDb.OpenRset(sqlText);
 			dataTable = JInnerDb.CurrentTable; ;
 			dataAdapter = JInnerDb.DataAdapter;
 			//关闭连接
 			JInnerDb.DisposeConn();
+			innerDbDisposed = true;
 		}
 		#endregion
 
@@ -326,7 +338,7 @@ namespace Just.DataBase
 					JTableName + sCondition + sOrderString,
 					((page - 1) * pageSize),
 					((System.Configuration.ConfigurationManager.AppSettings["DBType"] ?? "Access").Equals("Access", StringComparison.CurrentCultureIgnoreCase)) ? "isnull(a.id) " : "isnull(a.id, -1) = -1 ",
-					sOrderString.ToLower().Replace("id", "a.id")
+					Regex.Replace(sOrderString, @"(?<![\w.])id\b", "b.id", RegexOptions.IgnoreCase)
 				);
 			}
 			else
