@@ -241,6 +241,7 @@ namespace Just.Drawing
                 char[] words = ss.ToCharArray();
                 rndstr += words[SecureNext(0, words.Length)].ToString();
             }
+            this.madeRndNum = rndstr;
             return rndstr;
 
         }
