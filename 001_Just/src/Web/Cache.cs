@@ -74,7 +74,7 @@ namespace Just.Web
             {
                 return false;
             }
-            objModel = Value;
+            HttpContext.Current.Cache[Key] = Value;
             return true;
         }
 
