@@ -96,8 +96,7 @@ namespace Just.IO
                 case NamedType.DateTime:
                     //用日期作文件名:
                     DateTime tTime = System.DateTime.Now;
-                    this.createdFileName = tTime.Year.ToString() + tTime.Month.ToString() + tTime.Day.ToString()
-                        + tTime.Hour.ToString() + tTime.Minute.ToString() + tTime.Millisecond.ToString() + "";
+                    this.createdFileName = tTime.ToString("yyyyMMddHHmmssfff");
 
 
                     break;

@@ -81,11 +81,11 @@ namespace Just.Web
                     _sSaveFileName = GetCoverName(_sSaveFileName);
                     break;
                 case FileNamingOption.Original:
-                    _sSaveFileName = _sSavePath + Path.GetFileName(sOriginalPath);
+                    _sSaveFileName = GetCoverName(_sSavePath + Path.GetFileName(sOriginalPath));
                     break;
                 case FileNamingOption.DateTime:
                     DateTime now = System.DateTime.Now;
-                    _sSaveFileName = _sSavePath + GetCoverName(now.Year.ToString() + now.Month.ToString() + now.Day.ToString() + now.Hour.ToString() + now.Minute.ToString() + now.Second.ToString() + Path.GetExtension(sOriginalPath));
+                    _sSaveFileName = GetCoverName(_sSavePath + now.ToString("yyyyMMddHHmmss") + Path.GetExtension(sOriginalPath));
                     break;
                 case FileNamingOption.AutoGuid:
                     _sSaveFileName = _sSavePath + Guid.NewGuid().ToString() + Path.GetExtension(sOriginalPath);
@@ -104,7 +104,7 @@ namespace Just.Web
                 string oldFileName = sSaveFileName;
                 while (File.Exists(HttpContext.Current.Server.MapPath(sSaveFileName)))
                 {
-                    sSaveFileName = oldFileName + "(" + i.ToString() + ")";
+                    sSaveFileName = oldFileName.Substring(0, oldFileName.Length - Path.GetExtension(oldFileName).Length) + "(" + i.ToString() + ")" + Path.GetExtension(oldFileName);
                     i++;
                 }
             }
