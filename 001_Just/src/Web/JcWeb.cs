@@ -127,7 +127,7 @@ namespace Just.Web
             string strCacheName = GetAppSetting("CacheName");
             if (HttpContext.Current.Request.Cookies[strCacheName] != null && HttpContext.Current.Request.Cookies[strCacheName][key] != null)
             {
-                return HttpUtility.UrlDecode(HttpContext.Current.Request.Cookies[GetAppSetting("CacheName")][key].Replace("'", "''"), Encoding.GetEncoding(GetAppSetting("DefaultEncoding")));
+                return HttpUtility.UrlDecode(HttpContext.Current.Request.Cookies[strCacheName][key], Encoding.GetEncoding(GetAppSetting("DefaultEncoding")));
             }
             else
             {
