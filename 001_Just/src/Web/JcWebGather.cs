@@ -64,24 +64,29 @@ namespace Just.Web
             {
 
                 WebRequest myWebRequest = WebRequest.Create(url);
-                WebResponse myWebResponse = myWebRequest.GetResponse();
-                Stream ReceiveStream = myWebResponse.GetResponseStream();
+                using (WebResponse myWebResponse = myWebRequest.GetResponse())
+                using (Stream ReceiveStream = myWebResponse.GetResponseStream())
+                {
                 string strResult = "";
 
                 byte[] read = new byte[512];
                 Int32 bytes = ReceiveStream.Read(read, 0, read.Length);
 
                 System.Text.Encoding ed = System.Text.Encoding.GetEncoding(encode);
+                System.Text.Decoder dc = ed.GetDecoder();
+                char[] chars = new char[ed.GetMaxCharCount(512)];
 
                 while (bytes > 0)
                 {
 
-                    strResult += ed.GetString(read, 0, bytes);
+                    strResult += new string(chars, 0, dc.GetChars(read, 0, bytes, chars, 0));
 
                     bytes = ReceiveStream.Read(read, 0, 512);
                 }
+                strResult += new string(chars, 0, dc.GetChars(read, 0, 0, chars, 0, true));
 
                 return strResult;
+                }
 
             }
             catch (Exception error)
@@ -162,24 +167,29 @@ namespace Just.Web
 
 
                 //开始接收返回的HTML数据       
-                WebResponse myWebResponse = myWebRequest.GetResponse();
-                Stream ReceiveStream = myWebResponse.GetResponseStream();
+                using (WebResponse myWebResponse = myWebRequest.GetResponse())
+                using (Stream ReceiveStream = myWebResponse.GetResponseStream())
+                {
                 string strResult = "";
 
                 byte[] read = new byte[512];
                 Int32 bytes = ReceiveStream.Read(read, 0, 512);
 
                 System.Text.Encoding ed = System.Text.Encoding.GetEncoding(encode);
+                System.Text.Decoder dc = ed.GetDecoder();
+                char[] chars = new char[ed.GetMaxCharCount(512)];
 
                 while (bytes > 0)
                 {
 
-                    strResult += ed.GetString(read, 0, bytes);
+                    strResult += new string(chars, 0, dc.GetChars(read, 0, bytes, chars, 0));
 
                     bytes = ReceiveStream.Read(read, 0, 512);
                 }
+                strResult += new string(chars, 0, dc.GetChars(read, 0, 0, chars, 0, true));
 
                 return strResult;
+                }
             }
             catch (Exception error)
             {
