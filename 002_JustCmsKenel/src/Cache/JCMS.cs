@@ -359,7 +359,7 @@ namespace Just.CmsKenel.WebControls
             //模板标签解析时使用缓存
             else
             {
-                return GetCacheHtml(GetListHtml, CurrPage.ToString(), ClassID.ToString(), IsChecked.ToString(), IsCommend.ToString(), IsHot.ToString(), IsTop.ToString(), Keyword.ToString(), _sSearchType);
+                return GetCacheHtml(GetListHtml, CurrPage.ToString(), ClassID.ToString(), IsChecked.ToString(), IsCommend.ToString(), IsHot.ToString(), IsTop.ToString(), Keyword.ToString(), SearchType);
             }
         }
 

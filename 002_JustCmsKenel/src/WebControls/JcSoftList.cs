@@ -53,7 +53,7 @@ namespace Just.CmsKenel.WebControls
 			}
 			else
 			{
-				return GetCacheHtml(new OnRenderHtml(this.GetListHtml),this.CurrPage.ToString(),this.ClassID.ToString(),this.IsChecked.ToString(),this.IsCommend.ToString(),this.IsHot.ToString(),this.IsTop.ToString(),this.Keyword.ToString(),this._sSearchType);
+				return GetCacheHtml(new OnRenderHtml(this.GetListHtml),this.CurrPage.ToString(),this.ClassID.ToString(),this.IsChecked.ToString(),this.IsCommend.ToString(),this.IsHot.ToString(),this.IsTop.ToString(),this.Keyword.ToString(),this.SearchType);
 			}
 		}
 
