@@ -36,6 +36,8 @@ namespace Just.CmsKenel.Cache
             if(!Directory.Exists(sCachePath)){
                 Directory.CreateDirectory(sCachePath);
             }
+            lock (JcCacheProvider.CacheContainer)
+            {
             if (JcCacheProvider.CacheContainer.ContainsKey(sKey))
             {
                 cacheItem = JcCacheProvider.CacheContainer[sKey];
@@ -73,6 +75,7 @@ namespace Just.CmsKenel.Cache
                 cacheItem.UpdateSum = 0;
                 JcCacheProvider.CacheContainer.Add(sKey, cacheItem);
                 File.WriteAllText(sCacheFile, retStr, Encoding.GetEncoding(JcGlobalMessage.GetMessage().DefaultEncoding));
+            }
             }
             arrParams = cacheItem.ExtentParams;
             return retStr;
