@@ -25,6 +25,8 @@ namespace Just.CmsKenel.Cache
         {
             JcCacheUnit cc = null;
 
+            lock (JcCacheProvider.CacheContainer)
+            {
             if (JcCacheProvider.CacheContainer.ContainsKey(sKey))
             {
                 cc = JcCacheProvider.CacheContainer[sKey];
@@ -57,6 +59,7 @@ namespace Just.CmsKenel.Cache
                 cc.RefreshTimeSpan = iRefreshTimeSpan;
                 cc.UpdateSum = 0;
                 JcCacheProvider.CacheContainer.Add(sKey, cc);
+            }
             }
             arrParams = cc.ExtentParams;
             return cc.CacheContent;
