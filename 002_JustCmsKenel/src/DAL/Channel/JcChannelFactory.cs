@@ -47,8 +47,7 @@ namespace Just.CmsKenel.DAL.Channel
             {
                 if (m.ChannelID == iID)
                 {
-                    _model = m;
-                    break;
+                    return m;
                 }
             }
             return _model;
