@@ -85,6 +85,7 @@ namespace Just.CmsKenel.DAL.Member
         /// </summary>
         public JcChannelPowerInfo GetPowerInfo(int iChannelID)
         {
+            if (lstChannelPower == null) return null;
             return lstChannelPower.Find(delegate(JcChannelPowerInfo power) { return power.ChannelID == iChannelID; });
         }
 		#endregion 加载信息
