@@ -82,6 +82,7 @@ namespace Just.CmsKenel.DAL.Member
                 return false;
             }
             
+            if(checkCode!="LoginByCookies") JcWeb.SetSession("VerifyImageText",null);
             JcMemberRecord jMember=new JcMemberRecord(memberID,adminPass,true);
             jMember.FillTable();
             if(!jMember.EOF)
@@ -128,6 +129,7 @@ namespace Just.CmsKenel.DAL.Member
                 sErrMsg="验证码填写不正确！";
                 return false;
             }
+            if(checkCode!="LoginByCookies") JcWeb.SetSession("VerifyImageText",null);
             JcMemberRecord jMember=new JcMemberRecord(memberID,memberPass,false);
             jMember.FillTable();
             if(!jMember.EOF)
