@@ -218,7 +218,7 @@ namespace Just.CmsKenel.DAL.Pay
                 if (iMoneyTotal < JcMemberRecord.GetLoginInfo().Money)
                 {
                     JcMemberRecord.GetLoginInfo().Money = JcMemberRecord.GetLoginInfo().Money - iMoneyTotal;
-                    dbFact.ExecuteSql("Update JT_Member Set JMoney=" + JcMemberRecord.GetLoginInfo().Money.ToString() + " Where MemberID='" + sMemberID + "'");
+                    dbFact.ExecuteSql("Update JT_Member Set JMoney=JMoney-" + iMoneyTotal.ToString() + " Where MemberID='" + sMemberID + "'");
                     dbFact.ExecuteSql("Update JT_PayLog Set AddTime='" + DateTime.Now + "',Status=0 Where MemberID='" + sMemberID + "' and Status=-1");
                     retValue = PayResultOptions.Success;
                 }
