@@ -90,6 +90,7 @@ namespace Just.CmsKenel
         {
             //获取指定频道设置
             JcChannelInfo channel = GetChannelInfo(iChannelID);
+            if (channel == null) return string.Empty;
 
             //以下拼串只能是静态的情况
             string sNewPath = Regex.Replace(channel.BuildRuleView, @"\{(?<Rule>[^\}]+)\}", delegate(Match match)
@@ -143,6 +144,7 @@ namespace Just.CmsKenel
 
             //获取指定频道设置
             JcChannelInfo myChannel = GetChannelInfo(iChannelID);
+            if (myChannel == null) return string.Empty;
             string sNewPath = JcGlobalMessage.GetMessage().RootPath + myChannel.Catalog + "/View.aspx?" + ViewParam + "=" + iID.ToString();
 
             return sNewPath;
@@ -155,7 +157,7 @@ namespace Just.CmsKenel
         /// <returns></returns>
         public JcChannelInfo GetChannelInfo(int iChannelID)
         {
-            // Returns null when the id is not loaded, and callers dereference the result directly.
+            // Returns null when the id is not loaded.
             return _lstChannel.Find(delegate(JcChannelInfo channel)
             {
                 return channel.ChannelID == iChannelID;

@@ -201,7 +201,7 @@ namespace Just.CmsKenel.WebControls
                         else
                         {
                             JcChannelInfo channelInfo = JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(dt.Rows[0]["ChannelID"]));
-                            sPath = JcGlobalMessage.GetMessage().RootPath + channelInfo.Catalog + "/View.aspx?ArticleID=" + dt.Rows[0]["ID"].ToString();
+                            sPath = channelInfo == null ? "" : JcGlobalMessage.GetMessage().RootPath + channelInfo.Catalog + "/View.aspx?ArticleID=" + dt.Rows[0]["ID"].ToString();
                         }
                     }
 

@@ -150,7 +150,7 @@ namespace Just.CmsKenel.WebControls
                         else
                         {
                             Model.JcChannelInfo jci = JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(dt.Rows[0]["ChannelID"]));
-                            sUrl = JcGlobalMessage.GetMessage().RootPath + jci.Catalog + "/View.aspx?SoftID=" + dt.Rows[0]["ID"].ToString();
+                            sUrl = jci == null ? "" : JcGlobalMessage.GetMessage().RootPath + jci.Catalog + "/View.aspx?SoftID=" + dt.Rows[0]["ID"].ToString();
                         }
                     }
                     // Column 1 is Title in the select list, so the link text is the title.

@@ -164,7 +164,7 @@ namespace Just.CmsKenel.WebControls
 				else
 				{
 					JcChannelInfo info = JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(row["ChannelID"]));
-					this.htCommonTags.Add("软件链接",JcGlobalMessage.GetMessage().RootPath + info.Catalog + "/View.aspx?SoftID=" + row["ID"].ToString());
+					this.htCommonTags.Add("软件链接",info == null ? "" : JcGlobalMessage.GetMessage().RootPath + info.Catalog + "/View.aspx?SoftID=" + row["ID"].ToString());
 				}
 			}
 		}
