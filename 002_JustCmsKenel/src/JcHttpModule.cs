@@ -59,7 +59,9 @@ namespace Just.CmsKenel
                     {
                         if (cookieCms.HasKeys)
                         {
-                            if (cookieCms["MySkin"] != null)
+                            if (cookieCms["MySkin"] != null
+                                && cookieCms["MySkin"].IndexOfAny(new char[] { '/', '\\' }) < 0
+                                && !cookieCms["MySkin"].Contains(".."))
                             {
                                 mySkin = cookieCms["MySkin"];
                             }
