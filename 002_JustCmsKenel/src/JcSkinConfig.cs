@@ -240,9 +240,9 @@ namespace Just.CmsKenel
             {
                 xe = (System.Xml.XmlElement)xn;//将子节点类型转换为XmlElement类型   
                 filename = xe.GetAttribute("FileName");
-                // This match is case-sensitive, unlike the other update methods. Only the first
+                // This match ignores case, like the other update methods. Only the first
                 // matching entry is removed.
-                if (filename == sFileName)
+                if (filename.ToLower() == sFileName.ToLower())
                 {
                     xn.ParentNode.RemoveChild(xn);
                     // Leaving the loop right after RemoveChild means the live ChildNodes list is
