@@ -15,6 +15,16 @@ namespace Just.CmsKenel.Upload {
                 string sFileUrl = "";
                 string sType = "";
                 string sFileName =Path.GetFileName(oFile.FileName);
+                if (!DAL.Member.JcMemberRecord.IsLogin())
+                {
+                    SendResults(203);
+                    return;
+                }
+                if (IsDeniedFileName(sFileName))
+                {
+                    SendResults(202);
+                    return;
+                }
                 
                
                 //允许上传多个同名文件
@@ -47,6 +57,18 @@ namespace Just.CmsKenel.Upload {
                 }
                     SendResults(iErrorNumber, sFileUrl, sFileName);
            }
+        }
+        private static readonly string[] DeniedExtensions = {
+            ".aspx", ".asp", ".ashx", ".asmx", ".ascx", ".asax", ".asa", ".axd", ".svc", ".soap", ".rem",
+            ".master", ".config", ".cs", ".vb", ".cshtml", ".vbhtml", ".shtml", ".shtm", ".stm", ".cer",
+            ".cdx", ".htr", ".idc", ".php", ".jsp", ".exe", ".dll", ".bat", ".cmd", ".com", ".pl", ".cgi"
+        };
+        private static bool IsDeniedFileName(string fileName)
+        {
+            if (fileName.IndexOfAny(new[] { ';', ':' }) >= 0 || fileName.EndsWith(".") || fileName.EndsWith(" "))
+                return true;
+            string ext = Path.GetExtension(fileName).ToLowerInvariant();
+            return Array.IndexOf(DeniedExtensions, ext) >= 0;
         }
         void SendResults(int errorNumber)
         {
