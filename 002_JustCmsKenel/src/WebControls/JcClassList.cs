@@ -38,7 +38,10 @@ namespace Just.CmsKenel.WebControls
 
         public override string GetListHtml()
         {
-            sClassLinkPath = "?ClassID={0}";
+            if (String.IsNullOrEmpty(sClassLinkPath))
+            {
+                sClassLinkPath = "?ClassID={0}";
+            }
             string strTestHtml = base.GetListHtml();
             strTestHtml = ReplaceSubTemplate(TemplateHtml, strTestHtml, "ClassList");
             if (ParentID > 0 && isShowBackButton)
