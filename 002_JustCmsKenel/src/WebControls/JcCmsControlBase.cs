@@ -609,7 +609,7 @@ namespace Just.CmsKenel.WebControls
 				{
 					if ( Page.Request[ sKey ] != null && Page.Request[ sKey ].Length > 0 )
 					{
-						return HttpUtility.UrlDecode( Convert.ToString( Page.Request[ sKey ] ).Replace( "'", "''" ) );
+						return HttpUtility.UrlDecode( Convert.ToString( Page.Request[ sKey ] ) ).Replace( "'", "''" );
 					}
 				}
 				return sDefaultValue;
