@@ -29,7 +29,7 @@ namespace Just.CmsKenel.WebControls
                 string sLinkUrl = "";
                 if (HttpContext.Current.Request["ClassID"] != null)
                 {
-                    sLinkUrl = JcGlobalMessage.GetMessage().RootPath + pChannelInfo.Catalog + "\\" + pChannelInfo.BuildRuleClassList.Replace("{ClassID}", HttpContext.Current.Request["ClassID"].ToString());
+                    sLinkUrl = JcGlobalMessage.GetMessage().RootPath + pChannelInfo.Catalog + "\\" + pChannelInfo.BuildRuleClassList.Replace("{ClassID}", HttpUtility.HtmlEncode(HttpContext.Current.Request["ClassID"].ToString()));
                 }
                 else
                 {
