@@ -141,7 +141,7 @@ namespace Just.CmsKenel.WebControls
             }
         }
 
-        private int iRecordID = 0;
+        private int iRecordID = -1;
         /// <summary>
         /// 获取或设置模块对应记录ID
         /// </summary>
@@ -151,7 +151,7 @@ namespace Just.CmsKenel.WebControls
         {
             get
             {
-                return GetRequestInt(JcModuleHelper.GetModuleSpaceName(ModuleID) + "ID", GetRequestInt("RecordID",-1));
+                return GetRequestInt(JcModuleHelper.GetModuleSpaceName(ModuleID) + "ID", GetRequestInt("RecordID",iRecordID));
             }
             set
             {
