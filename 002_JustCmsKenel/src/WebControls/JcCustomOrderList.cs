@@ -85,8 +85,8 @@ namespace Just.CmsKenel.WebControls
 
         public override string GetRenderHtml()
         {
-            // Cached per page number only.
-            return GetCacheHtml(GetListHtml, new string[] { CurrPage.ToString() });
+            // Cached per page number and order type.
+            return GetCacheHtml(GetListHtml, new string[] { CurrPage.ToString(), OrderType ?? "" });
         }
 
         private static string GetOrderConfigPath(string customeType)
