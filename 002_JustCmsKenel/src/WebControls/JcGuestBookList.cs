@@ -85,7 +85,7 @@ namespace Just.CmsKenel.WebControls
         }
         public override string GetRenderHtml()
         {
-            return this.GetCacheHtml(GetListHtml, new string[] { Convert.ToString(CurrPage) });
+            return this.GetCacheHtml(GetListHtml, new string[] { Convert.ToString(CurrPage), Convert.ToString(DAL.Member.JcMemberRecord.CheckAdminPower("网站留言管理") == DAL.Member.JcMemberLoginInfo.LoginStatus.Success) });
         }
     }
 }
