@@ -281,7 +281,7 @@ public class JcPictureList : JcCmsListBase
 				this.IsHot.ToString(),
 				this.IsTop.ToString(),
 				this.Keyword.ToString(),
-				this._sSearchType
+				this.SearchType
 				});
 		}
 	}
