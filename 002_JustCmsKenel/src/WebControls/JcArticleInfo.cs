@@ -82,12 +82,12 @@ namespace Just.CmsKenel.WebControls
                 htCommonTags.Add("责任编辑", article["Adder"]);
 
                 htCommonTags.Add("发表评论链接", string.Format("Comment/Post.aspx?ModuleID=0&RecordID={0}&CommentTheme={1}"
-                    , ArticleID, "<span style=\"font-family:" + Convert.ToString(article["TitleFontFace"])
-                    + ";color:" + Convert.ToString(article["TitleColor"]) + ";\">" + Convert.ToString(article["ShortTitle"]) + "</span>"));
+                    , ArticleID, HttpUtility.UrlEncode("<span style=\"font-family:" + Convert.ToString(article["TitleFontFace"])
+                    + ";color:" + Convert.ToString(article["TitleColor"]) + ";\">" + Convert.ToString(article["ShortTitle"]) + "</span>", this.Context != null ? this.Context.Request.ContentEncoding : Encoding.UTF8)));
 
                 htCommonTags.Add("更多评论链接", string.Format("Comment/List.aspx?ModuleID=0&RecordID={0}&CommentTheme={1}"
-                    , ArticleID, "<span style=\"font-family:" + Convert.ToString(article["TitleFontFace"])
-                    + ";color:" + Convert.ToString(article["TitleColor"]) + ";\">" + Convert.ToString(article["ShortTitle"]) + "</span>"));
+                    , ArticleID, HttpUtility.UrlEncode("<span style=\"font-family:" + Convert.ToString(article["TitleFontFace"])
+                    + ";color:" + Convert.ToString(article["TitleColor"]) + ";\">" + Convert.ToString(article["ShortTitle"]) + "</span>", this.Context != null ? this.Context.Request.ContentEncoding : Encoding.UTF8)));
 
 
 

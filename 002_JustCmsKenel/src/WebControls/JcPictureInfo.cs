@@ -72,11 +72,11 @@ namespace Just.CmsKenel.WebControls
                 htCommonTags.Add("责任编辑", sr["Adder"]);
                 htCommonTags.Add("转向链接", sr["HtmlPath"]);
                 htCommonTags.Add("发表评论链接", string.Format("Comment/Post.aspx?ModuleID=2&RecordID={0}&CommentTheme={1}",
-                    PictureID, "<span style=\"font-family:" + Convert.ToString(sr["TitleFontFace"])
-                    + ";color:" + Convert.ToString(sr["TitleColor"]) + ";\">" + Convert.ToString(sr["Title"]) + "</span>"));
+                    PictureID, HttpUtility.UrlEncode("<span style=\"font-family:" + Convert.ToString(sr["TitleFontFace"])
+                    + ";color:" + Convert.ToString(sr["TitleColor"]) + ";\">" + Convert.ToString(sr["Title"]) + "</span>", this.Context != null ? this.Context.Request.ContentEncoding : System.Text.Encoding.UTF8)));
                 htCommonTags.Add("更多评论链接", string.Format("Comment/List.aspx?ModuleID=2&RecordID={0}&CommentTheme={1}",
-                    PictureID, "<span style=\"font-family:" + Convert.ToString(sr["TitleFontFace"])
-                    + ";color:" + Convert.ToString(sr["TitleColor"]) + ";\">" + Convert.ToString(sr["Title"]) + "</span>"));
+                    PictureID, HttpUtility.UrlEncode("<span style=\"font-family:" + Convert.ToString(sr["TitleFontFace"])
+                    + ";color:" + Convert.ToString(sr["TitleColor"]) + ";\">" + Convert.ToString(sr["Title"]) + "</span>", this.Context != null ? this.Context.Request.ContentEncoding : System.Text.Encoding.UTF8)));
                     //处理相关评论
                     if (isShowComment)
                     {

@@ -86,8 +86,8 @@ namespace Just.CmsKenel.WebControls
                 htCommonTags.Add("责任编辑", jrSoft["Adder"]);
                 // ModuleID 1 marks the comment as belonging to the software module; the title span
                 // is passed as the comment theme.
-                htCommonTags.Add("发表评论链接", string.Format("Comment/Post.aspx?ModuleID=1&RecordID={0}&CommentTheme={1}", SoftID, "<span style=\"font-family:" + Convert.ToString(jrSoft["TitleFontFace"]) + ";color:" + Convert.ToString(jrSoft["TitleColor"]) + ";\">" + Convert.ToString(jrSoft["Title"]) + "</span>"));
-                htCommonTags.Add("更多评论链接", string.Format("Comment/List.aspx?ModuleID=1&RecordID={0}&CommentTheme={1}",SoftID,"<span style=\"font-family:" + Convert.ToString(jrSoft["TitleFontFace"]) + ";color:" + Convert.ToString(jrSoft["TitleColor"]) + ";\">" + Convert.ToString(jrSoft["Title"]) + "</span>"));
+                htCommonTags.Add("发表评论链接", string.Format("Comment/Post.aspx?ModuleID=1&RecordID={0}&CommentTheme={1}", SoftID, HttpUtility.UrlEncode("<span style=\"font-family:" + Convert.ToString(jrSoft["TitleFontFace"]) + ";color:" + Convert.ToString(jrSoft["TitleColor"]) + ";\">" + Convert.ToString(jrSoft["Title"]) + "</span>", this.Context != null ? this.Context.Request.ContentEncoding : Encoding.UTF8)));
+                htCommonTags.Add("更多评论链接", string.Format("Comment/List.aspx?ModuleID=1&RecordID={0}&CommentTheme={1}",SoftID,HttpUtility.UrlEncode("<span style=\"font-family:" + Convert.ToString(jrSoft["TitleFontFace"]) + ";color:" + Convert.ToString(jrSoft["TitleColor"]) + ";\">" + Convert.ToString(jrSoft["Title"]) + "</span>", this.Context != null ? this.Context.Request.ContentEncoding : Encoding.UTF8)));
                 //获取软件评论列表
                 if (isShowComment)
                 {
