@@ -29,7 +29,6 @@ public partial class Admin_MemberJob : JcPage
 
             if (!IsPostBack)
             {
-                JcMemberJobRecord jobRecord;
                 switch (Request.QueryString["type"])
                 {
                     case "del":
@@ -39,8 +38,7 @@ public partial class Admin_MemberJob : JcPage
                             this.CheckAdminPage("应聘记录管理");
                             #endregion
                             int iMemberJobID = Convert.ToInt32(Request.QueryString["MemberJobID"]);
-                            jobRecord = new JcMemberJobRecord(iMemberJobID);
-                            jobRecord.Delete();
+                            JcDbFactory.ExecuteNonQuery("delete from JT_MemberJob where ID=" + iMemberJobID + " and JobID in (select ID from JT_Job where ClassID in (" + AdminClassList + "))");
                             ShowResult("成功删除编号为<span>[" + iMemberJobID.ToString() + "]</span>的应聘记录", 1);
                         }
                         catch (Exception err)
@@ -307,18 +305,21 @@ public partial class Admin_MemberJob : JcPage
                     this.CheckAdminPage("应聘记录管理");
 
                     JcMemberJobRSet jObRSet = new JcMemberJobRSet();
-                    jObRSet.LoadWith("id in (" + sIDList + ")","");
+                    jObRSet.LoadWith("id in (" + sIDList + ") and ClassID in (" + AdminClassList + ")","");
                     foreach (DataRow dataRow in jObRSet.DataTable.Rows)
                     {
                         JcPMRecord.PostMessage(JcMemberRecord.GetLoginInfo().MemberID,Convert.ToString(dataRow["MemberID"]),"您本次的应聘未能成功，请继续努力","您本次的应聘未能成功，请继续努力");
                     }
 
                     //最后删除应聘该员工的记录
-                    JcDbFactory.ExecuteNonQuery("delete from JT_MemberJob where id in(" + sIDList + ")");
+                    JcDbFactory.ExecuteNonQuery("delete from JT_MemberJob where id in(" + sIDList + ") and JobID in (select ID from JT_Job where ClassID in (" + AdminClassList + "))");
                     ShowResult("成功删除ID为<span>[" + sIDList + "]</span>的应聘记录,并给应聘者发送了站内短信.", 1);
                     break;
                 case "通过审核":
-                    JcDbFactory.ExecuteNonQuery("Update JT_MemberJob Set isChecked=1 where id in(" + sIDList + ")");
+                    //权限验证
+                    this.CheckAdminPage("应聘记录管理");
+
+                    JcDbFactory.ExecuteNonQuery("Update JT_MemberJob Set isChecked=1 where id in(" + sIDList + ") and JobID in (select ID from JT_Job where ClassID in (" + AdminClassList + "))");
                     ShowResult("成功审核ID为<span>[" + sIDList + "]</span>的应聘记录", 1);
                     break;
                 case "发送邮件":

@@ -46,7 +46,7 @@ public partial class Admin_Admin_Job : JcPage
                         {
                             CheckAdminPage("职位删除");
                             objRSet.LoadByChannelID(emChannelID.emJob, AdminClassList);
-                            string sqlStr = "delete from JT_Job where ID=" + Convert.ToInt32(Request.QueryString["JobID"]);
+                            string sqlStr = "delete from JT_Job where ID=" + Convert.ToInt32(Request.QueryString["JobID"]) + " and ClassID in (" + AdminClassList + ")";
                             JcDbFactory.ExecuteNonQuery(sqlStr);
                             ShowResult("已成功删除编号为<span>[" + Request.QueryString["JobID"] + "]</span>的职位", emResultType.Warning);
                             LoadJobList("", "");
@@ -264,7 +264,7 @@ public partial class Admin_Admin_Job : JcPage
             {
                 case "批量删除":
                     CheckAdminPage("职位删除");
-                    string sqlStr = "delete from JT_Job where id in(" + sIDList + ")";
+                    string sqlStr = "delete from JT_Job where id in(" + sIDList + ") and ClassID in (" + AdminClassList + ")";
                     JcDbFactory.ExecuteNonQuery(sqlStr);
                     ShowResult("成功删除ID为<span>[" + sIDList + "]</span>的职位", emResultType.Warning);
                     break;
