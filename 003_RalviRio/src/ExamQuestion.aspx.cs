@@ -64,7 +64,7 @@ public partial class Admin_Admin_ExamQuestion : JcPage
                 CheckAdminPage("题目修改");
                 JcExamQuestionRecord objRecord = new JcExamQuestionRecord(Convert.ToInt32(Request.QueryString["QuestionID"]));
                 objRecord.FillTable();
-                if (!objRecord.EOF)
+                if (!this.IsPostBack && !objRecord.EOF)
                 {
                     txtTitle.Text = Convert.ToString(objRecord["title"]);
                     txtDefineCent.Text = Convert.ToString(objRecord["DefineCent"]);
