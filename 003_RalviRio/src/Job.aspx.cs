@@ -118,18 +118,18 @@ public partial class Admin_Admin_Job : JcPage
             if (sClassID.Length > 0)
             {
                 sSqlWhere += " and ClassTree like '%|" + sClassID.Replace("'", "''") + "|%'";
-                iPage = 1;
+                if (IsPostBack) iPage = 1;
             }
             if (sKeyword.Length > 0)
             {
                 sSqlWhere += " and JobName like '%" + sKeyword.Replace("'", "''") + "%'";
-                iPage = 1;
+                if (IsPostBack) iPage = 1;
             }
             JcJobRSet objRSet = new JcJobRSet();
             objRSet.SqlWhere = sSqlWhere;
             objRSet.SqlOrderBy = " AddTime desc,ID asc";
             objRSet.AllowPaging = true;
-            objRSet.Page = Convert.ToInt32(Request.QueryString["page"]);
+            objRSet.Page = iPage;
             objRSet.PageSize = 20;
             objRSet.Load();
             dlJobList.DataSource = objRSet.DataSource;
