@@ -402,6 +402,22 @@ namespace Just.CmsKenel
         }
 
         /// <summary>
+        /// 是否本站的相对地址(登录、付款、简历保存后按BackUrl转向时使用)
+        /// </summary>
+        protected static bool IsLocalUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url)) return false;
+            foreach (char c in url)
+            {
+                if (char.IsControl(c)) return false;
+            }
+            string u = url.Trim();
+            if (u.StartsWith("//") || u.StartsWith("/\\") || u.StartsWith("\\")) return false;
+            Uri parsed;
+            return Uri.TryCreate(u, UriKind.Relative, out parsed);
+        }
+
+        /// <summary>
         /// 获取某节点的Request.QueryString值
         /// </summary>
         /// <param name="sKey">键值</param>

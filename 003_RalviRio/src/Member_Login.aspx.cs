@@ -15,7 +15,7 @@ public class Member_Member_Login : JcPage
             string strMsg = "";
             if (JcMemberRecord.MemberLogin(Request.Form["userid"], JcStringEncode.MD5(Request.Form["userpass"]), Request.Form["verifycode"], 0, out strMsg))
             {
-                if (Request.QueryString["BackUrl"] != null)
+                if (Request.QueryString["BackUrl"] != null && IsLocalUrl(Request.QueryString["BackUrl"]))
                 {
                     Response.Redirect(Request.QueryString["BackUrl"]);
                 }

@@ -375,7 +375,7 @@ public class member_Member_Resume : JcPage
             member.Update();
             JcMemberRecord.GetLoginInfo().IsHaveResume = true;
             ShowResult("简历基本资料补充成功!");
-            if (Request.QueryString["BackUrl"] != null)
+            if (Request.QueryString["BackUrl"] != null && IsLocalUrl(Request.QueryString["BackUrl"]))
             {
                 Response.Redirect(Request.QueryString["BackUrl"]);
             }
