@@ -57,11 +57,11 @@ namespace Tests
             Assert.Equal(0, (int)site.Scalar("select count(*) from JT_Channel where Title = @p0", "保留目录"));
 
             client.Get("Admin/Admin_Channel.aspx?type=add");
-            Assert.Contains("window.location.href='Admin_Channel.aspx?type=success'", client.PostBack(ChannelForm("工具下载", "Tools", "工具")));
+            Assert.Contains("window.location.href='Admin_Channel.aspx?type=success'", client.PostBack(ChannelForm("工具&下载", "Tools", "工具")));
             int id = (int)site.Scalar("select ID from JT_Channel where BuildCatalog = @p0", "Tools");
             Assert.Contains("<Menu Title=\"发布新的工具\" Link=\"Admin_Soft.aspx?ChannelID=" + id + "&amp;type=add\"", Read("Config/menu.config"));
             // its module sorts after the channels' modules, and the modules after them move down one
-            int sort = int.Parse(Regex.Match(Read("Config/menu.config"), "ChannelID=\"" + id + "\" Name=\"工具下载\" SortNum=\"(\\d+)\"").Groups[1].Value);
+            int sort = int.Parse(Regex.Match(Read("Config/menu.config"), "ChannelID=\"" + id + "\" Name=\"工具&amp;下载\" SortNum=\"(\\d+)\"").Groups[1].Value);
             Assert.True(int.Parse(Regex.Match(Read("Config/menu.config"), "KeyID=\"Content\" Name=\"网站内容\" SortNum=\"(\\d+)\"").Groups[1].Value) > sort);
             Assert.True(File.Exists(Path.Combine(site.SiteDir, "Config/AdminLayout/LayFull/SoftWareSetting_" + id + ".config")));
             Assert.Equal(3, (int)site.Scalar("select ChannelAdminPower from JT_ChannelPower where MemberGroupID = @p0 and ChannelID = @p1", 1, id));

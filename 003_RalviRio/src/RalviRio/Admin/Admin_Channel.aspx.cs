@@ -292,12 +292,12 @@ namespace RalviRio.Admin
                 // sorts after them. For example, a maximum of 7 gives 8.
                 nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", sSortNum);
                 nodeTemplate = nodeTemplate.Replace("{Just:ChannelID}", keyID.ToString());
-                nodeTemplate = nodeTemplate.Replace("{Just:Title}", this.txtTitle.Text.Trim());
-                nodeTemplate = Regex.Replace(nodeTemplate, @"{Just:ItemName}", this.txtItemName.Text.Trim());
+                nodeTemplate = nodeTemplate.Replace("{Just:Title}", System.Security.SecurityElement.Escape(this.txtTitle.Text.Trim()));
+                nodeTemplate = Regex.Replace(nodeTemplate, @"{Just:ItemName}", System.Security.SecurityElement.Escape(this.txtItemName.Text.Trim()));
 
-                // Setting InnerXml throws on malformed XML after placeholder substitution, for
-                // example an unescaped "&" or "<" in the title. This happens after the channel row
-                // has already been inserted.
+                // Setting InnerXml throws on malformed XML after placeholder substitution. The
+                // title and item name are XML-escaped before substitution. This happens after the
+                // channel row has already been inserted.
                 docFragment.InnerXml = nodeTemplate;
                 root.AppendChild(docFragment);
 
@@ -445,10 +445,12 @@ namespace RalviRio.Admin
             catch (Exception e)
             {
                 WriteLog("修改频道信息过程中出现错误：<span>" + e.Message + "</span>",3);
+                JcChannelProvider.Current.ReloadChannelList();
+                JcMessageBox.Show(this, "修改频道信息失败");
+                return;
             }
             
-            // This runs even after an exception has been caught and logged above, so the success
-            // message also shows when the save failed.
+            // This runs only when the save above completed without an exception.
             JcChannelProvider.Current.ReloadChannelList();
             JcMessageBox.Show(this, "成功修改编号为" + Request.QueryString["ChannelID"] + "的频道");
         }
@@ -780,8 +782,8 @@ namespace RalviRio.Admin
                     nodeTemplate = nodeTemplate.Replace("{Just:KeyID}", s.ChannelID.ToString());
                     nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", sSortNum);
                     nodeTemplate = nodeTemplate.Replace("{Just:ChannelID}", s.ChannelID.ToString());
-                    nodeTemplate = nodeTemplate.Replace("{Just:Title}", s.Title);
-                    nodeTemplate = Regex.Replace(nodeTemplate, @"{Just:ItemName}", s.ItemName);
+                    nodeTemplate = nodeTemplate.Replace("{Just:Title}", System.Security.SecurityElement.Escape(s.Title));
+                    nodeTemplate = Regex.Replace(nodeTemplate, @"{Just:ItemName}", System.Security.SecurityElement.Escape(s.ItemName));
 
                     docFragment.InnerXml = nodeTemplate;
                     root.AppendChild(docFragment);

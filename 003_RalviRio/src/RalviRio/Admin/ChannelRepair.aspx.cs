@@ -90,11 +90,11 @@ namespace RalviRio.Admin
                     nodeTemplate = nodeTemplate.Replace("{Just:SortNum}", sSortNum);
                     nodeTemplate = nodeTemplate.Replace("{Just:ChannelID}", channel.ChannelID.ToString());
 
-                    nodeTemplate = nodeTemplate.Replace("{Just:Title}", channel.Title);
-                    nodeTemplate = nodeTemplate.Replace("{Just:ItemName}", channel.ItemName);
+                    nodeTemplate = nodeTemplate.Replace("{Just:Title}", System.Security.SecurityElement.Escape(channel.Title));
+                    nodeTemplate = nodeTemplate.Replace("{Just:ItemName}", System.Security.SecurityElement.Escape(channel.ItemName));
 
-                    // Setting InnerXml parses the filled-in template. A title containing XML
-                    // markup characters can make it throw, which ends the whole repair.
+                    // Setting InnerXml parses the filled-in template. The title and item name are
+                    // XML-escaped before substitution.
                     xf.InnerXml = nodeTemplate;
                     root.AppendChild(xf);
                     xd.Save(tagetPath);
@@ -129,7 +129,7 @@ namespace RalviRio.Admin
                     }
 
                     typeTemplateNode = typeTemplateNode.Replace("{Just:Module}", channel.ModuleID.ToString());
-                    typeTemplateNode = typeTemplateNode.Replace("{Just:Title}", channel.Title);
+                    typeTemplateNode = typeTemplateNode.Replace("{Just:Title}", System.Security.SecurityElement.Escape(channel.Title));
                     typeTemplateNode = typeTemplateNode.Replace("{Just:ChannelID}", channel.ChannelID.ToString());
                     typeTemplateNode = typeTemplateNode.Replace("{Just:ChannelIDir}", channel.Catalog);
                     typeTemplateNode = typeTemplateNode.Replace("{Just:TargetIndex}", targetIndex);
