@@ -23,7 +23,6 @@ namespace RalviRio.Admin
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!IsPostBack)
             {
                 switch (base.GetRequestInt("ModuleID", 0))
                 {
@@ -40,7 +39,8 @@ namespace RalviRio.Admin
                         base.CheckAdminPage("个人文章管理,部门文章管理,所有文章管理", false);
                         break;
                 }
-                this.InitCommentList();
+                if (!IsPostBack)
+                    this.InitCommentList();
             }
         }
         #region 初始化评论列表
@@ -60,7 +60,7 @@ namespace RalviRio.Admin
             }
             catch (Exception ex)
             {
-                base.ShowResult("载入<span>["+JcModuleHelper .GetModuleName (GetRequestInt("ModuleID",0)) +"ID："+GetRequestString("RecordID","0")+"]</span>的评论列表时出现异常："+ex.Message,JcCmsEnum.ErrorType.Error );
+                base.ShowResult("载入<span>["+JcModuleHelper .GetModuleName (GetRequestInt("ModuleID",0)) +"ID："+HttpUtility.HtmlEncode(GetRequestString("RecordID","0"))+"]</span>的评论列表时出现异常："+ex.Message,JcCmsEnum.ErrorType.Error );
             }
         }
         #endregion
@@ -75,12 +75,12 @@ namespace RalviRio.Admin
                     sIDList = ToIDList(sIDList);
                 }
                 int iCount=JcCommentRSet.DeleteComment(sIDList);
-                base.ShowResult("共计删除<span>["+ JcModuleHelper .GetModuleName (GetRequestInt("ModuleID",0))+"ID：" + GetRequestString("RecordID", "0") + "]</span>的评论<span>" +iCount.ToString()+"</span>条",JcCmsEnum.ErrorType.Ok);
+                base.ShowResult("共计删除<span>["+ JcModuleHelper .GetModuleName (GetRequestInt("ModuleID",0))+"ID：" + HttpUtility.HtmlEncode(GetRequestString("RecordID", "0")) + "]</span>的评论<span>" +iCount.ToString()+"</span>条",JcCmsEnum.ErrorType.Ok);
                 this.InitCommentList();
             }
             catch (Exception ex)
             {
-                base.ShowResult("批量删除<span>[" + JcModuleHelper.GetModuleName(GetRequestInt("ModuleID", 0)) + "ID：" + GetRequestString("RecordID", "0") + "]</span>的评论时出现异常："+ex.Message,JcCmsEnum.ErrorType.Error );
+                base.ShowResult("批量删除<span>[" + JcModuleHelper.GetModuleName(GetRequestInt("ModuleID", 0)) + "ID：" + HttpUtility.HtmlEncode(GetRequestString("RecordID", "0")) + "]</span>的评论时出现异常："+ex.Message,JcCmsEnum.ErrorType.Error );
             }
         }
 
