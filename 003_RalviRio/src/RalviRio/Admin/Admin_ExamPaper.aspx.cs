@@ -79,6 +79,14 @@ namespace RalviRio.Admin
                             try
                             {
                                 JcExamPaperRecord record = new JcExamPaperRecord(Convert.ToInt32(Request.QueryString["PaperID"]));
+                                if (JcMemberRecord.CheckAdminPower("所有试卷管理") != JcMemberLoginInfo.LoginStatus.Administrator)
+                                {
+                                    record.FillTable();
+                                    if (record.EOF || Convert.ToString(record["MemberGroup"]) != JcMemberRecord.GetLoginInfo().MemberGroup.ToString())
+                                    {
+                                        throw new Exception("无权删除该试卷");
+                                    }
+                                }
                                 record.Delete();
                                 base.ShowResult("成功删除编号为[" + Request.QueryString["PaperID"] + "]试卷", JcCmsEnum.ErrorType.Ok);
                                 this.LoadPaperList("");
@@ -200,6 +208,11 @@ namespace RalviRio.Admin
                 {
                     record = new JcExamPaperRecord(Convert.ToInt32(Request.QueryString["PaperID"]));
                     record.FillTable();
+                    if (JcMemberRecord.CheckAdminPower("所有试卷管理") != JcMemberLoginInfo.LoginStatus.Administrator
+                        && (record.EOF || Convert.ToString(record["MemberGroup"]) != JcMemberRecord.GetLoginInfo().MemberGroup.ToString()))
+                    {
+                        throw new Exception("无权修改该试卷");
+                    }
                 }
                 else
                 {
@@ -259,7 +272,12 @@ namespace RalviRio.Admin
                 {
                     //批量删除
                     case "批量删除":
-                        JcDbFactory.ExecuteNonQuery("delete from JT_ExamPaper where id in(" + sIDList + ")");
+                        string sDelWhere = "id in(" + sIDList + ")";
+                        if (JcMemberRecord.CheckAdminPower("所有试卷管理") != JcMemberLoginInfo.LoginStatus.Administrator)
+                        {
+                            sDelWhere += " and MemberGroup = " + JcMemberRecord.GetLoginInfo().MemberGroup.ToString();
+                        }
+                        JcDbFactory.ExecuteNonQuery("delete from JT_ExamPaper where " + sDelWhere);
                         base.ShowResult("成功删除ID为<span>[" + sIDList + "]</span>的试卷", JcCmsEnum.ErrorType.Ok);
                         break;
                 }
