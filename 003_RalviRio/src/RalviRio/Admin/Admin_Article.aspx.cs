@@ -147,7 +147,7 @@ namespace RalviRio.Admin
 							else
 							{
 								//如果是受限管理员，那么调用管理范围控制的内容删除方法，在方法内部执行了权限判断
-								iResult = JcArticleRecord.DeleteByClassID(Convert.ToInt32(Request.QueryString["ArticleID"]), ChannelClassAdminPower.AdminClassAdd);
+								iResult = JcArticleRecord.DeleteByClassID(Convert.ToInt32(Request.QueryString["ArticleID"]), ChannelClassAdminPower.AdminClassManage);
 							}
 							if (iResult > 0)
 							{
@@ -377,6 +377,14 @@ namespace RalviRio.Admin
 
 				//载入记录
 				rdSave.FillTable();
+                if (iID != 0
+                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.SuperPower
+                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.ManagePower
+                    && ("," + ChannelClassAdminPower.AdminClassManage + ",").IndexOf("," + rdSave["ClassID"] + ",") < 0)
+                {
+                    ShowResult("您没有修改该" + ChannelName + "的权限", EnumResult.iconError);
+                    return;
+                }
 
                 //编辑内容存储
                 rdSave["Content"] = txtContent.Value;

@@ -185,7 +185,7 @@ namespace RalviRio.Admin
                                 //当不是管理员时,删除该会员管理范围内的该ID图片
                                 iResult = JcPictureRecord.DeleteByClassID(
                                     Convert.ToInt32(Request.QueryString["PictureID"]),
-                                    this.ChannelClassAdminPower.AdminClassAdd) ;
+                                    this.ChannelClassAdminPower.AdminClassManage) ;
                             }
 
                             if (iResult > 0)
@@ -388,6 +388,15 @@ namespace RalviRio.Admin
 
                 record.FillTable() ;
                     
+                if (iPictureID != 0
+                    && this.ChannelClassAdminPower.ChannelAdminPower != Just.CmsKenel.Model.JcChannelPowerInfo.ChannelAdminPowerOption.Super
+                    && this.ChannelClassAdminPower.ChannelAdminPower != Just.CmsKenel.Model.JcChannelPowerInfo.ChannelAdminPowerOption.ChannelManager
+                    && ("," + this.ChannelClassAdminPower.AdminClassManage + ",").IndexOf("," + record["ClassID"] + ",") < 0)
+                {
+                    base.ShowResult("您没有修改该" + base.ChannelName + "的权限", 3) ;
+                    return ;
+                }
+
                 record["Content"] = this.txtPicContent.Value ;
                 record["Hits"] = this.txtHits.Text ;
                 record["HtmlPath"] = this.txtHtmlPath.Text ;

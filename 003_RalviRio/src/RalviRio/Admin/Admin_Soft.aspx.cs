@@ -160,7 +160,7 @@ namespace RalviRio.Admin
                             else
                             {
                                 // 删除
-                                intDel = JcSoftRecord.DeleteByClassID(Convert.ToInt32(Request.QueryString["SoftID"]), ChannelClassAdminPower.AdminClassAdd);
+                                intDel = JcSoftRecord.DeleteByClassID(Convert.ToInt32(Request.QueryString["SoftID"]), ChannelClassAdminPower.AdminClassManage);
                             }
 
                             // 显示操作结果提示
@@ -400,6 +400,14 @@ namespace RalviRio.Admin
                 JcSoftRecord rs = new JcSoftRecord(iSoftID);
                 // 载入数据
                 rs.FillTable();
+                if (iSoftID != 0
+                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.SuperPower
+                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.ManagePower
+                    && ("," + ChannelClassAdminPower.AdminClassManage + ",").IndexOf("," + rs["ClassID"] + ",") < 0)
+                {
+                    ShowResult("您没有修改该" + ChannelName + "的权限", JalbeDex.Base.JMessageBoardType.Error);
+                    return;
+                }
 
                 // 写入数据
                 rs["Content"] = txtSoftContent.Value;
