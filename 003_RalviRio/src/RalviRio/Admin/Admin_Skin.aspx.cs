@@ -107,11 +107,11 @@ namespace RalviRio.Admin
                 XmlElement root = xDoc.DocumentElement;
                 root.GetElementsByTagName("SkinName")[0].InnerText = sSkinSpaceName;
                 xDoc.Save(HttpContext.Current.Server.MapPath(JcWeb.GetAppSetting("RootPath") + "Config/CmsSetting.config"));
-                ShowResult("安装<span>[" + sSkinSpaceName + "]</span>风格成功", 1);
+                ShowResult("安装<span>[" + HttpUtility.HtmlEncode(sSkinSpaceName) + "]</span>风格成功", 1);
             }
             catch (Exception exp)
             {
-                ShowResult("将<span>[" + sSkinSpaceName + "]</span>设置为当前风格时出现异常：" + exp.Message, 3);
+                ShowResult("将<span>[" + HttpUtility.HtmlEncode(sSkinSpaceName) + "]</span>设置为当前风格时出现异常：" + exp.Message, 3);
             }
         }
 
