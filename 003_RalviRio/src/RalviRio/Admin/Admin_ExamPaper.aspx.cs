@@ -109,7 +109,7 @@ namespace RalviRio.Admin
                 {
                     divInfo.Visible = false;
                     divList.Visible = true;
-                    LoadPaperList("");
+                    LoadPaperList(Request.QueryString["Keyword"] ?? "");
                 }
             }
         }
@@ -140,6 +140,7 @@ namespace RalviRio.Admin
                 rset.Load();
                 PageButton.PageCount = rset.PageCount;
                 PageButton.Page = rset.Page;
+                if (sKeyword.Length > 0) PageButton.LinkPath = "Admin_ExamPaper.aspx?Keyword=" + HttpUtility.UrlEncode(sKeyword, Request.ContentEncoding);
                 dlPaperList.DataSource = rset.DataSource;
                 dlPaperList.DataBind();
             }

@@ -84,7 +84,7 @@ namespace RalviRio.Admin
                                 pnlSpecialList.Visible = true;
                                 break;
                             default:
-                                InitSpecialList("");
+                                InitSpecialList(Request.QueryString["Keyword"] ?? "");
                                 pnlSpecialList.Visible = true;
                                 break;
                         }
@@ -121,7 +121,7 @@ namespace RalviRio.Admin
                 if (sKeyword.Length > 0)
                 {
                     set.SearchSpecial(iModuleID, sKeyword);
-                    pbSpecial.LinkPath = "Admin_Special.aspx?ModuleID=" + iModuleID.ToString() + "&type=manage";
+                    pbSpecial.LinkPath = "Admin_Special.aspx?ModuleID=" + iModuleID.ToString() + "&type=manage&Keyword=" + HttpUtility.UrlEncode(sKeyword, Request.ContentEncoding);
                 }
                 else
                 {
