@@ -198,7 +198,7 @@ namespace Tests
         {
             admin.Get("Admin/Admin_Vote.aspx?type=add");
             admin.PostBack(Fields("txtVoteTheme", "测试投票", "ddlVoteType", "0", "ddlLimitType", "0", "jdsEndTime", "2030-01-01",
-                "newOption", "选项甲,选项乙", "btnSave", "保存"));
+                "newOption", "选项甲,17\"显示器", "btnSave", "保存"));
             string theme = site.Scalar("select ID from JT_VoteTheme where Title=@p0", "测试投票").ToString();
             Assert.Equal(2, Convert.ToInt32(site.Scalar("select count(*) from JT_VoteOption where ThemeID=@p0", theme)));
 
@@ -209,8 +209,12 @@ namespace Tests
             admin.Get("Admin/Admin_Vote.aspx?type=edit&ThemeID=" + theme);
             // 增加选项 clones the first row of its container (AddOption): the new-option row, not a saved option
             Assert.Contains("<div><div class=\"SingleModule\"><input type=\"text\" name=\"newOption\" />", admin.Html);
-            admin.PostBack(Fields("editOptionID", option, "editOption" + option, "选项丙", "newOption", "", "btnSave", "保存"));
+            string second = site.Scalar("select max(ID) from JT_VoteOption where ThemeID=@p0", theme).ToString();
+            // a browser posts the text box's value as shown, quote included
+            string shown = HttpUtility.HtmlDecode(Regex.Match(admin.Html, "name=\"editOption" + second + "\" class=\"dataInput\" value=\"([^\"]*)\"").Groups[1].Value);
+            admin.PostBack(Fields("editOptionID", option + "," + second, "editOption" + option, "选项丙", "editOption" + second, shown, "newOption", "", "btnSave", "保存"));
             Assert.Equal("选项丙", site.Scalar("select Title from JT_VoteOption where ThemeID=@p0", theme));
+            Assert.Equal("17\"显示器", site.Scalar("select Title from JT_VoteOption where ID=@p0", second));
         }
 
         // A friend link is added (a sort number that is not a number is refused) and checked through

@@ -115,7 +115,7 @@ namespace RalviRio.Admin
                     DataTable dt = jcVoteTheme.GetOptions();
                     foreach (DataRow row in dt.Rows)
                     {
-                        m_sOptionList += string.Format("<div class=\"SingleModule\"><input type=\"hidden\" name=\"editOptionID\" value=\"{0}\" /><input type=\"text\" name=\"editOption{0}\" class=\"dataInput\" value=\"{1}\" /> <img src=\"../skin/just/icon/del.gif\" alt=\"点击删除一个选项\" class=\"btnIcon\" onclick=\"RemoveVoteOption(this)\" /></div>", Convert.ToString(row["ID"]), Convert.ToString(row["Title"]));
+                        m_sOptionList += string.Format("<div class=\"SingleModule\"><input type=\"hidden\" name=\"editOptionID\" value=\"{0}\" /><input type=\"text\" name=\"editOption{0}\" class=\"dataInput\" value=\"{1}\" /> <img src=\"../skin/just/icon/del.gif\" alt=\"点击删除一个选项\" class=\"btnIcon\" onclick=\"RemoveVoteOption(this)\" /></div>", Convert.ToString(row["ID"]), System.Web.HttpUtility.HtmlEncode(Convert.ToString(row["Title"])));
                     }
                 }
             }
