@@ -150,6 +150,13 @@ namespace RalviRio.Admin
 
         protected void btnBatchManage_Click(object sender, EventArgs e)
         {
+            this.sOrderType = (this.Request.QueryString["type"] ?? "").ToLower();
+            string sAdminPage = this.GetAdminPageName(this.sOrderType);
+            if (sAdminPage == null)
+            {
+                return;
+            }
+            this.CheckAdminPage(sAdminPage);
             string sIDList = "0";
             if (this.Request.Form["IDList"] != null && this.Request.Form["IDList"].Length > 0
                 && Regex.IsMatch(this.Request.Form["IDList"], @"^\s*\d+(\s*,\s*\d+)*\s*$"))
@@ -173,6 +180,17 @@ namespace RalviRio.Admin
             {
                 this.WriteLog("执行订单批量管理过程中出现错误：<span>" + ex.Message + "</span>", JcResultButtonType.Error);
             }
+        }
+
+        private string GetAdminPageName(string sType)
+        {
+            switch (sType)
+            {
+                case "lineorder": return "线路预订";
+                case "rummeryorder": return "酒店预订";
+                case "ticketorder": return "票务预订";
+            }
+            return null;
         }
 
         protected string GetCoustomContent(string sFiledKeys, string sFiledValues)
