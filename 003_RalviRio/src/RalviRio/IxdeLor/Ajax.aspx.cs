@@ -46,7 +46,7 @@ namespace RalviRio.IxdeLor
                     sbReturn.Append(",");
                 }
                 sbReturn.AppendFormat("{{ClassID:{0}, ClassTitle:'{1}', ParentID:{2}}}",
-                    dtTmp.Rows[i]["ID"], dtTmp.Rows[i]["Title"], dtTmp.Rows[i]["ParentID"]);
+                    dtTmp.Rows[i]["ID"], HttpUtility.JavaScriptStringEncode(Convert.ToString(dtTmp.Rows[i]["Title"])), dtTmp.Rows[i]["ParentID"]);
             }
             sbReturn.Append("]");
             Response.Write(sbReturn.ToString());
