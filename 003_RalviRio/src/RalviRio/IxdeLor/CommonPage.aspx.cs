@@ -161,9 +161,13 @@ namespace RalviRio.IxdeLor
                         break;
                     case "loginout":
                         JcMemberRecord.LoginOut();
-                        if (Request.QueryString["BackUrl"] != null)
+                        string sBackUrl = Request.QueryString["BackUrl"];
+                        Uri backUri;
+                        if (sBackUrl != null && Uri.TryCreate(Request.Url, sBackUrl, out backUri)
+                            && (backUri.Scheme == Uri.UriSchemeHttp || backUri.Scheme == Uri.UriSchemeHttps)
+                            && backUri.Host.Equals(Request.Url.Host, StringComparison.OrdinalIgnoreCase))
                         {
-                            Response.Redirect(Request.QueryString["BackUrl"]);
+                            Response.Redirect(backUri.AbsoluteUri);
                         }
                         else
                         {
