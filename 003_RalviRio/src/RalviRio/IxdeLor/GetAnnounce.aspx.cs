@@ -24,7 +24,7 @@ namespace RalviRio.IxdeLor
 
 
             sb.Append("</marquee>");
-            Response.Write("document.getElementById('announceData').innerHTML = '" + sb.ToString() + "';");
+            Response.Write("document.getElementById('announceData').innerHTML = '" + sb.ToString().Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029") + "';");
             
         }
     }
