@@ -71,6 +71,15 @@ namespace RalviRio.IxdeLor
                 dlMemberList.DataBind();
                 PageButton.PageCount = mrs.PageCount;
                 PageButton.Page = 1;
+                PageButton.LinkPath = string.Format("MiniMemberList.aspx?type=manage&selectMode={6}&GroupID={0}&MemberID={1}&RealName={2}&BeginTime={3}&EndTime={4}&IsLocked={5}",
+                    HttpUtility.UrlEncode(ddlSearchMemberGroup.SelectedValue, Request.ContentEncoding),
+                    HttpUtility.UrlEncode(tboxSearchMemberID.Text, Request.ContentEncoding),
+                    HttpUtility.UrlEncode(tboxSearchRealName.Text, Request.ContentEncoding),
+                    HttpUtility.UrlEncode(jdsSearchBeginTime.Value, Request.ContentEncoding),
+                    HttpUtility.UrlEncode(jdsSearchEndTime.Value, Request.ContentEncoding),
+                    HttpUtility.UrlEncode(ddlSearchIsLocked.SelectedValue, Request.ContentEncoding),
+                    HttpUtility.UrlEncode(Request.QueryString["selectMode"], Request.ContentEncoding)
+                    );
             }
             catch (Exception exp)
             {
