@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Web;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Just.Web;
@@ -46,7 +47,7 @@ namespace RalviRio.IxdeLor
             }
             if (sPath.Length > 0)
             {
-                spnFileManageTitle.Text = "当前目录: " + sPath;
+                spnFileManageTitle.Text = "当前目录: " + HttpUtility.HtmlEncode(sPath);
                 JcUpfileManage jcUpfileManage = new JcUpfileManage();
                 DataTable dtFileList = jcUpfileManage.GetFilesByDirectory(sPath, sUploadPath);
                 if (!sPath.Equals(sUploadPath))
@@ -55,9 +56,9 @@ namespace RalviRio.IxdeLor
                     spnParent.Text = string.Format(
                         "<a href=\"?type={3}&View={2}&Path={1}\"><img src=\"{0}skin/just/fileicon/parent.gif\" alt=\"返回上一层\"></a>", 
                         JcGlobalMessage.GetMessage().RootPath,
-                        sParentPath.Substring(0, sParentPath.LastIndexOf("/") + 1),
-                        GetRequestString("View", "Text"),
-                        GetRequestString("type","image"));
+                        HttpUtility.UrlEncode(sParentPath.Substring(0, sParentPath.LastIndexOf("/") + 1)),
+                        HttpUtility.UrlEncode(GetRequestString("View", "Text")),
+                        HttpUtility.UrlEncode(GetRequestString("type","image")));
                 }
                 dlFileList.DataSource = dtFileList;
                 dlFileList.DataBind();
@@ -83,8 +84,8 @@ namespace RalviRio.IxdeLor
                     sFileExt,
                     sFileName,
                     sRelativePath,
-                    GetRequestString("View","Text"),
-                    GetRequestString("type","image"));
+                    HttpUtility.UrlEncode(GetRequestString("View","Text")),
+                    HttpUtility.UrlEncode(GetRequestString("type","image")));
             }
             else
             {
@@ -109,8 +110,8 @@ namespace RalviRio.IxdeLor
                     sFileExt,
                     sFileName,
                     sRelativePath,
-                    GetRequestString("View", "Text"), 
-                    GetRequestString("type", "image"));
+                    HttpUtility.UrlEncode(GetRequestString("View", "Text")), 
+                    HttpUtility.UrlEncode(GetRequestString("type", "image")));
             }
             else //判断是否为目录文件夹属性
             {
