@@ -126,8 +126,8 @@ namespace RalviRio.IxdeLor
                                 , sFileExt
                                 , sFileName
                                 , sRelativePath
-                                , base.GetRequestString("View", "Text")
-                                , base.GetRequestString("type", "image")
+                                , HttpUtility.UrlEncode(base.GetRequestString("View", "Text"))
+                                , HttpUtility.UrlEncode(base.GetRequestString("type", "image"))
                                 );
             }
             else
@@ -152,8 +152,8 @@ namespace RalviRio.IxdeLor
                                 , sFileExt
                                 , sFileName
                                 , sRelativePath
-                                , base.GetRequestString("View", "Text")
-                                , base.GetRequestString("type", "image")
+                                , HttpUtility.UrlEncode(base.GetRequestString("View", "Text"))
+                                , HttpUtility.UrlEncode(base.GetRequestString("type", "image"))
                                 );
             }
             else
