@@ -90,7 +90,7 @@ namespace RalviRio.member
                             spnIsRead.CssClass = "redText";
                         }
                         spnAddTime.Text = Convert.ToString(pm["AddTime"]);
-                        spnContent.Text = Convert.ToString(pm["Content"]);
+                        spnContent.Text = HttpUtility.HtmlEncode(Convert.ToString(pm["Content"]));
 
                         //控制删除操作
                         if (Convert.ToString(pm["Receiver"]).Equals(JcMemberRecord.GetLoginInfo().MemberID))
