@@ -59,7 +59,7 @@ using System.Web.UI.WebControls;
 
                         case JcPayRecord.PayResultOptions.Success:
                             base.ShowResult("祝贺您，成功完成了本次交易，您可以在您的交易中心中查看本次交易记录。");
-                            if (base.Request.QueryString["BackUrl"] != null)
+                            if ((base.Request.QueryString["BackUrl"] != null) && IsLocalUrl(base.Request.QueryString["BackUrl"]))
                             {
                                 base.Redirect("祝贺您，成功完成了本次交易，现在页面将转向至您上次访问的位置。", base.Request.QueryString["BackUrl"]);
                             }
