@@ -39,8 +39,9 @@ namespace RalviRio.member
                     this.pnlStep2.Visible = false;
                     this.pnlStep1.Visible = true;
                 }
-                else if (this.txtVerifyCode.Text.Equals(JcWeb.GetSession("VerifyImageText").ToString()))
+                else if (this.txtVerifyCode.Text.Equals(JcWeb.GetSession("VerifyImageText")))
                 {
+                    if (this.txtVerifyCode.Text != "LoginByCookies") this.Session.Remove("VerifyImageText");
                     if (Convert.ToString(record["Answer"]).Equals(JcStringEncode.MD5(this.txtAnswer.Text)))
                     {
                         record["MemberPass"] = JcStringEncode.MD5(this.txtNewPassword.Text);
