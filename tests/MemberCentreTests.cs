@@ -51,7 +51,7 @@ namespace Tests
             Assert.Contains("未注册", main);
         }
 
-        // M2: the login page refuses a wrong code and a wrong password, then logs in and lands on the
+        // The login page refuses a wrong code and a wrong password, then logs in and lands on the
         // member centre's frames. The image's text can't be read here: the home page's login box
         // leaves "LoginByCookies" as the session's code.
         [Fact]
@@ -70,7 +70,7 @@ namespace Tests
             Assert.Contains("<span id=\"spnMemberID\">login_he</span>", client.Get("Member/Member_Main.aspx"));
         }
 
-        // M4: the security answer and the code are checked before the new password is set, which then logs in.
+        // The security answer and the code are checked before the new password is set, which then logs in.
         [Fact]
         public void ForgottenPasswordIsResetWithTheAnswerAndTheCode()
         {
@@ -94,7 +94,7 @@ namespace Tests
             Assert.Contains("find_lu", site.HomeLogin("find_lu", "newpass1").Html);
         }
 
-        // M1: a taken name (the Ajax check and the form) and an empty required field are refused.
+        // A taken name (the Ajax check and the form) and an empty required field are refused.
         [Fact]
         public void RegistrationRefusesATakenNameAndAnEmptyPassword()
         {
@@ -112,7 +112,7 @@ namespace Tests
             Assert.Contains("\"value\":true", client.Post(CheckMemberID, Fields("sMemberID", "reg_sun")));
         }
 
-        // M5: the profile is saved and shown again as stored (sex 0 = 男); a wrong old password keeps the password.
+        // The profile is saved and shown again as stored (sex 0 = 男); a wrong old password keeps the password.
         [Fact]
         public void ProfileIsSavedAndTheOldPasswordIsChecked()
         {
@@ -132,7 +132,7 @@ namespace Tests
             Assert.Matches("id=\"rdbBoy\"[^>]*checked", html);
         }
 
-        // M6: the base résumé (its required name first) marks the member as having one; education rows
+        // The base résumé (its required name first) marks the member as having one; education rows
         // are added, edited and deleted through the list's links; the page's stylesheet is served.
         [Fact]
         public void ResumeBaseAndEducationRows()
@@ -174,7 +174,7 @@ namespace Tests
             Assert.Equal(System.Net.HttpStatusCode.OK, client.Status);
         }
 
-        // M7: a member with a résumé applies (the Ajax method the job pages call) and sees the
+        // A member with a résumé applies (the Ajax method the job pages call) and sees the
         // applications; one is deleted, a second delete of it is refused.
         [Fact]
         public void JobApplicationsAreListedAndDeleted()
@@ -196,7 +196,7 @@ namespace Tests
             Assert.StartsWith("失败!", Result(client.Html));
         }
 
-        // M10: the papers of the member's group link to the exam page; a taken exam (its JT_ExamResult
+        // The papers of the member's group link to the exam page; a taken exam (its JT_ExamResult
         // row, which the exam page writes on the start) leaves the list for the results; a visitor is
         // sent to the login.
         [Fact]
@@ -246,7 +246,7 @@ namespace Tests
             Assert.Contains("不存在", Result(receiver.Html));
         }
 
-        // M9: a visitor is sent to the login; a member's articles are added unchecked in the article channel's class,
+        // A visitor is sent to the login; a member's articles are added unchecked in the article channel's class,
         // the admin finds them unchecked in that channel and checks one, which a visitor reads; the other is edited
         // and deleted, the list staying shown; another's is refused.
         [Fact]
@@ -291,7 +291,7 @@ namespace Tests
             Assert.DoesNotContain("会员投稿（改）", client.Html);
         }
 
-        // M11: the paid download's buy link (its ProductParam encrypted with the EncryptKey setting) puts
+        // The paid download's buy link (its ProductParam encrypted with the EncryptKey setting) puts
         // the soft into the cart once; paying without money is refused; a removed product goes, the rest
         // of the cart is shown; after a top-up it is paid in the same session, the money taken, and the
         // download allowed.

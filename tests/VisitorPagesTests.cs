@@ -51,7 +51,7 @@ namespace Tests
             return client;
         }
 
-        // V1: channel index -> view page (Hits + 1, previous/next links), the article's previous/next
+        // Channel index -> view page (Hits + 1, previous/next links), the article's previous/next
         // links (rows with their ChannelID), list pages by class, and the announcement page from the home page.
         [Fact]
         public void ViewPagesCountHitsAndLinkTheirNeighbours()
@@ -76,7 +76,7 @@ namespace Tests
             Assert.Contains("<p>注册会员可以应聘职位和参加考试。</p>", client.Get(Link(announce, "下一条：<a href=\"([^\"]*)\">欢迎注册会员")));
         }
 
-        // V2: the guestbook form posts to GuestBook.aspx (JcGuestBookPost), the message is listed; a
+        // The guestbook form posts to GuestBook.aspx (JcGuestBookPost), the message is listed; a
         // second post in the same session within PostTimeSpan is refused.
         [Fact]
         public void GuestBookMessageIsPostedAndFloodingIsRefused()
@@ -97,7 +97,7 @@ namespace Tests
             Assert.DoesNotContain(name + "又来", list);
         }
 
-        // V3: the view page's comment link leads to Comment/Post.aspx (JcCommentPost); the comment is
+        // The view page's comment link leads to Comment/Post.aspx (JcCommentPost); the comment is
         // counted in the picture's CommentSum and shows on its view page and the comment list page.
         [Fact]
         public void CommentIsPostedFromThePictureViewPage()
@@ -123,7 +123,7 @@ namespace Tests
             Assert.DoesNotContain(text, client.Get("Soft/View.aspx?SoftID=" + id));
         }
 
-        // V4: the home page's poll posts to VoteResult.aspx (JcVoteInfo -> JcVoteThemeRecord.Vote), which
+        // The home page's poll posts to VoteResult.aspx (JcVoteInfo -> JcVoteThemeRecord.Vote), which
         // shows the count with the vote; a second vote and a vote without an option are refused.
         [Fact]
         public void VoteIsCountedOnceAndShownOnTheResultPage()
@@ -143,7 +143,7 @@ namespace Tests
             Assert.Contains("下载中心：" + (count + 1) + " 票", site.NewClient().Get("IxdeLor/VoteResult.aspx"));
         }
 
-        // V5: an order (JcOrderPost -> JT_GuestBook BookType 1) and a line booking (JcCustomOrderForm with
+        // An order (JcOrderPost -> JT_GuestBook BookType 1) and a line booking (JcCustomOrderForm with
         // Config/CustomOrder/lineorder.config) land on Order.aspx and in the admin's lists; a second post
         // in the same session is refused.
         [Fact]
@@ -169,7 +169,7 @@ namespace Tests
             Assert.Contains(person, admin.Get("Admin/CustomOrder.aspx?type=lineorder"));
         }
 
-        // V6: the search form (JcSearchForm, Search() in js/just.js) leads to the module's list page with
+        // The search form (JcSearchForm, Search() in js/just.js) leads to the module's list page with
         // the keyword as escape() writes it; matches are marked, other titles left out, also on the pager's link.
         [Fact]
         public void SearchListsTheMatchingTitles()
@@ -186,7 +186,7 @@ namespace Tests
             Assert.Contains("很抱歉,找不到列表记录", client.Get("Article/List.aspx?Keyword=zzz"));
         }
 
-        // V7: registering on register.aspx logs the member in; a taken name is refused; the home page's
+        // Registering on register.aspx logs the member in; a taken name is refused; the home page's
         // login form logs in.
         [Fact]
         public void VisitorRegistersAndLogsInFromTheFrontForms()
@@ -198,7 +198,7 @@ namespace Tests
             Assert.Contains("欢迎您，" + name, site.HomeLogin(name, "pass123").Html);
         }
 
-        // V8: the job pages (JcJobList, JcJobInfo) and applying through AddMyJob ->
+        // The job pages (JcJobList, JcJobInfo) and applying through AddMyJob ->
         // JcMemberJobRecord.AddNewMemberJob: a guest, a member without a résumé and a member at
         // MemberJobLimitNum are refused; an application counts once and is renewed after.
         [Fact]
@@ -224,7 +224,7 @@ namespace Tests
             Assert.Equal("{\"value\":0,\"error\":null}", apply(full, editor));
         }
 
-        // V9: exam.aspx?PaperID (JcExamInfo) asks a guest to log in; a member starts the paper linked from
+        // exam.aspx?PaperID (JcExamInfo) asks a guest to log in; a member starts the paper linked from
         // the member centre, sees its questions, cannot start it again, hands it in once (the answers
         // stored in JT_ExamMemberQuestion), and sees the admin's marking under 我的考试结果.
         [Fact]
@@ -261,7 +261,7 @@ namespace Tests
             Assert.Matches(@"<td>网站知识测试</td><td>[^<]*</td><td>100</td>\s*<td>已阅卷</td><td>通过</td>", member.Get("Member/Member_Exam.aspx?type=examine"));
         }
 
-        // V10: the soft page's download link (IxdeLor/DownPage.aspx) redirects to the file and counts
+        // The soft page's download link (IxdeLor/DownPage.aspx) redirects to the file and counts
         // the download; a soft that costs money asks a guest to log in and a member who has not
         // bought it to buy it, and lets its buyer download it.
         [Fact]
@@ -288,7 +288,7 @@ namespace Tests
             Assert.Contains("下载次数：1", client.Get(paid));
         }
 
-        // V11: ?MySkin= on a page with JcCmsHeader sets the cookie that JcHttpModule reads to serve the
+        // ?MySkin= on a page with JcCmsHeader sets the cookie that JcHttpModule reads to serve the
         // root pages from www/<skin>/aspx/.
         [Fact]
         public void SkinIsSwitchedWithMySkin()
@@ -304,7 +304,7 @@ namespace Tests
             Assert.Contains("<body>", site.NewClient().Get("index.aspx"));
         }
 
-        // V12: JcHttpModule's short URLs reach the channel templates generated into www/<skin>/aspx/:
+        // JcHttpModule's short URLs reach the channel templates generated into www/<skin>/aspx/:
         // /<module>view/<id> (<module>Info.aspx) and /<module>list/[<classid>_]<page> (<module>List.aspx, 20 rows a page).
         [Fact]
         public void ShortUrlsShowTheRecordsAndTheListPages()
