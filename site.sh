@@ -4,11 +4,11 @@
 #                                stand-in, fastcgi-mono-server4 and nginx, installs the site on its
 #                                first start (Install.aspx, as a site owner does) and prints the address
 #   ./site.sh stop [SITE_DIR]
-# SITE_DIR defaults to 003_RalviRio/src/RalviRio. Ports: SITE_PORT (8080), FCGI_PORT (9000),
+# SITE_DIR defaults to RalviRio/src/RalviRio. Ports: SITE_PORT (8080), FCGI_PORT (9000),
 # SQL_PORT (14330, written into the ConnStr of SITE_DIR/web.config). Pids and logs: SITE_DIR/App_Data/run.
 set -e
 ROOT=$(cd "$(dirname "$0")" && pwd)
-SITE=$(cd "${2:-$ROOT/003_RalviRio/src/RalviRio}" && pwd)
+SITE=$(cd "${2:-$ROOT/RalviRio/src/RalviRio}" && pwd)
 SITE_PORT=${SITE_PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9000}
 SQL_PORT=${SQL_PORT:-14330}
@@ -53,7 +53,7 @@ start() {
     user=""
     [ "$(id -u)" = 0 ] && user="user root;"
     sed -e "s|@USER@|$user|" -e "s|@RUN@|$RUN|g" -e "s|@SITE@|$SITE|g" -e "s|@PORT@|$SITE_PORT|g" \
-        -e "s|@FCGI_PORT@|$FCGI_PORT|g" "$ROOT/003_RalviRio/nginx.conf" >"$RUN/nginx.conf"
+        -e "s|@FCGI_PORT@|$FCGI_PORT|g" "$ROOT/RalviRio/nginx.conf" >"$RUN/nginx.conf"
     nginx -c "$RUN/nginx.conf"
     wait_port "$SITE_PORT"
 

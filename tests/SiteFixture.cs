@@ -46,14 +46,14 @@ namespace Tests
         {
             RepoDir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(RepoDir, "JustCms.slnx"))) RepoDir = Path.GetDirectoryName(RepoDir);
-            string source = Path.Combine(RepoDir, "003_RalviRio/src/RalviRio");
+            string source = Path.Combine(RepoDir, "RalviRio/src/RalviRio");
             Copy(source, SiteDir, source);
             string setting = Path.Combine(SiteDir, "Config/CmsSetting.config");
             File.WriteAllText(setting, Regex.Replace(File.ReadAllText(setting), "<SMTP>[^<]*</SMTP>", "<SMTP>" + SmtpHost + "</SMTP>"));
             // the installer removes itself from a site it has installed
             foreach (string name in new[] { "Install.aspx", "Install.html" })
                 if (!File.Exists(Path.Combine(SiteDir, name)))
-                    GitShow("003_RalviRio/src/RalviRio/" + name, Path.Combine(SiteDir, name));
+                    GitShow("RalviRio/src/RalviRio/" + name, Path.Combine(SiteDir, name));
             string installer = Path.Combine(SiteDir, "Install.aspx");
             if (!install) File.Move(installer, installer + ".held");
             env["SITE_PORT"] = FreePort().ToString();

@@ -29,7 +29,7 @@ namespace Tests
             int port = int.Parse(Regex.Match(ConfigurationManager.AppSettings["ConnStr"], @",(\d+)").Groups[1].Value);
             string args = string.Format("\"{0}\" --port {1} --db \"{2}\" --schema \"{3}\"",
                 Path.Combine(root, "stubs/SqlServer/bin/SqlServer.dll"), port, dbFile,
-                Path.Combine(root, "003_RalviRio/src/RalviRio/App_Data/JustCms.sql"));
+                Path.Combine(root, "RalviRio/src/RalviRio/App_Data/JustCms.sql"));
             server = Process.Start(new ProcessStartInfo("dotnet", args) { UseShellExecute = false });
             for (DateTime end = DateTime.Now.AddSeconds(60); ; Thread.Sleep(200))
             {
