@@ -481,8 +481,7 @@ namespace Just.CmsKenel.WebControls
                 }
                 else
                 {
-                    JcChannelInfo cInfo = JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(row["ChannelID"]));
-                    htCommonTags.Add("文章链接", cInfo == null ? "" : JcGlobalMessage.GetMessage().RootPath + cInfo.Catalog + "/View.aspx?ArticleID=" + row["ID"].ToString());
+                    htCommonTags.Add("文章链接", JcChannelProvider.Current.GetChannelDynamicViewPath(0, Convert.ToInt32(row["ChannelID"]), Convert.ToInt32(row["ID"])));
                 }
             }
         }

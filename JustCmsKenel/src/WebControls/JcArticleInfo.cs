@@ -200,8 +200,7 @@ namespace Just.CmsKenel.WebControls
                         }
                         else
                         {
-                            JcChannelInfo channelInfo = JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(dt.Rows[0]["ChannelID"]));
-                            sPath = channelInfo == null ? "" : JcGlobalMessage.GetMessage().RootPath + channelInfo.Catalog + "/View.aspx?ArticleID=" + dt.Rows[0]["ID"].ToString();
+                            sPath = JcChannelProvider.Current.GetChannelDynamicViewPath(0, Convert.ToInt32(dt.Rows[0]["ChannelID"]), Convert.ToInt32(dt.Rows[0]["ID"]));
                         }
                     }
 

@@ -130,8 +130,7 @@ namespace Just.CmsKenel.WebControls
                         }
                         else
                         {
-                            JcChannelInfo cInfo=JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(dtData.Rows[0]["ChannelID"]));
-                            sViewPath = cInfo == null ? "" : JcGlobalMessage.GetMessage().RootPath + cInfo.Catalog + "/View.aspx?PictureID=" + dtData.Rows[0]["ID"];
+                            sViewPath = JcChannelProvider.Current.GetChannelDynamicViewPath(2, Convert.ToInt32(dtData.Rows[0]["ChannelID"]), Convert.ToInt32(dtData.Rows[0]["ID"]));
                         }
                     }
                     return string.Format("<a href=\"{0}\">{1}</a>", sViewPath, dtData.Rows[0][1]);

@@ -380,8 +380,7 @@ public class JcPictureList : JcCmsListBase
 			}
 			else
 			{
-				JcChannelInfo eChannel=JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(row["ChannelID"]));
-				htCommonTags.Add("图片链接",eChannel == null ? "" : JcGlobalMessage.GetMessage().RootPath+eChannel.Catalog+"/View.aspx?PictureID="+row["ID"].ToString());	
+				htCommonTags.Add("图片链接",JcChannelProvider.Current.GetChannelDynamicViewPath(2, Convert.ToInt32(row["ChannelID"]), Convert.ToInt32(row["ID"])));
 			}
 		}
 		this.iRecordID=Convert.ToInt32(row["ID"]);

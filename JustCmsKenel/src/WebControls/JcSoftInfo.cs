@@ -149,8 +149,7 @@ namespace Just.CmsKenel.WebControls
                         }
                         else
                         {
-                            Model.JcChannelInfo jci = JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(dt.Rows[0]["ChannelID"]));
-                            sUrl = jci == null ? "" : JcGlobalMessage.GetMessage().RootPath + jci.Catalog + "/View.aspx?SoftID=" + dt.Rows[0]["ID"].ToString();
+                            sUrl = JcChannelProvider.Current.GetChannelDynamicViewPath(1, Convert.ToInt32(dt.Rows[0]["ChannelID"]), Convert.ToInt32(dt.Rows[0]["ID"]));
                         }
                     }
                     // Column 1 is Title in the select list, so the link text is the title.

@@ -163,8 +163,7 @@ namespace Just.CmsKenel.WebControls
 					this.htCommonTags.Add("软件链接",Just.CmsKenel.Html.JcChannelHtmlBase.GetChannelViewPath(Convert.ToInt32(row["ChannelID"]),Convert.ToInt32(row["ID"]),Convert.ToDateTime(row["Addtime"])));
 				else
 				{
-					JcChannelInfo info = JcChannelProvider.Current.GetChannelInfo(Convert.ToInt32(row["ChannelID"]));
-					this.htCommonTags.Add("软件链接",info == null ? "" : JcGlobalMessage.GetMessage().RootPath + info.Catalog + "/View.aspx?SoftID=" + row["ID"].ToString());
+					this.htCommonTags.Add("软件链接",JcChannelProvider.Current.GetChannelDynamicViewPath(1, Convert.ToInt32(row["ChannelID"]), Convert.ToInt32(row["ID"])));
 				}
 			}
 		}
