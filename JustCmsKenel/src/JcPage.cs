@@ -554,5 +554,15 @@ namespace Just.CmsKenel
                 return sIDList;
             }
         }
+
+        /// <summary>
+        /// 当前登录用户能否管理该类别的内容:频道管理员、栏目总编管理全部类别,否则为管理权限内的类别
+        /// </summary>
+        public bool CanManageClass(object classID)
+        {
+            JcChannelPowerInfo powerInfo = ChannelClassAdminPower;
+            return powerInfo.ChannelAdminPower == JcChannelPowerInfo.ChannelAdminPowerOption.SuperPower || powerInfo.ChannelAdminPower == JcChannelPowerInfo.ChannelAdminPowerOption.ManagePower
+                || ("," + powerInfo.AdminClassManage + ",").IndexOf("," + classID + ",") >= 0;
+        }
 	}
 }

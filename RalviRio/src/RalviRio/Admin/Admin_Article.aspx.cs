@@ -377,10 +377,7 @@ namespace RalviRio.Admin
 
 				//载入记录
 				rdSave.FillTable();
-                if (iID != 0
-                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.SuperPower
-                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.ManagePower
-                    && ("," + ChannelClassAdminPower.AdminClassManage + ",").IndexOf("," + rdSave["ClassID"] + ",") < 0)
+                if (iID != 0 && !CanManageClass(rdSave["ClassID"]))
                 {
                     ShowResult("您没有修改该" + ChannelName + "的权限", EnumResult.iconError);
                     return;

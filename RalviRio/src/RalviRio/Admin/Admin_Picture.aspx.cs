@@ -388,10 +388,7 @@ namespace RalviRio.Admin
 
                 record.FillTable() ;
                     
-                if (iPictureID != 0
-                    && this.ChannelClassAdminPower.ChannelAdminPower != Just.CmsKenel.Model.JcChannelPowerInfo.ChannelAdminPowerOption.Super
-                    && this.ChannelClassAdminPower.ChannelAdminPower != Just.CmsKenel.Model.JcChannelPowerInfo.ChannelAdminPowerOption.ChannelManager
-                    && ("," + this.ChannelClassAdminPower.AdminClassManage + ",").IndexOf("," + record["ClassID"] + ",") < 0)
+                if (iPictureID != 0 && !this.CanManageClass(record["ClassID"]))
                 {
                     base.ShowResult("您没有修改该" + base.ChannelName + "的权限", 3) ;
                     return ;

@@ -400,10 +400,7 @@ namespace RalviRio.Admin
                 JcSoftRecord rs = new JcSoftRecord(iSoftID);
                 // 载入数据
                 rs.FillTable();
-                if (iSoftID != 0
-                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.SuperPower
-                    && ChannelClassAdminPower.ChannelAdminPower != JcChannelPowerInfo.ChannelAdminPowerOption.ManagePower
-                    && ("," + ChannelClassAdminPower.AdminClassManage + ",").IndexOf("," + rs["ClassID"] + ",") < 0)
+                if (iSoftID != 0 && !CanManageClass(rs["ClassID"]))
                 {
                     ShowResult("您没有修改该" + ChannelName + "的权限", JalbeDex.Base.JMessageBoardType.Error);
                     return;
