@@ -234,7 +234,8 @@ namespace Just.DataBase
         /// <param name="sSql">执行的 SQL 语句</param>
         /// <param name="commandType">命令类型</param>
         /// <param name="parameters">执行语句中的参数</param>
-        public DbDataReader ExecuteReader(string sSql, CommandType commandType, DbParameter[] parameters)
+        /// <param name="behavior">CloseConnection:关闭 DbDataReader 时同时关闭连接</param>
+        public DbDataReader ExecuteReader(string sSql, CommandType commandType, DbParameter[] parameters, CommandBehavior behavior = CommandBehavior.Default)
         {
             try
             {
@@ -249,7 +250,7 @@ namespace Just.DataBase
                 _Command.Parameters.Clear();
                 AttachParameters(_Command, parameters);
                 //執行
-                return _Command.ExecuteReader();
+                return _Command.ExecuteReader(behavior);
             }
             catch (Exception e)
             {
@@ -264,7 +265,7 @@ namespace Just.DataBase
         /// <param name="sSql">执行的 SQL 语句</param>
         public DbDataReader ExecuteReader(string sConnStr, string sSql)
         {
-            return ExecuteClosingReader(sConnStr, sSql, CommandType.Text, null);
+            return ExecuteReader(sConnStr, sSql, CommandType.Text, null);
         }
 
         /// <summary>
@@ -276,22 +277,10 @@ namespace Just.DataBase
         /// <param name="parameters">执行语句中的参数</param>
         public static DbDataReader ExecuteReader(string sConnStr, string sSql, CommandType commandType, DbParameter[] parameters)
         {
-            return ExecuteClosingReader(sConnStr, sSql, commandType, parameters);
-        }
-
-        /// <summary>
-        /// 执行查询，关闭 DbDataReader 时同时关闭连接。
-        /// </summary>
-        private static DbDataReader ExecuteClosingReader(string sConnStr, string sSql, CommandType commandType, DbParameter[] parameters)
-        {
             JcDbOperator db = new JcDbOperator(sConnStr);
             try
             {
-                db._Command.Connection = db._Connection;
-                db._Command.CommandText = sSql;
-                db._Command.CommandType = commandType;
-                AttachParameters(db._Command, parameters);
-                return db._Command.ExecuteReader(CommandBehavior.CloseConnection);
+                return db.ExecuteReader(sSql, commandType, parameters, CommandBehavior.CloseConnection);
             }
             catch
             {
