@@ -56,7 +56,10 @@ namespace Tests
             Assert.Contains("赵小六", admin.Html);
             Assert.DoesNotContain("zhangsan", admin.Html);
 
-            admin.Post("ajax/Just.CmsKenel.DAL.Member.JcMemberRecord,JalbeDexKenel.ashx?method=LockMember", Fields("iID", id.ToString(), "iFlag", "1"));
+            string lockMember = "ajax/Just.CmsKenel.DAL.Member.JcMemberRecord,JalbeDexKenel.ashx?method=LockMember";
+            site.NewClient().Post(lockMember, Fields("iID", id.ToString(), "iFlag", "1"));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select IsLocked from JT_Member where ID=@p0", id)));
+            admin.Post(lockMember, Fields("iID", id.ToString(), "iFlag", "1"));
             admin.Get("Admin/Admin_Member.aspx?IsLocked=true&MemberID=t16member");
             Assert.Contains("赵小六", admin.Html);
 
@@ -177,6 +180,8 @@ namespace Tests
             Assert.Contains("lisi | 市场专员", admin.Html);
             Assert.DoesNotContain("zhangsan |", admin.Html);
 
+            site.NewClient().Post("ajax/Just.CmsKenel.DAL.Member.JcMemberJobRecord,JalbeDexKenel.ashx?method=CheckMemberJob", Fields("iID", "1", "iFlag", "1"));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select IsChecked from JT_MemberJob where ID=@p0", 1)));
             admin.Get("Admin/Admin_MemberJob.aspx");
             admin.PostBack(new Dictionary<string, string>(search) { { "IDList", "1" }, { "ddlBatchType", "通过审核" }, { "btnBatchManage", "执行" } });
             Assert.Equal(1, Convert.ToInt32(Scalar("select IsChecked from JT_MemberJob where ID=@p0", 1)));
@@ -304,6 +309,8 @@ namespace Tests
         {
             SiteClient admin = site.Admin();
             Dictionary<string, string> search = Fields("ddlModuleID", "-1", "status", "rdoAll", "txtMinNewMoney", "-1", "txtMaxNewMoney", "-1");
+            site.NewClient().Post("ajax/Just.CmsKenel.DAL.Pay.JcPayRSet,JalbeDexKenel.ashx?method=CheckPayLog", Fields("sIDList", "1", "iStatus", "1"));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select Status from JT_PayLog where ID=@p0", 1)));
             admin.Get("Admin/Admin_PayCenter.aspx");
             admin.PostBack(new Dictionary<string, string>(search) { { "IDList", "1" }, { "ddlBatchType", "审核所选" }, { "btnBatchManage", "执行" } });
             Assert.Contains("成功审核所选ID为<span>[1]</span>的交易记录，共计<span>[1]</span>条", admin.Html);

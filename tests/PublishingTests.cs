@@ -218,7 +218,7 @@ namespace Tests
         }
 
         // A friend link is added (a sort number that is not a number is refused) and checked through
-        // the Ajax method.
+        // the Ajax method, which a visitor cannot call.
         [Fact]
         public void FriendLinkIsAddedAndChecked()
         {
@@ -227,6 +227,7 @@ namespace Tests
             Assert.Contains("排序须为数字", admin.Html);
             admin.PostBack(Fields("txtSiteName", "测试友站", "txtSiteUrl", "http://friend.example/", "txtSortNum", "5", "btnSave", "保存"));
             string id = site.Scalar("select ID from JT_SiteLink where SiteName=@p0", "测试友站").ToString();
+            site.NewClient().Post("ajax/Just.CmsKenel.DAL.SiteLink.JcSiteLinkRecord,JalbeDexKenel.ashx?method=CheckSiteLink", Fields("iID", id, "iStatus", "1"));
             Assert.Equal(0, Convert.ToInt32(site.Scalar("select IsChecked from JT_SiteLink where ID=@p0", id)));
 
             admin.Post("ajax/Just.CmsKenel.DAL.SiteLink.JcSiteLinkRecord,JalbeDexKenel.ashx?method=CheckSiteLink", Fields("iID", id, "iStatus", "1"));

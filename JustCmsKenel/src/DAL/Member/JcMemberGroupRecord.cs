@@ -106,9 +106,10 @@ namespace Just.CmsKenel.DAL.Member
 				throw new Exception("重加把用户组表加载入缓存时失败" + e.Message);
 			}
 		}
-        [AjaxMethod()]
+        [AjaxMethod(HttpSessionStateRequirement.Read)]
         public static void LockMemberGroup(int iID, int iFlag)
         {
+            if (JcMemberRecord.CheckAdminPower("部门管理") != JcMemberLoginInfo.LoginStatus.Success) return;
             JcDbFactory.ExecuteNonQuery("update JT_MemberGroup Set isLocked=" + iFlag + " where id=" + iID);
         }
 	    #endregion 修改信息

@@ -88,9 +88,10 @@ namespace Just.CmsKenel.DAL.Member
             }
             return iResult;
         }
-        [AjaxMethod]
+        [AjaxMethod(HttpSessionStateRequirement.Read)]
         public static void CheckMemberJob(int iID, int iFlag)
         {
+            if (JcMemberRecord.CheckAdminPower("应聘记录管理") != JcMemberLoginInfo.LoginStatus.Success) return;
             JcDbFactory.ExecuteNonQuery("update JT_MemberJob Set isChecked=" + iFlag + " where id=" + iID);
         }
     }

@@ -421,9 +421,10 @@ namespace Just.CmsKenel.DAL.Member
         /// <summary>
         /// 会员锁定
         /// </summary>
-        [Ajax.AjaxMethodAttribute()]
+        [Ajax.AjaxMethodAttribute(HttpSessionStateRequirement.Read)]
         public static void LockMember(int iID,int iFlag)
         {
+            if(JcMemberRecord.CheckAdminPower("会员管理")!=JcMemberLoginInfo.LoginStatus.Success) return;
             JcDbFactory.ExecuteNonQuery("update JT_Member Set isLocked="+iFlag.ToString()+" where id="+iID.ToString());
         }
 

@@ -6,6 +6,7 @@ namespace Just.CmsKenel.DAL.Pay
     using System.Text.RegularExpressions;
     using System.Data;
     using Ajax;
+    using Just.CmsKenel.DAL.Member;
     /// <summary>
     /// 充值卡相关记录集类
     /// 
@@ -143,13 +144,14 @@ namespace Just.CmsKenel.DAL.Pay
         /// <param name="sIDList">审核列表</param>
         /// <param name="iStatus">审核的状态值</param>
         /// <returns>返回审核的数量</returns>
-        [AjaxMethod]
+        [AjaxMethod(HttpSessionStateRequirement.Read)]
         public static int CheckPayLog(string sIDList, int iStatus)
         {
             int result = 0;
             try
             {
-                if (Regex.IsMatch(sIDList, @"^[\d\s\,]+$") && iStatus > -1 && iStatus < 2)
+                if (Regex.IsMatch(sIDList, @"^[\d\s\,]+$") && iStatus > -1 && iStatus < 2
+                    && JcMemberRecord.CheckAdminPower("支付记录管理") == JcMemberLoginInfo.LoginStatus.Success)
                 {
                     result = JcDbFactory.ExecuteNonQuery("Update JT_PayLog Set Status=" + iStatus + " where id in(" + sIDList + ")");                   
                 }

@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.Web.UI;
 using Ajax;
 using Just.DataBase;
+using Just.CmsKenel.DAL.Member;
 
 namespace Just.CmsKenel.DAL.SiteLink
 {
@@ -23,11 +24,12 @@ namespace Just.CmsKenel.DAL.SiteLink
 		/// <param name="iID">ID</param>
 		/// <param name="iStatus">状态值</param>
 		/// <returns>返回影响记录条数</returns>
-		[AjaxMethod()]
+		[AjaxMethod(HttpSessionStateRequirement.Read)]
 		public static int CheckSiteLink(int iID, int iStatus)
 		{
 			try
 			{
+				if (JcMemberRecord.CheckAdminPower("友情链接管理") != JcMemberLoginInfo.LoginStatus.Success) return 0;
 				return JcDbFactory.ExecuteNonQuery("Update JT_SiteLink Set isChecked=" + iStatus + " Where ID=" + iID.ToString());
 			}
 			catch (Exception e)
