@@ -93,19 +93,21 @@ namespace Tests
 
         // The list's 审核 link calls Admin_Article.CheckArticle through the Ajax proxy, which also sends
         // the page's query string: the method runs with the request, so it reads the channel's power
-        // of an editor who has power on the article channel alone.
+        // of an editor who has power on the article channel alone (none at first, and then nothing is checked).
         [Fact]
         public void ArticleIsCheckedThroughItsAjaxMethod()
         {
             admin.Get("Admin/Admin_MemberGroup.aspx?type=add");
-            admin.PostBack(Fields("txtGroupName", "文章审核组", "txtDescription", "审核", "txtPowerLevel", "5", "ckbIsAdminGroup", "on", "AdminPower", "所有文章管理", "btnSaveInfo", "保存"));
+            admin.PostBack(Fields("txtGroupName", "文章审核组", "txtDescription", "审核", "txtPowerLevel", "5", "ckbIsAdminGroup", "on", "AdminPower", "所有文章管理", "rdoChannelAdminPower_1", "0", "btnSaveInfo", "保存"));
             string group = site.Scalar("select ID from JT_MemberGroup where GroupName=@p0", "文章审核组").ToString();
             site.Scalar("insert into JT_Member (MemberID, MemberPass, AdminPass, MemberGroup, LastLoginTime) select @p0, AdminPass, AdminPass, @p1, LastLoginTime from JT_Member where MemberID=@p2", "checker11", group, "admin");
-            site.Scalar("insert into JT_ChannelPower (MemberGroupID, ChannelID, ChannelAdminPower) values (@p0, @p1, @p2)", group, 1, 3);
             site.Scalar("insert into JT_Article (ChannelID, ClassID, Title, Content, IsChecked, Adder, AddTime) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
                 1, 1, "待审核的文章", "正文", 0, "admin", "2010-03-11 10:00:00");
             string id = site.Scalar("select ID from JT_Article where Title=@p0", "待审核的文章").ToString();
             SiteClient editor = site.Admin("checker11", "admin888");
+            editor.Post("ajax/RalviRio.Admin.Admin_Article,RalviRio.ashx?method=CheckArticle&type=manage&ChannelID=1", Fields("iID", id, "iStatus", "1"));
+            Assert.Equal(0, Convert.ToInt32(site.Scalar("select IsChecked from JT_Article where ID=@p0", id)));
+            site.Scalar("update JT_ChannelPower set ChannelAdminPower=@p0 where MemberGroupID=@p1 and ChannelID=@p2", 3, group, 1);
             editor.Get("Admin/Admin_Article.aspx?type=manage&ChannelID=1");
             Assert.Contains("Admin_Article.CheckArticle(" + id + ",1,", editor.Html);
             editor.Post("ajax/RalviRio.Admin.Admin_Article,RalviRio.ashx?method=CheckArticle&type=manage&ChannelID=1", Fields("iID", id, "iStatus", "1"));

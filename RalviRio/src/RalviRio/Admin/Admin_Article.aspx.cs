@@ -495,6 +495,7 @@ namespace RalviRio.Admin
 		[Ajax.AjaxMethod(Ajax.HttpSessionStateRequirement.Read)]
 		public void CheckArticle(int iID, int iStatus)
 		{
+			if (JcMemberRecord.CheckAdminChannelPower(ChannelID) != JcMemberLoginInfo.LoginStatus.Success) return;
 			try
 			{
                 string sClassID = "";

@@ -512,6 +512,7 @@ namespace RalviRio.Admin
         [Ajax.AjaxMethodAttribute(Ajax.HttpSessionStateRequirement.Read)]
         public void CheckPicture(int iID, int iStatus)
         {
+            if (JcMemberRecord.CheckAdminChannelPower(base.ChannelID) != JcMemberLoginInfo.LoginStatus.Success) return ;
             try
             {
                 String checkAdder = "" ;

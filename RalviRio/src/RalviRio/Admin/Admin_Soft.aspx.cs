@@ -558,6 +558,7 @@ namespace RalviRio.Admin
         [Ajax.AjaxMethod(Ajax.HttpSessionStateRequirement.Read)]
         public void CheckSoft(int iID, int iStatus)
         {
+            if (JcMemberRecord.CheckAdminChannelPower(ChannelID) != JcMemberLoginInfo.LoginStatus.Success) return;
             try
             {
                 // 声明设定值
