@@ -77,6 +77,7 @@ namespace Tests
             SiteClient client = site.Admin();
             Assert.Contains("/Admin/Admin_CustomMenu.aspx", client.Get("admin/default.aspx?ViewMode=Custome"));
             Assert.Contains("toogleMenu('System_15')", client.Get("Admin/Admin_CustomMenu.aspx"));
+            Assert.Contains("您还未登录", site.NewClient().Get("Admin/Admin_LayoutHandler.aspx?menuop=toogle&menuid=System_15&isparent=0"));
             Assert.Equal("System_15$0", client.Get("Admin/Admin_LayoutHandler.aspx?menuop=toogle&menuid=System_15&isparent=0"));
             Assert.DoesNotContain("Admin_Single.aspx?type=cache", client.Get("Admin/admin_left.aspx"));
             Assert.Equal("System_15$1", client.Get("Admin/Admin_LayoutHandler.aspx?menuop=toogle&menuid=System_15&isparent=0"));

@@ -185,6 +185,7 @@ namespace Tests
             string list = client.Get("Admin/Admin_Skin.aspx");
             Assert.Contains("<b>默认风格</b> (default)", list);
             Assert.Contains("href=\"Admin_Skin.aspx?type=setSkin&amp;SkinSpaceName=blue\"", list);
+            Assert.Contains("您还未登录", site.NewClient().Get("Admin/Admin_Skin.aspx?type=setSkin&SkinSpaceName=blue"));
             try
             {
                 Assert.Equal("安装[blue]风格成功", Result(client.Get("Admin/Admin_Skin.aspx?type=setSkin&SkinSpaceName=blue")));
@@ -222,6 +223,7 @@ namespace Tests
             }
             SiteClient client = site.Admin();
             Assert.Contains("<b>问候插件</b>", client.Get("Admin/Admin_Plugin.aspx"));
+            Assert.Contains("您还未登录", site.NewClient().Get("Admin/Admin_Plugin.aspx"));
             client.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(client.Html, "href=\"(Admin_Plugin.aspx\\?type=install[^\"]*Hello)\"").Groups[1].Value));
             Assert.Equal("安装插件[问候插件]成功", Result(client.Html));
             Assert.Equal("你好", site.Scalar("select Words from JT_Hello"));

@@ -21,6 +21,7 @@ namespace RalviRio.Admin
         /// <param name="e"></param>
         protected void Page_Load(object sender, EventArgs e)
         {
+            CheckAdminPage("");
             if (Request.QueryString["menuop"] != null) //管理菜单设置
             { 
                 string MenuOption = Request.QueryString["menuop"];

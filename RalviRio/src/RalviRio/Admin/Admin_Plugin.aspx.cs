@@ -37,6 +37,7 @@ namespace RalviRio.Admin
 
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
+			CheckAdminPage("");
 			// 在此处放置用户代码以初始化页面
 			if (!(IsPostBack))
 			{

@@ -33,6 +33,7 @@ namespace RalviRio.Admin
         /// <param name="e">EventArgs</param>
         protected void Page_Load(object sender, EventArgs e)
         {
+            CheckAdminPage("");
             if (!IsPostBack)
             {
                 switch (Request.QueryString["type"])
