@@ -22,8 +22,8 @@ namespace Tests
 
         // The verification image comes up at the URL the login pages use; the login form refuses a
         // wrong code and a wrong password with their messages. The code's text can't be read here:
-        // the cookie login leaves "LoginByCookies" as the session's code, which the form accepts;
-        // then the form's login writes JT_AdminLog and lands on the frameset.
+        // the home page's login box (no image) sets "LoginByCookies" as the session's code, which the
+        // form accepts; then the form's login writes JT_AdminLog and lands on the frameset.
         [Fact]
         public void AdminLogsInThroughTheFormAndIsRefusedAWrongCodeOrPassword()
         {
@@ -36,6 +36,7 @@ namespace Tests
             client.RememberLogin("admin", "admin888", true);
             Assert.Contains("<span id=\"spnMemberID\">admin</span>", client.Get("admin/Admin_Main.aspx"));
             int logs = (int)site.Scalar("select count(*) from JT_AdminLog where Description = @p0", "管理员登录");
+            client.Get("index.aspx");
             client.Get("admin/Admin_Login.aspx");
             Assert.Contains("您的帐号密码有误", client.PostBack(Fields("userid", "admin", "password", "wrong", "verifycode", "LoginByCookies")));
             client.PostBack(Fields("userid", "admin", "password", "admin888", "verifycode", "LoginByCookies"));

@@ -184,8 +184,10 @@ namespace Just.CmsKenel.DAL.Member
             string sErrMsg="";
             if(JcWeb.GetCookies("MemberID").Length>0 && JcWeb.GetCookies("AdminPass").Length>0)
             {
+                object oCode=JcWeb.GetSession("VerifyImageText");
                 JcWeb.SetSession("VerifyImageText","LoginByCookies");
                 isSuccess=JcMemberRecord.AdminLogin(JcWeb.GetCookies("MemberID"),JcWeb.GetCookies("AdminPass"),"LoginByCookies",out sErrMsg);
+                JcWeb.SetSession("VerifyImageText",oCode);
             }
             return isSuccess;
         }
@@ -198,8 +200,10 @@ namespace Just.CmsKenel.DAL.Member
             if(JcWeb.GetCookies("MemberID").Length>0 && JcWeb.GetCookies("MemberPass").Length>0
                 && JcMemberRecord.GetLoginInfo().MemberGroup==0)
             {
+                object oCode=JcWeb.GetSession("VerifyImageText");
                 JcWeb.SetSession("VerifyImageText","LoginByCookies");
                 JcMemberRecord.MemberLogin(JcWeb.GetCookies("MemberID"),JcWeb.GetCookies("MemberPass"),"LoginByCookies",0,out sErrMsg);
+                JcWeb.SetSession("VerifyImageText",oCode);
             }
             return sErrMsg;
         }
