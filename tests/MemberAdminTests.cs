@@ -141,6 +141,29 @@ namespace Tests
             Assert.Contains("zhangsan | 程序员", recruiter.Get("Admin/Admin_MemberJob.aspx"));
         }
 
+        // A group is locked through the list's Ajax call (a visitor's call changes nothing) and deleted
+        // through the list's link, which carries the session's key (a link without it deletes nothing).
+        [Fact]
+        public void GroupIsLockedAndDeletedFromTheList()
+        {
+            SiteClient admin = site.Admin();
+            admin.Get("Admin/Admin_MemberGroup.aspx?type=add");
+            admin.PostBack(Fields("txtGroupName", "t27临时部", "txtDescription", "临时", "txtPowerLevel", "1", "btnSaveInfo", "保存"));
+            string id = Regex.Match(admin.Html, @"(\d+) \| t27临时部").Groups[1].Value;
+            string lockGroup = "ajax/Just.CmsKenel.DAL.Member.JcMemberGroupRecord,JalbeDexKenel.ashx?method=LockMemberGroup";
+            site.NewClient().Post(lockGroup, Fields("iID", id, "iFlag", "1"));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select IsLocked from JT_MemberGroup where ID=@p0", int.Parse(id))));
+            admin.Post(lockGroup, Fields("iID", id, "iFlag", "1"));
+            Assert.Equal(1, Convert.ToInt32(Scalar("select IsLocked from JT_MemberGroup where ID=@p0", int.Parse(id))));
+
+            admin.Get("Admin/Admin_MemberGroup.aspx?type=del&groupid=" + id);
+            Assert.Equal(1, Convert.ToInt32(Scalar("select count(*) from JT_MemberGroup where ID=@p0", int.Parse(id))));
+            admin.Get("Admin/Admin_MemberGroup.aspx");
+            admin.Get("Admin/" + HttpUtility.HtmlDecode(Regex.Match(admin.Html, "href=\"(Admin_MemberGroup.aspx\\?type=del&amp;groupid=" + id + "&[^\"]*)\"").Groups[1].Value));
+            Assert.Contains("成功删除编号为<span>[" + id + "]</span>的部门", admin.Html);
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from JT_MemberGroup where ID=@p0", int.Parse(id))));
+        }
+
         [Fact]
         public void AdminPublishesEditsFindsAndDeletesJobsOfTheJobClasses()
         {

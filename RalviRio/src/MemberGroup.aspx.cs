@@ -103,6 +103,7 @@ public partial class Admin_Admin_MemberGroup : JcPage{
                     try
                     {
                         CheckAdminPage("部门管理");
+                        if (Request.QueryString["key"] != DelKey) throw new Exception("删除链接须从部门列表打开");
                         JcMemberGroupRecord mgr = new JcMemberGroupRecord(Convert.ToInt32(Request.QueryString["groupid"]));
                         mgr.Delete();
                         JcMemberGroupRecord.ReLoadGroupTable();
@@ -124,6 +125,18 @@ public partial class Admin_Admin_MemberGroup : JcPage{
                     pnlManage.Visible = true;
                     break;
             }
+        }
+    }
+
+    /// <summary>
+    /// 部门列表中删除链接的校验码(每个会话一个),别处伪造的删除链接没有它
+    /// </summary>
+    protected string DelKey
+    {
+        get
+        {
+            if (Session["GroupDelKey"] == null) Session["GroupDelKey"] = Guid.NewGuid().ToString("N");
+            return Session["GroupDelKey"].ToString();
         }
     }
 

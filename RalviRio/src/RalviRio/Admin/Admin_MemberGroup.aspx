@@ -19,7 +19,7 @@
 <ItemTemplate><%# Eval("ID") %> | <%# Eval("GroupName") %> | <%# Eval("Description") %> | <%# Eval("PowerLevel") %> |
 <%# Convert.ToInt32(Eval("IsAdminGroup")) == 1 ? "是" : "否" %> |
 <%# Convert.ToInt32(Eval("IsLocked")) == 1 ? "已锁定 <a href=\"javascript:\" onclick=\"JcMemberGroupRecord.LockMemberGroup(" + Eval("ID") + ",0,function(){location.reload();})\">解锁</a>" : "正常 <a href=\"javascript:\" onclick=\"JcMemberGroupRecord.LockMemberGroup(" + Eval("ID") + ",1,function(){location.reload();})\">锁定</a>" %> |
-<a href="Admin_MemberGroup.aspx?type=edit&amp;groupid=<%# Eval("ID") %>">修改</a> <a href="Admin_MemberGroup.aspx?type=del&amp;groupid=<%# Eval("ID") %>" onclick="return confirm('确定删除?')">删除</a></ItemTemplate>
+<a href="Admin_MemberGroup.aspx?type=edit&amp;groupid=<%# Eval("ID") %>">修改</a> <a href="Admin_MemberGroup.aspx?type=del&amp;groupid=<%# Eval("ID") %>&amp;key=<%# DelKey %>" onclick="return confirm('确定删除?')">删除</a></ItemTemplate>
 </asp:DataList>
 </asp:Panel>
 <asp:Panel ID="pnlInfo" runat="server" Visible="false">
