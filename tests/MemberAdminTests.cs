@@ -312,9 +312,10 @@ namespace Tests
             Assert.Contains("t19期中考试", admin.Html);
             Assert.DoesNotContain("入职考试", admin.Html);
 
-            // zhangsan's choice is marked by the page (10), the essay by the admin (15); 25 passes 18
+            // zhangsan's choice is marked by the page (10), the essay (shown as written) by the admin (15); 25 passes 18
             admin.Get("Admin/Admin_ExamResult.aspx?type=correct&MemberID=zhangsan&PaperID=1");
             Assert.Contains("用户答案：<span>A</span>&nbsp;&nbsp;正确答案：<span>A</span>&nbsp;&nbsp;得分：<span>10</span>", admin.Html);
+            Assert.Contains("用户答案：<div>填写资料 -&gt; 提交</div>", admin.Html);
             string essay = Regex.Match(admin.Html, @"name=""(EQC_\d+)""/> 分</div></div>").Groups[1].Value;
             admin.PostBack(Fields(essay, "15", "txtComment", "不错", "btnSaveCorrect", "保存评阅"));
             Assert.Contains("成功评阅[<span>zhangsan</span>]的试卷，成绩为[<span>25</span>]分", admin.Html);

@@ -44,7 +44,7 @@ SET IDENTITY_INSERT JT_ExamPaper OFF;
 INSERT INTO JT_ExamResult (PaperID, MemberID, AddTime, Cent, Comment, isChecked, isPass) VALUES
   (1, 'zhangsan', '2010-03-10T09:00:00', 0, '', 0, 0), (1, 'lisi', '2010-03-10T09:30:00', 0, '', 0, 0);
 INSERT INTO JT_ExamMemberQuestion (MemberID, PaperID, QuestionID, Answer, Cent, isRight) VALUES
-  ('zhangsan', 1, 1, 'A', 0, 0), ('zhangsan', 1, 2, '填写资料后提交', 0, 0),
+  ('zhangsan', 1, 1, 'A', 0, 0), ('zhangsan', 1, 2, '填写资料 -> 提交', 0, 0),
   ('lisi', 1, 1, 'B', 0, 0), ('lisi', 1, 2, '不知道', 0, 0);
 -- Two paid orders (Status 0) of the members.
 INSERT INTO JT_PayLog (MemberID, PayerIP, ModuleID, ProductID, ProductName, ProductNum, OldPrice, NewPrice, Status, IsOnly,

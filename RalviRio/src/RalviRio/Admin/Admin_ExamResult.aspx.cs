@@ -106,7 +106,7 @@ namespace RalviRio.Admin
                             thisCent = Convert.ToInt32(rows[i]["DefineCent"]);
                             rightCent += thisCent;
                         }
-                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<span>{0}</span>&nbsp;&nbsp;正确答案：<span>{1}</span>&nbsp;&nbsp;得分：<span>{2}</span> 分<input type=\"hidden\" value=\"{2}\" name=\"EQC_{3}\"/></div>", Convert.ToString(rows[i]["UserAnswer"]), Convert.ToString(rows[i]["Answer"]), thisCent.ToString(), Convert.ToString(rows[i]["ResultID"])));
+                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<span>{0}</span>&nbsp;&nbsp;正确答案：<span>{1}</span>&nbsp;&nbsp;得分：<span>{2}</span> 分<input type=\"hidden\" value=\"{2}\" name=\"EQC_{3}\"/></div>", HttpUtility.HtmlEncode(Convert.ToString(rows[i]["UserAnswer"])), Convert.ToString(rows[i]["Answer"]), thisCent.ToString(), Convert.ToString(rows[i]["ResultID"])));
                     }
                     str.Append("<div class=\"ExamSperator\"></div>");
                     #endregion
@@ -149,7 +149,7 @@ namespace RalviRio.Admin
                             thisCent = Convert.ToInt32(rows[i]["DefineCent"]);
                             rightCent += thisCent;
                         }
-                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<span>{0}</span>&nbsp;&nbsp;正确答案：<span>{1}</span>&nbsp;&nbsp;得分：<span>{2}</span> 分<input type=\"hidden\" value=\"{2}\" name=\"EQC_{3}\"/></div>", Convert.ToString(rows[i]["UserAnswer"]), Convert.ToString(rows[i]["Answer"]), thisCent.ToString(), Convert.ToString(rows[i]["ResultID"])));
+                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<span>{0}</span>&nbsp;&nbsp;正确答案：<span>{1}</span>&nbsp;&nbsp;得分：<span>{2}</span> 分<input type=\"hidden\" value=\"{2}\" name=\"EQC_{3}\"/></div>", HttpUtility.HtmlEncode(Convert.ToString(rows[i]["UserAnswer"])), Convert.ToString(rows[i]["Answer"]), thisCent.ToString(), Convert.ToString(rows[i]["ResultID"])));
                     }
                     str.Append("<div class=\"ExamSperator\"></div>");
                     #endregion
@@ -164,7 +164,7 @@ namespace RalviRio.Admin
                         str.Append(String.Format("<div class=\"ExamModule\"><span>{1}. {0}</span></div>",
                             Convert.ToString(rows[i]["Title"]).Replace("{$Answer}", "<input type=\"text\" class=\"LineInput\" name=\"EQ_" + Convert.ToString(rows[i]["ID"]) + "\" />"),
                             i + 1));
-                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<span>{0}</span>&nbsp;&nbsp;正确答案：<span>{1}</span>&nbsp;&nbsp;得分：<input type=\"text\" onkeyup=\"CountCent(this, {3})\" value=\"{4}\" class=\"dataInput\" name=\"EQC_{2}\"/> 分</div>", Convert.ToString(rows[i]["UserAnswer"]), Convert.ToString(rows[i]["Answer"]), Convert.ToString(rows[i]["ResultID"]), Convert.ToString(rows[i]["DefineCent"]), Convert.ToString(rows[i]["Cent"])));
+                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<span>{0}</span>&nbsp;&nbsp;正确答案：<span>{1}</span>&nbsp;&nbsp;得分：<input type=\"text\" onkeyup=\"CountCent(this, {3})\" value=\"{4}\" class=\"dataInput\" name=\"EQC_{2}\"/> 分</div>", HttpUtility.HtmlEncode(Convert.ToString(rows[i]["UserAnswer"])), Convert.ToString(rows[i]["Answer"]), Convert.ToString(rows[i]["ResultID"]), Convert.ToString(rows[i]["DefineCent"]), Convert.ToString(rows[i]["Cent"])));
                     }
                     str.Append("<div class=\"ExamSperator\"></div>");
                     #endregion
@@ -207,7 +207,7 @@ namespace RalviRio.Admin
                         str.Append(String.Format("<div class=\"ExamModule\"><div>{1}. {0}</div></div>",
                             Convert.ToString(rows[i]["Title"]),
                             i + 1));
-                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<div>{0}</div>正确答案：<div>{1}</div><div>得分：<input type=\"text\" onkeyup=\"CountCent(this, {3})\" class=\"dataInput\" value=\"{4}\" name=\"EQC_{2}\"/> 分</div></div>", Convert.ToString(rows[i]["UserAnswer"]), Convert.ToString(rows[i]["Answer"]), Convert.ToString(rows[i]["ResultID"]), Convert.ToString(rows[i]["DefineCent"]), Convert.ToString(rows[i]["Cent"])));
+                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<div>{0}</div>正确答案：<div>{1}</div><div>得分：<input type=\"text\" onkeyup=\"CountCent(this, {3})\" class=\"dataInput\" value=\"{4}\" name=\"EQC_{2}\"/> 分</div></div>", HttpUtility.HtmlEncode(Convert.ToString(rows[i]["UserAnswer"])), Convert.ToString(rows[i]["Answer"]), Convert.ToString(rows[i]["ResultID"]), Convert.ToString(rows[i]["DefineCent"]), Convert.ToString(rows[i]["Cent"])));
                     }
                     str.Append("<div class=\"ExamSperator\"></div>");
                     #endregion
@@ -223,7 +223,7 @@ namespace RalviRio.Admin
                             Convert.ToString(rows[i]["Title"]),
                             JcWeb.GetAppSetting("RootPath") + Convert.ToString(rows[i]["QuestionPicture"]),
                             i + 1));
-                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<div>{0}</div>正确答案：<div>{1}</div><div>得分：<input type=\"text\" onkeyup=\"CountCent(this, {3})\" value=\"{4}\" class=\"dataInput\" name=\"EQC_{2}\"/> 分</div></div>", Convert.ToString(rows[i]["UserAnswer"]), Convert.ToString(rows[i]["Answer"]), Convert.ToString(rows[i]["ResultID"]), Convert.ToString(rows[i]["DefineCent"]), Convert.ToString(rows[i]["Cent"])));
+                        str.Append(String.Format("<div class=\"ExamCorrect\">用户答案：<div>{0}</div>正确答案：<div>{1}</div><div>得分：<input type=\"text\" onkeyup=\"CountCent(this, {3})\" value=\"{4}\" class=\"dataInput\" name=\"EQC_{2}\"/> 分</div></div>", HttpUtility.HtmlEncode(Convert.ToString(rows[i]["UserAnswer"])), Convert.ToString(rows[i]["Answer"]), Convert.ToString(rows[i]["ResultID"]), Convert.ToString(rows[i]["DefineCent"]), Convert.ToString(rows[i]["Cent"])));
                     }
                     #endregion
                     DataTable dtComment = db.GetTable("Select Comment from JT_ExamResult Where MemberID='" + Request.QueryString["MemberID"].Replace("'", "''") + "' and PaperID=" + Convert.ToInt32(Request.QueryString["PaperID"]).ToString());
