@@ -112,6 +112,13 @@ namespace Just.CmsKenel.DAL.Utility
                 sSkinName = sTemplatePath.Substring(0, sTemplatePath.IndexOf("/"));
             }
 
+            //模板须位于模板目录内
+            string sTemplateRoot = Path.GetFullPath(HttpContext.Current.Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "Template/")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            if (!(Path.GetFullPath(HttpContext.Current.Server.MapPath(JcGlobalMessage.GetMessage().RootPath + "Template/" + sTemplatePath)) + Path.DirectorySeparatorChar).StartsWith(sTemplateRoot, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new ArgumentException("模板路径必须位于模板目录内", "sTemplatePath");
+            }
+
             // If the template is missing, this message is written to the destination file in its
             // place.
             string sContentHtml = "找不到模板：" + JcGlobalMessage.GetMessage().RootPath + "Template/" + sTemplatePath;
