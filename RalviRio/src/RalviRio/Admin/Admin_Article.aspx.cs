@@ -605,16 +605,16 @@ namespace RalviRio.Admin
 				
 				//判断影响条数，大于零则表示执行成功了
 				if (iRe > 0)
-					ShowResult("成功" + Request.Form["ddlBatchType"] + "ID为<span>[" + sIDList + "]</span>的文章，共计<span>[" + iRe + "]</span>条",EnumResult.iconInformation);
+					ShowResult("成功" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + sIDList + "]</span>的文章，共计<span>[" + iRe + "]</span>条",EnumResult.iconInformation);
 				else
-					ShowResult(Request.Form["ddlBatchType"] + "ID为<span>[" + sIDList + "]</span>的文章失败，选定的文章已经被删除");
+					ShowResult(HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + sIDList + "]</span>的文章失败，选定的文章已经被删除");
 				
 				//重新载入文章列表
 				InitArticleList(false);
 			}
 			catch(Exception errMsg)
 			{
-				ShowResult("执行文章批量[" + Request.Form["ddlBatchType"] + "]管理过程中出现错误：<span>" + errMsg .Message + "</span>", EnumResult.iconError);
+				ShowResult("执行文章批量[" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "]管理过程中出现错误：<span>" + errMsg .Message + "</span>", EnumResult.iconError);
 			}
 		}
 

@@ -177,18 +177,18 @@ namespace RalviRio.Admin
 
                 if (iResult > 0)
                 {
-                    this.ShowResult("成功" + Request.Form["ddlBatchType"] + "ID为<span>[" + strID + "]</span>的交易记录，共计<span>[" + iResult.ToString() + "]</span>条", ResultType.Successful);
+                    this.ShowResult("成功" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + strID + "]</span>的交易记录，共计<span>[" + iResult.ToString() + "]</span>条", ResultType.Successful);
                 }
                 else
                 {
-                    this.ShowResult(Request.Form["ddlBatchType"] + "ID为<span>[" + strID + "]</span>的交易记录失败，选定的交易记录已经被删除");
+                    this.ShowResult(HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + strID + "]</span>的交易记录失败，选定的交易记录已经被删除");
                 }
 
                 InitPayHistory(false);
             }
             catch (Exception err)
             {
-                this.ShowResult("执行交易记录批量[" + Request.Form["ddlBatchType"] + "]管理过程中出现错误：<span>" + err.Message + "</span>", ResultType.Failed);
+                this.ShowResult("执行交易记录批量[" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "]管理过程中出现错误：<span>" + err.Message + "</span>", ResultType.Failed);
             }
         }
 

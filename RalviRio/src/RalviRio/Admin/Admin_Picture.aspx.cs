@@ -592,18 +592,18 @@ namespace RalviRio.Admin
 				
                 if (iResult > 0)
                 {
-                    base.ShowResult("成功" + Request.Form["ddlBatchType"] + "ID为<span>[" + iBatchIdList + "]</span>的" + base.ChannelName + "，共计<span>[" + iResult.ToString() + "]</span>条", 1) ;
+                    base.ShowResult("成功" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + iBatchIdList + "]</span>的" + base.ChannelName + "，共计<span>[" + iResult.ToString() + "]</span>条", 1) ;
                 }
                 else
                 {
-                    base.ShowResult(Request.Form["ddlBatchType"] + "ID为<span>[" + iBatchIdList + "]</span>的" + base.ChannelName + "失败，选定的" + base.ChannelName + "不存在") ;
+                    base.ShowResult(HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + iBatchIdList + "]</span>的" + base.ChannelName + "失败，选定的" + base.ChannelName + "不存在") ;
                 }
 
                 InitPictureList(false) ;
             }
             catch (Exception exp)
             {
-                base.ShowResult("执行" + base.ChannelName + "批量[" + Request.Form["ddlBatchType"] + "]管理过程中出现错误：<span>" + exp.Message +"</span>", 3);
+                base.ShowResult("执行" + base.ChannelName + "批量[" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "]管理过程中出现错误：<span>" + exp.Message +"</span>", 3);
             }
         }
     }

@@ -157,7 +157,7 @@ namespace RalviRio.Admin
 			}
 			catch(Exception ex)
 			{
-				this.ShowResult("安装插件<span>[" + sPluginPath + "]</span>时出现异常：" + ex.Message, RmType.MsgErr);
+				this.ShowResult("安装插件<span>[" + HttpUtility.HtmlEncode(sPluginPath) + "]</span>时出现异常：" + HttpUtility.HtmlEncode(ex.Message), RmType.MsgErr);
 			}
 			finally
 			{
@@ -268,7 +268,7 @@ namespace RalviRio.Admin
 			}
 			catch(Exception ex)
 			{
-				this.ShowResult("卸载插件<span>[" + sPluginPath + "]</span>时出现异常：" + ex.Message, RmType.MsgErr);
+				this.ShowResult("卸载插件<span>[" + HttpUtility.HtmlEncode(sPluginPath) + "]</span>时出现异常：" + HttpUtility.HtmlEncode(ex.Message), RmType.MsgErr);
 			}
 			finally
 			{

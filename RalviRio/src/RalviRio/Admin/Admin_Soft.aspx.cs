@@ -684,11 +684,11 @@ namespace RalviRio.Admin
                 if (intResult > 0)
                 {
                     // 发送成功提示
-                    ShowResult("成功" + Request.Form["ddlBatchType"] + "ID为<span>[" + sIDList + "]</span>的" + ChannelName + "，共计<span>[" + intResult.ToString() + "]</span>条", JalbeDex.Base.JMessageBoardType.Yes);
+                    ShowResult("成功" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + sIDList + "]</span>的" + ChannelName + "，共计<span>[" + intResult.ToString() + "]</span>条", JalbeDex.Base.JMessageBoardType.Yes);
                 }
                 else
                 {
-                    ShowResult(Request.Form["ddlBatchType"] + "ID为<span>[" + sIDList + "]</span>的" + ChannelName + "失败，选定的" + ChannelName + "已经被删除");
+                    ShowResult(HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "ID为<span>[" + sIDList + "]</span>的" + ChannelName + "失败，选定的" + ChannelName + "已经被删除");
                 }
 
                 // 重新载入软件数据列表
@@ -697,7 +697,7 @@ namespace RalviRio.Admin
             catch (Exception ext)
             {
                 // 发送异常提示
-                ShowResult("执行" + ChannelName + "批量[" + Request.Form["ddlBatchType"] + "]管理过程中出现错误：<span>" + ext.Message + "</span>", JalbeDex.Base.JMessageBoardType.Error);
+                ShowResult("执行" + ChannelName + "批量[" + HttpUtility.HtmlEncode(Request.Form["ddlBatchType"]) + "]管理过程中出现错误：<span>" + ext.Message + "</span>", JalbeDex.Base.JMessageBoardType.Error);
             }
         }
     }
