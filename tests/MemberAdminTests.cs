@@ -34,7 +34,7 @@ namespace Tests
         {
             SiteClient admin = site.Admin();
             Dictionary<string, string> form = Fields("ddlMemberGroup", "38", "txtMemberID", "t16member", "txtPassword", "pw16",
-                "txtMail", "t16@example.com", "txtRealName", "赵六", "sex", "rdbGirl", "txtCent", "3", "txtMoney", "9", "btnMemberInfo", "保存");
+                "txtMail", "t16@example.com", "txtPassAnswer", "蓝色", "txtRealName", "赵六", "sex", "rdbGirl", "txtCent", "3", "txtMoney", "9", "btnMemberInfo", "保存");
             admin.Get("Admin/Admin_Member.aspx?type=add");
             admin.PostBack(form);
             Assert.Contains("成功添加<span>t16member</span>用户", admin.Html);
@@ -43,13 +43,15 @@ namespace Tests
             Assert.Contains("<span>t16member</span> ,已经被注册了", admin.Html);
             int id = Convert.ToInt32(Scalar("select ID from JT_Member where MemberID=@p0", "t16member"));
 
-            // the edit form shows the stored sex; a new member password replaces the old one
+            // the edit form shows the stored sex; a new member password replaces the old one, the answer posted back as shown stays
             admin.Get("Admin/Admin_Member.aspx?type=edit&ID=" + id);
             Assert.Matches("value=\"rdbGirl\"[^>]*checked", admin.Html);
-            admin.PostBack(Fields("ddlMemberGroup", "1", "txtMail", "t16@example.com", "txtRealName", "赵小六", "sex", "rdbGirl",
+            string answer = HttpUtility.HtmlDecode(Regex.Match(admin.Html, "value=\"([^\"]*)\" name=\"txtPassAnswer\"").Groups[1].Value);
+            admin.PostBack(Fields("ddlMemberGroup", "1", "txtMail", "t16@example.com", "txtPassAnswer", answer, "txtRealName", "赵小六", "sex", "rdbGirl",
                 "txtCent", "3", "txtMoney", "9", "txtEditPass", "pw16b", "btnMemberInfo", "保存"));
             Assert.Contains("成功修改<span>t16member</span>用户", admin.Html);
             Assert.Equal(Just.Security.JcStringEncode.MD5("pw16b"), Scalar("select MemberPass from JT_Member where ID=@p0", id));
+            Assert.Equal(Just.Security.JcStringEncode.MD5("蓝色"), Scalar("select Answer from JT_Member where ID=@p0", id));
             Assert.Equal(1, Convert.ToInt32(Scalar("select MemberGroup from JT_Member where ID=@p0", id)));
 
             admin.Get("Admin/Admin_Member.aspx?GroupID=1&MemberID=t16");

@@ -207,7 +207,7 @@ public partial class Admin_Admin_Member : Just.CmsKenel.JcPage
             member["MemberGroup"] = ddlMemberGroup.SelectedValue;
             member["Mail"] = txtMail.Text;
             member["Question"] = txtPassQuestion.Text;
-            member["Answer"] = Just.Security.JcStringEncode.MD5(txtPassAnswer.Text);
+            if (member.EOF || !txtPassAnswer.Text.Equals(Convert.ToString(member["Answer"]))) member["Answer"] = Just.Security.JcStringEncode.MD5(txtPassAnswer.Text);
             member["RealName"] = txtRealName.Text;
             if (rdbBoy.Checked) member["Sex"] = 0;
             if (rdbGirl.Checked) member["Sex"] = 1;
