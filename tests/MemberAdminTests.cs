@@ -110,9 +110,11 @@ namespace Tests
             Assert.Matches("checked=\"checked\" name=\"AdminPower\" type=\"checkbox\"\\s*value=\"会员查询\"", admin.Html);
             Assert.Contains("id=\"ClassAdminAddPower_0_41\" value=\"41\" checked=\"checked\"", admin.Html);
             group["AdminPower"] = "部门查询";
+            group.Remove("MemberPower");
             admin.PostBack(group);
             Assert.Contains("修改<span>[t17客服部]</span>部门成功!", admin.Html);
             Assert.Equal("管理登录,部门查询", Scalar("select AdminPower from JT_MemberGroup where ID=@p0", int.Parse(groupId)));
+            Assert.Equal("会员登录,", Scalar("select MemberPower from JT_MemberGroup where ID=@p0", int.Parse(groupId)));
 
             member.Get("Admin/Admin_Member.aspx");
             Assert.Contains("本操作需要[会员查询]权限才能完成", member.Html);

@@ -210,16 +210,10 @@ public partial class Admin_Admin_MemberGroup : JcPage{
             mgr["PowerLevel"] = txtPowerLevel.Text;
             mgr["GroupMaster"] = txtGroupMaster.Text;
 
-            if (Request.Form["MemberPower"] != null)
-            {
-                sMemberPower = "会员登录," + Request.Form["MemberPower"];
-                mgr["MemberPower"] = sMemberPower;
-            }
-            if (Request.Form["AdminPower"] != null)
-            {
-                sAdminPower = "管理登录," + Request.Form["AdminPower"];
-                mgr["AdminPower"] = sAdminPower;
-            }
+            sMemberPower = "会员登录," + Request.Form["MemberPower"];
+            mgr["MemberPower"] = sMemberPower;
+            sAdminPower = "管理登录," + Request.Form["AdminPower"];
+            mgr["AdminPower"] = sAdminPower;
             if (ckbIsAdminGroup.Checked)
             {
                 mgr["IsAdminGroup"] = 1;
