@@ -316,11 +316,19 @@ namespace Tests
             Assert.Contains("t19期中考试", admin.Html);
             Assert.DoesNotContain("入职考试", admin.Html);
 
-            // zhangsan's choice is marked by the page (10), the essay (shown as written) by the admin (15); 25 passes 18
+            // zhangsan's choice is marked by the page (10), his multiple choice with one of its two answers
+            // too (0), the essay (shown as written) by the admin (15); 25 passes 18; a score that is not a number saves nothing
+            Scalar("insert into JT_ExamQuestion (QuestionClass, Title, A, B, C, Answer, DefineCent, Adder, AddTime) values (1, @p0, 'C#', 'Java', 'SQL', 'A,C', 5, 'admin', @p1)", "t19多选", DateTime.Now);
+            Scalar("insert into JT_ExamMemberQuestion (MemberID, PaperID, QuestionID, Answer, Cent, isRight) select 'zhangsan', 1, ID, 'A', 0, 0 from JT_ExamQuestion where Title=@p0", "t19多选");
             admin.Get("Admin/Admin_ExamResult.aspx?type=correct&MemberID=zhangsan&PaperID=1");
             Assert.Contains("用户答案：<span>A</span>&nbsp;&nbsp;正确答案：<span>A</span>&nbsp;&nbsp;得分：<span>10</span>", admin.Html);
+            Assert.Contains("用户答案：<span>A</span>&nbsp;&nbsp;正确答案：<span>A,C</span>&nbsp;&nbsp;得分：<span>0</span>", admin.Html);
             Assert.Contains("用户答案：<div>填写资料 -&gt; 提交</div>", admin.Html);
             string essay = Regex.Match(admin.Html, @"name=""(EQC_\d+)""/> 分</div></div>").Groups[1].Value;
+            admin.PostBack(Fields(essay, "十五", "txtComment", "不错", "btnSaveCorrect", "保存评阅"));
+            Assert.Contains("在评阅试卷时出现异常", Result(admin.Html));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select isChecked from JT_ExamResult where MemberID=@p0 and PaperID=@p1", "zhangsan", 1)));
+            admin.Get("Admin/Admin_ExamResult.aspx?type=correct&MemberID=zhangsan&PaperID=1");
             admin.PostBack(Fields(essay, "15", "txtComment", "不错", "btnSaveCorrect", "保存评阅"));
             Assert.Contains("成功评阅[<span>zhangsan</span>]的试卷，成绩为[<span>25</span>]分", admin.Html);
             Assert.Equal(1, Convert.ToInt32(Scalar("select isPass from JT_ExamResult where MemberID=@p0 and PaperID=@p1", "zhangsan", 1)));

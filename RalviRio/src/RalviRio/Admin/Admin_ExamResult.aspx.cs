@@ -138,7 +138,7 @@ namespace RalviRio.Admin
                             {
                                 break;
                             }
-                            else if (j == ua.Length - 1)
+                            else if (j == ua.Length - 1 && ua.Length == System.Text.RegularExpressions.Regex.Matches(Convert.ToString(rows[i]["Answer"]), "[A-Ga-g]").Count)
                             {
                                 right = true;
                             }
@@ -323,7 +323,7 @@ namespace RalviRio.Admin
             }
             catch (Exception ex)
             {
-                WriteLog("在评阅试卷时出现异常：<span>" + ex.Message + "</span>", JcLogLevel.Error);
+                ShowResult("在评阅试卷时出现异常：<span>" + ex.Message + "</span>", JcLogLevel.Error);
             }
             finally
             {
