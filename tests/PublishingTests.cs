@@ -76,15 +76,27 @@ namespace Tests
             Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_AdminLog where Description like @p0", "在载入软件中心管理页面时出现异常%")));
         }
 
-        // A picture's addresses go to JT_ExtentUrl and show on its page; a batch action marks it hot.
+        // A picture's addresses go to JT_ExtentUrl and show on its page, which links the one before it
+        // at that one's channel (here a second picture channel); a batch action marks it hot.
         [Fact]
         public void PictureIsPublishedWithItsImages()
         {
+            admin.Get("Admin/Admin_Channel.aspx?type=add");
+            Dictionary<string, string> channel = SiteManageTests.ChannelForm("图库", "Gallery", "图片");
+            channel["ddlModule"] = "2";
+            admin.PostBack(channel);
+            int gallery = (int)site.Scalar("select ID from JT_Channel where BuildCatalog=@p0", "Gallery");
+            site.Scalar("insert into JT_Picture (ChannelID, ClassID, Title, IsChecked, Adder, AddTime) values (@p0, 0, @p1, 1, 'admin', @p2)", gallery, "图库的图片", new DateTime(2010, 3, 11));
+            object before = site.Scalar("select ID from JT_Picture where Title=@p0", "图库的图片");
+
             admin.Get("Admin/Admin_Picture.aspx?ChannelID=3&type=add");
             admin.PostBack(Fields("ddlPictureClass", "3", "txtTitle", "风景测试图片", "txtNewPicUrl", "/Upfile/image/view.jpg",
                 "ckbIsMakeHtml", "on", "btnSavePicture", "保存"));
             string id = site.Scalar("select ID from JT_Picture where Title=@p0", "风景测试图片").ToString();
             Assert.Contains("<img src=\"/Upfile/image/view.jpg\"", StaticFile("Picture", id));
+            Assert.Contains("<a href=\"/Gallery/html/20103/" + before + ".html\">图库的图片</a>", StaticFile("Picture", id));
+            string list = admin.Get("Admin/Admin_Channel.aspx");
+            admin.PostBack(Fields("__EVENTTARGET", Regex.Match(list.Substring(list.IndexOf("图库")), "__doPostBack\\(&#39;(dlChannel\\$\\w+\\$lbtnDel)").Groups[1].Value, "__EVENTARGUMENT", ""));
 
             admin.Get("Admin/Admin_Picture.aspx?ChannelID=3");
             admin.PostBack(Fields("Checked", "rdoAll", "IDList", id, "ddlBatchType", "设为热门", "btnBatchManage", "执行"));

@@ -35,7 +35,7 @@ namespace Tests
         }
 
         // The channel form as a browser posts it (the radio lists' first choices).
-        static Dictionary<string, string> ChannelForm(string title, string catalog, string item)
+        internal static Dictionary<string, string> ChannelForm(string title, string catalog, string item)
         {
             return Fields("txtTitle", title, "txtCatalog", catalog, "ddlModule", "1", "txtItemName", item, "txtItemUnit", "个",
                 "txtDesc", "", "txtIndexTemplate", "default/Soft/Index.htm", "txtListTemplate", "default/Soft/List.htm",

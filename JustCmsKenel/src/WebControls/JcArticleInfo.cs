@@ -196,7 +196,7 @@ namespace Just.CmsKenel.WebControls
                     {
                         if (IsMakeHtml)
                         {
-                            sPath = JcChannelHtmlBase.GetChannelViewPath(ChannelID, Convert.ToInt32(dt.Rows[0]["ID"]),Convert.ToDateTime(dt.Rows[0]["Addtime"]));
+                            sPath = JcChannelHtmlBase.GetChannelViewPath(Convert.ToInt32(dt.Rows[0]["ChannelID"]), Convert.ToInt32(dt.Rows[0]["ID"]),Convert.ToDateTime(dt.Rows[0]["Addtime"]));
                         }
                         else
                         {
@@ -238,7 +238,7 @@ namespace Just.CmsKenel.WebControls
                     {
                         if (IsMakeHtml)
                         {
-                            sPath = JcChannelProvider.Current.GetChannelStaticViewPath(ChannelID, Convert.ToInt32(dt.Rows[0]["ID"]), Convert.ToDateTime(dt.Rows[0]["Addtime"]));
+                            sPath = JcChannelProvider.Current.GetChannelStaticViewPath(Convert.ToInt32(dt.Rows[0]["ChannelID"]), Convert.ToInt32(dt.Rows[0]["ID"]), Convert.ToDateTime(dt.Rows[0]["Addtime"]));
                         }
                         else
                         {

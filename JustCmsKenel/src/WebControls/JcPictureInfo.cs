@@ -166,7 +166,7 @@ namespace Just.CmsKenel.WebControls
                     {
                         if (IsMakeHtml)
                         {
-                            sViewPath = JcChannelProvider.Current.GetChannelStaticViewPath(ChannelID, Convert.ToInt32(dtData.Rows[0]["ID"]), Convert.ToDateTime(dtData.Rows[0]["Addtime"]));
+                            sViewPath = JcChannelProvider.Current.GetChannelStaticViewPath(Convert.ToInt32(dtData.Rows[0]["ChannelID"]), Convert.ToInt32(dtData.Rows[0]["ID"]), Convert.ToDateTime(dtData.Rows[0]["Addtime"]));
                         }
                         else
                         {

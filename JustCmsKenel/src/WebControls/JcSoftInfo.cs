@@ -143,9 +143,8 @@ namespace Just.CmsKenel.WebControls
                     {
                         if (IsMakeHtml)
                         {
-                            // Static path uses this control's ChannelID, while the dynamic branch
-                            // uses the row's own ChannelID.
-                            sUrl = Just.CmsKenel.Html.JcChannelHtmlBase.GetChannelViewPath(ChannelID, Convert.ToInt32(dt.Rows[0]["ID"]), Convert.ToDateTime(dt.Rows[0]["Addtime"]));
+                            // Static path, like the dynamic branch, uses the row's own ChannelID.
+                            sUrl = Just.CmsKenel.Html.JcChannelHtmlBase.GetChannelViewPath(Convert.ToInt32(dt.Rows[0]["ChannelID"]), Convert.ToInt32(dt.Rows[0]["ID"]), Convert.ToDateTime(dt.Rows[0]["Addtime"]));
                         }
                         else
                         {
@@ -187,7 +186,7 @@ namespace Just.CmsKenel.WebControls
                     {
                         if (IsMakeHtml)
                         {
-                            sUrl = JcChannelProvider.Current.GetChannelStaticViewPath(ChannelID, Convert.ToInt32(dt.Rows[0]["ID"]), Convert.ToDateTime(dt.Rows[0]["Addtime"]));
+                            sUrl = JcChannelProvider.Current.GetChannelStaticViewPath(Convert.ToInt32(dt.Rows[0]["ChannelID"]), Convert.ToInt32(dt.Rows[0]["ID"]), Convert.ToDateTime(dt.Rows[0]["Addtime"]));
                         }
                         else
                         {
