@@ -56,14 +56,15 @@ namespace Tests
             Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Article where Content=@p0", "无标题的正文")));
         }
 
-        // Software keeps its download links in JT_ExtentUrl; its page links them through DownPage.
+        // Software keeps its download links in JT_ExtentUrl (a title with a comma stays whole); its page links them through DownPage.
         [Fact]
         public void SoftIsPublishedWithItsDownloadLinks()
         {
             admin.Get("Admin/Admin_Soft.aspx?ChannelID=2&type=add");
             admin.PostBack(Fields("ddlSoftClass", "2", "txtTitle", "下载测试软件", "txtSoftContent", "<p>软件的介绍</p>",
-                "txtNewDownTitle", "本地下载", "txtNewDownUrl", "/Upfile/file/tool.zip", "ckbIsMakeHtml", "on", "btnSaveSoft", "保存"));
+                "txtNewDownTitle", "电信,联通", "txtNewDownUrl", "/Upfile/file/tool.zip", "ckbIsMakeHtml", "on", "btnSaveSoft", "保存"));
             string id = site.Scalar("select ID from JT_Soft where Title=@p0", "下载测试软件").ToString();
+            Assert.Equal("电信,联通", site.Scalar("select UrlTitle from JT_ExtentUrl where ModuleID=@p0 and RecordID=@p1", 2, id));
             string downId = site.Scalar("select ID from JT_ExtentUrl where ModuleID=@p0 and RecordID=@p1 and UrlPath=@p2", 2, id, "/Upfile/file/tool.zip").ToString();
             string html = StaticFile("Soft", id);
             Assert.Contains("<p>软件的介绍</p>", html);
@@ -206,13 +207,13 @@ namespace Tests
             Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_CustomOrder where ID=@p0", booking)));
         }
 
-        // A poll is added with its options, made the current one, and its options are edited.
+        // A poll is added with its options (one text box each, a comma kept), made the current one, and its options are edited.
         [Fact]
         public void PollIsAddedMadeCurrentAndEdited()
         {
             admin.Get("Admin/Admin_Vote.aspx?type=add");
             admin.PostBack(Fields("txtVoteTheme", "测试投票", "ddlVoteType", "0", "ddlLimitType", "0", "jdsEndTime", "2030-01-01",
-                "newOption", "选项甲,17\"显示器", "btnSave", "保存"));
+                "btnSave", "保存"), "newOption", "选项甲", "newOption", "17\"显示器,音箱");
             string theme = site.Scalar("select ID from JT_VoteTheme where Title=@p0", "测试投票").ToString();
             Assert.Equal(2, Convert.ToInt32(site.Scalar("select count(*) from JT_VoteOption where ThemeID=@p0", theme)));
 
@@ -228,7 +229,7 @@ namespace Tests
             string shown = HttpUtility.HtmlDecode(Regex.Match(admin.Html, "name=\"editOption" + second + "\" class=\"dataInput\" value=\"([^\"]*)\"").Groups[1].Value);
             admin.PostBack(Fields("editOptionID", option + "," + second, "editOption" + option, "选项丙", "editOption" + second, shown, "newOption", "", "btnSave", "保存"));
             Assert.Equal("选项丙", site.Scalar("select Title from JT_VoteOption where ThemeID=@p0", theme));
-            Assert.Equal("17\"显示器", site.Scalar("select Title from JT_VoteOption where ID=@p0", second));
+            Assert.Equal("17\"显示器,音箱", site.Scalar("select Title from JT_VoteOption where ID=@p0", second));
         }
 
         // A friend link is added (a sort number that is not a number is refused) and checked through

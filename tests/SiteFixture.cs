@@ -226,10 +226,12 @@ namespace Tests
             return Send(new HttpRequestMessage(HttpMethod.Get, Resolve(path)));
         }
 
-        /// <summary>POSTs the fields, URL-encoded in the site's encoding.</summary>
-        public string Post(string path, IDictionary<string, string> fields)
+        /// <summary>POSTs the fields, then the name/value pairs of more (a name may repeat, as a form's rows do), URL-encoded in the site's encoding.</summary>
+        public string Post(string path, IDictionary<string, string> fields, params string[] more)
         {
-            string body = string.Join("&", fields.Select(f => HttpUtility.UrlEncode(f.Key, SiteFixture.Encoding) + "="
+            IEnumerable<KeyValuePair<string, string>> all = fields.Concat(Enumerable.Range(0, more.Length / 2)
+                .Select(i => new KeyValuePair<string, string>(more[2 * i], more[2 * i + 1])));
+            string body = string.Join("&", all.Select(f => HttpUtility.UrlEncode(f.Key, SiteFixture.Encoding) + "="
                 + HttpUtility.UrlEncode(f.Value ?? "", SiteFixture.Encoding)));
             StringContent content = new StringContent(body, Encoding.ASCII, "application/x-www-form-urlencoded");
             // no charset, as a browser posts a form: a "us-ascii" one makes the site read every byte above 127 as "?"
@@ -240,9 +242,9 @@ namespace Tests
         /// <summary>
         /// Posts the last page's first form back to its action, as a browser does: its hidden fields
         /// (__VIEWSTATE, __EVENTVALIDATION, ...) and the given fields, e.g. a text box's name and the
-        /// clicked button's name and value.
+        /// clicked button's name and value (more: as in Post).
         /// </summary>
-        public string PostBack(IDictionary<string, string> fields)
+        public string PostBack(IDictionary<string, string> fields, params string[] more)
         {
             Match form = Regex.Match(Html, @"<form\b[^>]*>", RegexOptions.IgnoreCase);
             Assert.True(form.Success, "no form on " + Url);
@@ -256,7 +258,7 @@ namespace Tests
             }
             foreach (KeyValuePair<string, string> pair in fields) all[pair.Key] = pair.Value;
             string target = action.Success ? HttpUtility.HtmlDecode(action.Groups[1].Value) : "";
-            return Post(new Uri(Url, target).ToString(), all);
+            return Post(new Uri(Url, target).ToString(), all, more);
         }
 
         Uri Resolve(string path)

@@ -486,7 +486,7 @@ namespace RalviRio.Admin
                 {
                     JcExtentUrlRecord.RemoveUrl(this.ChannelID, iPictureID) ;
                     //增加URL
-                    String[] urls = Request.Form["txtNewPicUrl"].Split(',') ;
+                    String[] urls = Request.Form.GetValues("txtNewPicUrl") ;
                     for (int i = 0 ; i < urls.Length ; i++)
                     {
                         if (urls[i].Length > 0)

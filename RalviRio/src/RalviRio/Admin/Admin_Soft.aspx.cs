@@ -521,8 +521,8 @@ namespace RalviRio.Admin
                     // 首先清空已有的下载地址信息
                     JcExtentUrlRecord.RemoveUrl(ChannelID, iSoftID);
 
-                    string[] sUrls = Request.Form["txtNewDownUrl"].Split(',');
-                    string[] sTitles = Request.Form["txtNewDownTitle"].Split(',');
+                    string[] sUrls = Request.Form.GetValues("txtNewDownUrl");
+                    string[] sTitles = Request.Form.GetValues("txtNewDownTitle");
 
                     for (int i = 0; i < sUrls.Length; i++)
                     {

@@ -148,7 +148,7 @@ namespace RalviRio.Admin
 
                     ///添加选项
                     string[] optList;
-                    optList = Request.Form["newOption"].Split(',');
+                    optList = Request.Form.GetValues("newOption");
                     for (int i = 0; i < optList.Length; i++)
                     {
                         if (optList[i].Length > 0)
@@ -188,7 +188,7 @@ namespace RalviRio.Admin
                     }
 
                     string[] newOptList;
-                    newOptList = Request.Form["newOption"].Split(',');
+                    newOptList = Request.Form.GetValues("newOption");
                     for (int i = 0; i < newOptList.Length; i++)
                     {
                         if (newOptList[i].Length > 0)
