@@ -54,6 +54,11 @@ namespace Tests
             admin.PostBack(Fields("ddlArticleClass", "1", "txtShortTitle", "", "txtTitle", "", "txtContent", "无标题的正文", "btnSaveArticle", "保存"));
             Assert.Contains("请输入完整标题", admin.Html);
             Assert.Equal(0, Convert.ToInt32(site.Scalar("select count(*) from JT_Article where Content=@p0", "无标题的正文")));
+
+            // the edit form of an article that is gone reports it and has nothing to save
+            admin.Get("Admin/Admin_Article.aspx?ChannelID=1&type=edit&ArticleID=99999");
+            Assert.Contains("在初始化文章编辑表单时出现异常", Result(admin.Html));
+            Assert.DoesNotContain("btnSaveArticle", admin.Html);
         }
 
         // Software keeps its download links in JT_ExtentUrl (a title with a comma stays whole); its page links them through DownPage.

@@ -350,7 +350,8 @@ namespace RalviRio.Admin
 			}
 			catch(Exception errMsg)
 			{
-				WriteLog("在初始化" + ChannelName + "编辑表单时出现异常：<span>" + errMsg.Message + "</span>", EnumLogType.ErrorMsg);
+				ShowResult("在初始化" + ChannelName + "编辑表单时出现异常：<span>" + errMsg.Message + "</span>", EnumLogType.ErrorMsg);
+				btnSaveArticle.Visible = false;
 			}
 		}
 

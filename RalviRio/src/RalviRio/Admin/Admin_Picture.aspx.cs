@@ -370,7 +370,8 @@ namespace RalviRio.Admin
             }
             catch (Exception exp)
             {
-                base.WriteLog("在初始化" + base.ChannelName + "编辑表单时出现异常：<span>" + exp.Message + "</span>", 3);
+                base.ShowResult("在初始化" + base.ChannelName + "编辑表单时出现异常：<span>" + exp.Message + "</span>", 3);
+                this.btnSavePicture.Visible = false;
             }
         }
 

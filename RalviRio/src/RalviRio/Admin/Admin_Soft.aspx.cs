@@ -378,7 +378,8 @@ namespace RalviRio.Admin
             }
             catch (Exception ex)
             {
-                WriteLog("在初始化" + ChannelName + "编辑表单时出现异常：<span>" + ex.Message + "</span>", JalbeDex.Base.JMessageBoardType.Error);
+                ShowResult("在初始化" + ChannelName + "编辑表单时出现异常：<span>" + ex.Message + "</span>", JalbeDex.Base.JMessageBoardType.Error);
+                btnSaveSoft.Visible = false;
             }
         }
 
