@@ -35,7 +35,7 @@ namespace Just.CmsKenel.Html
         /// <returns></returns>
         protected string GetSiteUrl()
         {
-            return System.Web.HttpContext.Current.Request.Url.Scheme + "://" + System.Web.HttpContext.Current.Request.Url.Authority + (JcGlobalMessage.GetMessage().RootPath);
+            return System.Web.HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + (JcGlobalMessage.GetMessage().RootPath);
         }
     }
 }
